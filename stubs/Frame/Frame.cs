@@ -1,0 +1,85 @@
+// Stand-in for the frame application (outside the project): creates a DTM by its ProgId as COM would,
+// starts it, docks its user interface in the main window and reads typed commands from standard input.
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Windows.Forms;
+using TechnologicalKernel.DtmCore;
+
+namespace Frame
+{
+    public class FrameWindow : Form
+    {
+        public DtmWrapper Dtm { get; private set; }
+
+        /// <summary>Settings given after the ProgId, such as --device &lt;file&gt;.</summary>
+        public Dictionary<string, string> Settings { get; private set; }
+
+        public FrameWindow(string progId, Dictionary<string, string> settings)
+        {
+            Settings = settings;
+            Dtm = (DtmWrapper)ComActivator.CreateObject(progId);
+            Dtm.Start();
+            Text = progId;
+            Width = 1024;
+            Height = 768;
+            Controls.Add(Dtm.CreateUserInterface());
+        }
+
+        /// <summary>Runs one typed command; returns false when the frame must close.</summary>
+        public bool Execute(string line)
+        {
+            string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0)
+                return true;
+            switch (words[0])
+            {
+                case "quit":
+                    return false;
+                default:
+                    Console.WriteLine("unknown command: " + words[0]);
+                    return true;
+            }
+        }
+
+        /// <summary>Commands run on their own thread, never on the UI thread.</summary>
+        private void ReadCommands()
+        {
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                bool goOn;
+                try { goOn = Execute(line); }
+                catch (Exception e) { Console.WriteLine("error: " + e.Message); goOn = true; }
+                Console.Out.Flush();
+                if (!goOn)
+                    break;
+            }
+            BeginInvoke(new MethodInvoker(Close));
+        }
+
+        protected override void OnShown(EventArgs e)
+        {
+            base.OnShown(e);
+            Console.WriteLine("ready: " + Text);
+            Thread reader = new Thread(ReadCommands);
+            reader.IsBackground = true;
+            reader.Start();
+        }
+
+        [STAThread]
+        public static int Main(string[] args)
+        {
+            if (args.Length == 0)
+            {
+                Console.Error.WriteLine("usage: Frame.exe <ProgId> [--device <file>]");
+                return 2;
+            }
+            Dictionary<string, string> settings = new Dictionary<string, string>();
+            for (int i = 1; i + 1 < args.Length; i += 2)
+                settings[args[i].TrimStart('-')] = args[i + 1];
+            Application.Run(new FrameWindow(args[0], settings));
+            return 0;
+        }
+    }
+}
