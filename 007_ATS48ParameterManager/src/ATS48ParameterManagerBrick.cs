@@ -237,6 +237,14 @@ namespace ATS48ParameterManager
                         paramUln = deviceModel.GetConfiguration("ActualData").GetParameter("Uln");
                         attribUln.ValueChanged += ApplyConstraint;
                     }
+
+                    if (attribSty == null)
+                    {
+                        attribSty = deviceModel.GetConfiguration("ActualData").GetParameter("StY").GetAttribute("Value");
+                        paramSty = deviceModel.GetConfiguration("ActualData").GetParameter("StY");
+                        paramDEC = deviceModel.GetConfiguration("ActualData").GetParameter("dEC");
+                        attribSty.ValueChanged += ApplyConstraint;
+                    }
                 }
 
                 //Set ShowPersistenceCheckBox visibility on Synoptic Display
@@ -497,6 +505,17 @@ namespace ATS48ParameterManager
             }
         }
 
+        /// <summary>
+        /// Converts the attribute value to the 16-bit word written to the device
+        /// (a negative value gives its two's complement)
+        /// </summary>
+        /// <param name="attribute">The attribute to convert</param>
+        /// <returns>The value as a 16-bit word</returns>
+        public static UInt16 ConvertToUInt16(Attributes.IAttribute attribute)
+        {
+            return unchecked((UInt16)Convert.ToInt64(attribute.AsObject(), CultureInfo.InvariantCulture));
+        }
+
         #region private members
 
         /// <summary>
@@ -654,8 +673,7 @@ namespace ATS48ParameterManager
 
             if (parent == "StY")
             {
-                // A StY change forces DEC back to read-only. Nothing happens while paramDEC is
-                // unassigned.
+                // A StY change forces DEC back to read-only.
                 UpdateReadOnlyProp();
             }
         }

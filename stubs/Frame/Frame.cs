@@ -4,6 +4,9 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Windows.Forms;
+using ParametersManager.Valorizations;
+using ParametersManager.Valorizations.Attributes;
+using ParametersManager.Valorizations.Elements;
 using TechnologicalKernel.DtmCore;
 
 namespace Frame
@@ -36,10 +39,36 @@ namespace Frame
             {
                 case "quit":
                     return false;
+                case "get":
+                    Console.WriteLine(Describe(ElementPath.GetElement(line.Trim().Substring(4).Trim(), Dtm.Kernel)));
+                    return true;
+                case "set":
+                    Console.WriteLine(Set(line.Trim().Substring(4).Trim()));
+                    return true;
                 default:
                     Console.WriteLine("unknown command: " + words[0]);
                     return true;
             }
+        }
+
+        private static string Describe(IElement element)
+        {
+            if (element == null)
+                return "not found";
+            IAttribute attribute = element as IAttribute;
+            return attribute == null ? element.Path : attribute.AsString();
+        }
+
+        /// <summary>"&lt;path&gt; &lt;value&gt;": the path is the longest start of the text that names an attribute.</summary>
+        private string Set(string text)
+        {
+            for (int space = text.LastIndexOf(' '); space > 0; space = text.LastIndexOf(' ', space - 1))
+            {
+                IAttribute attribute = ElementPath.GetAttribute(text.Substring(0, space), Dtm.Kernel);
+                if (attribute != null)
+                    return attribute.ChangeFromString(this, text.Substring(space + 1)) ? attribute.AsString() : "refused";
+            }
+            return "not found";
         }
 
         /// <summary>Commands run on their own thread, never on the UI thread.</summary>

@@ -59,7 +59,7 @@ namespace TechnologicalKernel.DtmCore
                     entry.ExtractToFile(target, true);
                 }
             }
-            ArchitectureLayer.Kernel.Kernel kernel = new ArchitectureLayer.Kernel.Kernel(GetAppId(), dataDir);
+            ArchitectureLayer.Architecture.Kernel kernel = new ArchitectureLayer.Architecture.Kernel(GetAppId(), dataDir);
             Kernel = kernel;
             kernel.Boot();
         }

@@ -1,6 +1,9 @@
-// Stand-in for the framework's HMI control (outside the project): the control that shows a kernel's views.
+// Stand-in for the framework's HMI control (outside the project): the control that shows a kernel's
+// views, the main control of its GUI manager.
+using System.Linq;
 using System.Windows.Forms;
 using ArchitectureLayer.Architecture;
+using GUIManager.Architecture;
 
 namespace TechnologicalKernel.Functions
 {
@@ -16,6 +19,9 @@ namespace TechnologicalKernel.Functions
         public virtual void Attach(IKernel kernel)
         {
             Kernel = kernel;
+            GUIManagerBrick guiManager = kernel.ElementsProvider.GetElements<GUIManagerBrick>().FirstOrDefault();
+            if (guiManager != null)
+                Controls.Add(guiManager.MainControl);
         }
     }
 }

@@ -1,0 +1,11 @@
+// Stand-in for the framework's kernel interfaces (outside the project): the functional port that a brick
+// offers to the others.
+namespace KernelInterfaces.Architecture
+{
+    public delegate void IReleasingHandler(IFunctionalPort releasingFunctionalPort);
+
+    public interface IFunctionalPort
+    {
+        event IReleasingHandler Releasing;
+    }
+}

@@ -1,0 +1,29 @@
+using ArchitectureLayer.Architecture;
+using ParametersManager.Architecture;
+using ParametersManager.Valorizations.Attributes;
+using ParametersManager.Valorizations.Elements;
+using TechnologicalKernel.DtmCore;
+
+namespace DtmTests
+{
+    /// <summary>Starts a DTM as the frame does: created by its ProgId, then started.</summary>
+    public static class Dtms
+    {
+        public static DtmWrapper Start(string progId)
+        {
+            DtmWrapper dtm = (DtmWrapper)ComActivator.CreateObject(progId);
+            dtm.Start();
+            return dtm;
+        }
+
+        public static IAttribute Attribute(this DtmWrapper dtm, string fullPath)
+        {
+            return ElementPath.GetAttribute(fullPath, dtm.Kernel);
+        }
+
+        public static T Element<T>(this DtmWrapper dtm, string elementId) where T : class
+        {
+            return dtm.Kernel.ElementsProvider.GetElement<T>(elementId);
+        }
+    }
+}
