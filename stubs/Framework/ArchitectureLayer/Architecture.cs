@@ -221,11 +221,12 @@ namespace ArchitectureLayer.Architecture
             elements.Clear();
         }
 
-        public static object CreateInstance(string assemblyName, string className)
+        /// <summary>An instance of the class of the assembly in bin/ (the name with or without ".dll").</summary>
+        public static object CreateInstance(string assemblyName, string className, params object[] arguments)
         {
             string dir = Path.GetDirectoryName(typeof(Kernel).Assembly.Location);
             string file = Path.Combine(dir, assemblyName.EndsWith(".dll") ? assemblyName : assemblyName + ".dll");
-            return Activator.CreateInstance(System.Reflection.Assembly.LoadFrom(file).GetType(className, true));
+            return Activator.CreateInstance(System.Reflection.Assembly.LoadFrom(file).GetType(className, true), arguments);
         }
 
         public string GetFullAbsoluteDataPath(IArchitectureElement owner, string relativePath)

@@ -1,13 +1,129 @@
-// Stand-in for the framework's services layer (outside the project): error and event notification, and
-// the internal services that panels offer to the kernel by id.
+// Stand-in for the framework's services layer (outside the project): the service base classes that
+// devices run by id, error and event notification, and the internal services that panels offer by id.
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using ArchitectureLayer.Architecture;
 
 namespace ArchitectureLayer.Services
 {
     public interface IServiceOwner
     {
+    }
+
+    public interface IAsynchronousServiceLauncher
+    {
+        void NotifyAsynchronousServiceExecutionFinished(string serviceId, IServiceOwner owner, object[] result);
+    }
+
+    /// <summary>A service of a device, registered there under its id.</summary>
+    public abstract class Service
+    {
+        protected IServiceOwner serviceOwner;
+        protected IKernel kernel;
+
+        public string ServiceId { get; private set; }
+
+        protected Service(string serviceId, IServiceOwner owner)
+        {
+            ServiceId = serviceId;
+            serviceOwner = owner;
+            Brick brick = owner as Brick;
+            kernel = brick == null ? null : brick.Kernel;
+        }
+    }
+
+    /// <summary>Run by the caller: BeforeExecute, then DoExecute, then EndExecute.</summary>
+    public abstract class SynchronousService : Service
+    {
+        protected SynchronousService(string serviceId, IServiceOwner owner) : base(serviceId, owner) { }
+
+        public virtual bool BeforeExecute() { return true; }
+        protected abstract object[] DoExecute(params object[] arguments);
+        public virtual void EndExecute() { }
+
+        public object[] Execute(params object[] arguments)
+        {
+            return DoExecute(arguments ?? new object[0]);
+        }
+    }
+
+    /// <summary>Run on a worker thread: BeforeRun, the run, AfterRun, then the launcher is told the result.</summary>
+    public abstract class AsynchronousWork : Service
+    {
+        private Thread thread;
+        protected volatile bool interrupted;
+
+        protected AsynchronousWork(string serviceId, IServiceOwner owner) : base(serviceId, owner) { }
+
+        public bool IsRunning { get { return thread != null && thread.IsAlive; } }
+
+        public virtual bool BeforeRun(params object[] arguments) { return true; }
+        public virtual object[] AfterRun(bool interupted, params object[] arguments) { return new object[] { !interupted }; }
+        protected abstract void Run(object[] arguments);
+
+        public bool Start(IAsynchronousServiceLauncher launcher, params object[] arguments)
+        {
+            if (IsRunning || !BeforeRun(arguments))
+                return false;
+            interrupted = false;
+            thread = new Thread(() =>
+            {
+                Run(arguments);
+                object[] result = AfterRun(interrupted, arguments);
+                if (launcher != null)
+                    launcher.NotifyAsynchronousServiceExecutionFinished(ServiceId, serviceOwner, result);
+            });
+            thread.IsBackground = true;
+            thread.Start();
+            return true;
+        }
+
+        /// <summary>Asks the run to end and waits for it.</summary>
+        public void Stop()
+        {
+            interrupted = true;
+            if (thread != null && thread != Thread.CurrentThread)
+                thread.Join();
+        }
+    }
+
+    /// <summary>Runs OnRun once.</summary>
+    public abstract class AsynchronousService : AsynchronousWork
+    {
+        protected AsynchronousService(string serviceId, IServiceOwner owner) : base(serviceId, owner) { }
+
+        protected abstract void OnRun(params object[] arguments);
+
+        protected override void Run(object[] arguments)
+        {
+            OnRun(arguments);
+        }
+    }
+
+    /// <summary>Runs DoOneStep, then waits the wait time, until stopped.</summary>
+    public abstract class AsynchronousServiceLoop : AsynchronousWork
+    {
+        private int waitTime = 500;
+
+        protected AsynchronousServiceLoop(string serviceId, IServiceOwner owner) : base(serviceId, owner) { }
+
+        protected abstract void DoOneStep();
+
+        protected void ChangeWaitTime(int milliseconds)
+        {
+            waitTime = milliseconds;
+        }
+
+        protected override void Run(object[] arguments)
+        {
+            while (!interrupted)
+            {
+                DoOneStep();
+                for (int waited = 0; waited < waitTime && !interrupted; waited += 10)
+                    Thread.Sleep(10);
+            }
+        }
     }
 
     public enum ErrorLevel

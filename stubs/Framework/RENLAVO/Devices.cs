@@ -16,16 +16,25 @@ namespace RENLAVO.SysDev.Architecture
         IDeviceBrick ParentDevice { get; }
         Dictionary<string, IDeviceBrick> SubDevices { get; }
         IParametersManagerPort ParametersManager { get; }
+        bool SynchronousServiceExists(string serviceId);
+        bool InitSynchronousDeviceService(string serviceId, object[] arguments);
+        object[] ExecuteSynchronousDeviceService(string serviceId, object[] arguments);
+        void EndSynchronousDeviceService(string serviceId, object[] arguments);
+        bool AsynchronousServiceExists(string serviceId);
+        bool ExecuteAsynchronousDeviceService(string serviceId, IAsynchronousServiceLauncher launcher, object[] arguments);
     }
 
     /// <summary>
     /// A device. Its module-list entry names the bricks it is joined to, by element id below the domain:
-    /// &lt;ParametersManager element="..."/&gt;, &lt;ParentDevice element="..."/&gt; (none for the system device).
+    /// &lt;ParametersManager element="..."/&gt;, &lt;ParentDevice element="..."/&gt; (none for the system device), and its
+    /// services, &lt;Service assembly class/&gt;, each created with the device as owner and registered under the
+    /// id it gives its base class.
     /// </summary>
     public class DeviceBrick : Brick, IDeviceBrick
     {
         protected XmlElement configuration;
         public IParametersManagerPort parametersManager;
+        private readonly Dictionary<string, object> services = new Dictionary<string, object>();
 
         public string DeviceId { get; private set; }
         public IDeviceBrick ParentDevice { get; private set; }
@@ -60,6 +69,58 @@ namespace RENLAVO.SysDev.Architecture
                 ParentDevice = parent;
                 parent.SubDevices[DeviceId] = this;
             }
+        }
+
+        protected override void Initializing()
+        {
+            foreach (XmlElement service in configuration.SelectNodes("Service"))
+                RegisterService(ArchitectureLayer.Architecture.Kernel.CreateInstance(service.GetAttribute("assembly"), service.GetAttribute("class"), this));
+        }
+
+        public void RegisterService(object service)
+        {
+            services[((Service)service).ServiceId] = service;
+        }
+
+        public T GetService<T>(string serviceId) where T : class
+        {
+            object service;
+            return services.TryGetValue(serviceId, out service) ? service as T : null;
+        }
+
+        public bool SynchronousServiceExists(string serviceId)
+        {
+            return GetService<SynchronousService>(serviceId) != null;
+        }
+
+        public bool InitSynchronousDeviceService(string serviceId, object[] arguments)
+        {
+            return GetService<SynchronousService>(serviceId).BeforeExecute();
+        }
+
+        public object[] ExecuteSynchronousDeviceService(string serviceId, object[] arguments)
+        {
+            return GetService<SynchronousService>(serviceId).Execute(arguments);
+        }
+
+        public void EndSynchronousDeviceService(string serviceId, object[] arguments)
+        {
+            GetService<SynchronousService>(serviceId).EndExecute();
+        }
+
+        public bool AsynchronousServiceExists(string serviceId)
+        {
+            return GetService<AsynchronousWork>(serviceId) != null;
+        }
+
+        public bool ExecuteAsynchronousDeviceService(string serviceId, IAsynchronousServiceLauncher launcher, object[] arguments)
+        {
+            return GetService<AsynchronousWork>(serviceId).Start(launcher, arguments);
+        }
+
+        public void StopAsynchronousDeviceService(string serviceId)
+        {
+            GetService<AsynchronousWork>(serviceId).Stop();
         }
 
         public IDeviceBrick GetRootDevice()
