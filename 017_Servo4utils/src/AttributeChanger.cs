@@ -119,7 +119,7 @@ namespace Servo4utils
       myValue = value;
       mySilent = silent;
       myAutoDelete = true;
-      debugInfo = "AttributeChanger : attribute " + attribute.Path + " set to %1";
+      debugInfo = "AttributeChanger : attribute " + myAttributePath + " set to %1";
     }
 
     /// <summary>
@@ -151,7 +151,7 @@ namespace Servo4utils
       myValue = value;
       mySilent = silent;
       myAutoDelete = autoDelete;
-      debugInfo = "AttributeChanger : attribute " + attribute.Path + " set to %1";
+      debugInfo = "AttributeChanger : attribute " + myAttributePath + " set to %1";
     }
 
     /// <summary>
