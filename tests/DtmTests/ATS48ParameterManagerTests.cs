@@ -73,7 +73,7 @@ namespace DtmTests
         {
             int icl = int.Parse(Get("IcL", "Value"));
             Set("In", "Value", icl * 130 / 100);
-            Assert.Equal((icl * 10 * 500 / (icl * 130 / 100)).ToString(), Get("ILt", "MaxValue"));
+            Assert.Equal((icl * 500 / (icl * 130 / 100)).ToString(), Get("ILt", "MaxValue"));
             Set("In2", "Value", icl * 40 / 100);
             Assert.Equal("700", Get("IL2", "MaxValue"));
         }
