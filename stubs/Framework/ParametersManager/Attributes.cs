@@ -152,6 +152,26 @@ namespace ParametersManager.Valorizations.Attributes
         }
     }
 
+    public interface IIncrementable
+    {
+        bool Increment(object sender, double step);
+        bool Decrement(object sender, double step);
+    }
+
+    /// <summary>A number that steps up and down; a step that leaves its type or range fails.</summary>
+    public abstract class NumericAttribute : Attribute, IIncrementable
+    {
+        public bool Increment(object sender, double step)
+        {
+            return ChangeFrom(sender, Convert.ToDouble(AsObject(), CultureInfo.InvariantCulture) + step);
+        }
+
+        public bool Decrement(object sender, double step)
+        {
+            return Increment(sender, -step);
+        }
+    }
+
     public class BooleanAttribute : Attribute
     {
         public bool Value { get { return (bool)AsObject(); } }
@@ -167,32 +187,32 @@ namespace ParametersManager.Valorizations.Attributes
         public IList AsList() { return (IList)AsObject(); }
     }
 
-    public class Int16Attribute : Attribute
+    public class Int16Attribute : NumericAttribute
     {
         public short Value { get { return (short)AsObject(); } }
     }
 
-    public class UInt16Attribute : Attribute
+    public class UInt16Attribute : NumericAttribute
     {
         public ushort Value { get { return (ushort)AsObject(); } }
     }
 
-    public class Int32Attribute : Attribute
+    public class Int32Attribute : NumericAttribute
     {
         public int Value { get { return (int)AsObject(); } }
     }
 
-    public class UInt32Attribute : Attribute
+    public class UInt32Attribute : NumericAttribute
     {
         public uint Value { get { return (uint)AsObject(); } }
     }
 
-    public class Int64Attribute : Attribute
+    public class Int64Attribute : NumericAttribute
     {
         public long Value { get { return (long)AsObject(); } }
     }
 
-    public class DoubleAttribute : Attribute
+    public class DoubleAttribute : NumericAttribute
     {
         public double Value { get { return (double)AsObject(); } }
     }

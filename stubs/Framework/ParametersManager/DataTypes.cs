@@ -32,6 +32,9 @@ namespace ParametersManager.Descriptors.DataTypes
             { "Enum", () => new Enums.Int16EnumType() },
             { "Int16Enum", () => new Enums.Int16EnumType() },
             { "UInt32Enum", () => new Enums.UInt32EnumType() },
+            { "UInt16Mixed", () => new Mixed.UInt16MixedType() },
+            { "UInt16Register", () => new GenericRegisterType(new UInt16Type()) },
+            { "UInt32Register", () => new GenericRegisterType(new UInt32Type()) },
         };
 
         /// <summary>The data type named in a model file.</summary>
@@ -249,5 +252,33 @@ namespace ParametersManager.Descriptors.DataTypes.Enums
     {
         public UInt32EnumType() : base("UINT32ENUM", new UInt32Type()) { }
         protected override Attribute NewAttribute() { return new Valorizations.Attributes.Enum.UInt32EnumAttribute(); }
+    }
+}
+
+namespace ParametersManager.Descriptors.DataTypes.Mixed
+{
+    /// <summary>A numeric type shown through its own id (e.g. a value that may also be a label); its numbers are those of its internal type.</summary>
+    public abstract class AbstractMixedType : DataType
+    {
+        private readonly NumericType internalType;
+
+        protected AbstractMixedType(string id, NumericType internalType) : base(id, internalType.ValueType)
+        {
+            this.internalType = internalType;
+        }
+
+        public IDataType GetInternalType()
+        {
+            return internalType;
+        }
+
+        public override object Convert(object value) { return internalType.Convert(value); }
+        public override Range GetRange() { return internalType.GetRange(); }
+    }
+
+    public class UInt16MixedType : AbstractMixedType
+    {
+        public UInt16MixedType() : base("MIXED", new UInt16Type()) { }
+        protected override Attribute NewAttribute() { return new UInt16Attribute(); }
     }
 }

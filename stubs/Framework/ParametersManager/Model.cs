@@ -6,6 +6,7 @@ using ParametersManager.Descriptors.DataTypes;
 using ParametersManager.Descriptors.DataTypes.Enums;
 using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Valorizations.Configurations;
+using ParametersManager.Valorizations.Files;
 using ParametersManager.Valorizations.Groups;
 using ParametersManager.Valorizations.Parameters;
 using Attribute = ParametersManager.Valorizations.Attributes.Attribute;
@@ -24,10 +25,13 @@ namespace ParametersManager.Valorizations.Model
     /// A model. Its file: &lt;Model id&gt; holding &lt;Configuration id&gt; (nested freely), &lt;Parameter id&gt;,
     /// &lt;Attribute id type value [labels="code=label;..."] [range="[min;max]"]&gt; with &lt;Property&gt; children of the
     /// same form, and &lt;Group id&gt; holding &lt;Group&gt;, &lt;Attribute&gt; and &lt;ParameterRef path [localId]/&gt; (path
-    /// relative to the model).
+    /// relative to the model), and &lt;File id&gt; holding &lt;AttributeRef path/&gt;. A register attribute names its
+    /// bits="id=bit;..." and fields="id=first bit:bit count;...".
     /// </summary>
     public class Model : Element, IModel
     {
+        private readonly Dictionary<string, IFileContent> files = new Dictionary<string, IFileContent>();
+
         public Model(string id)
         {
             Id = id;
@@ -66,6 +70,13 @@ namespace ParametersManager.Valorizations.Model
                 IParameter parameter = (IParameter)model.GetChild(reference.Value.GetAttribute("path"));
                 string localId = reference.Value.HasAttribute("localId") ? reference.Value.GetAttribute("localId") : parameter.Id;
                 reference.Key.AddParameter(parameter, localId);
+            }
+            foreach (XmlElement file in doc.DocumentElement.SelectNodes("File"))
+            {
+                FileContent content = new FileContent(file.GetAttribute("id"));
+                foreach (XmlElement reference in file.SelectNodes("AttributeRef"))
+                    content.GetContent().Add(new FileContentElement((IAttribute)model.GetChild(reference.GetAttribute("path"))));
+                model.files[content.GetName()] = content;
             }
             return model;
         }
@@ -118,6 +129,9 @@ namespace ParametersManager.Valorizations.Model
                     string[] codeLabel = pair.Split(new[] { '=' }, 2);
                     enumType.Labels[long.Parse(codeLabel[0].Trim())] = codeLabel[1];
                 }
+            GenericRegisterType registerType = type as GenericRegisterType;
+            if (registerType != null)
+                registerType.Define(element.GetAttribute("bits"), element.GetAttribute("fields"));
             Attribute attribute = type.InstantiateAttribute(element.GetAttribute("id"), element.Name == "Property", element.GetAttribute("value"));
             if (element.Name == "Property")
                 attribute.MakeProperty();
