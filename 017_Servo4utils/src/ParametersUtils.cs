@@ -671,13 +671,13 @@ namespace Servo4utils
 			}
 			public static bool convertBinaryStringToHexString(string inputString, CultureInfo cultureToUse, out string outputHexString)
 			{
-				Regex fullRegExp=new Regex(@"\s*(?<PREFIX>0b)(?<VALUE>[01]{1,32})\s*");
+				Regex fullRegExp=new Regex(@"\s*(?<PREFIX>0b)(?<VALUE>[01]{8}(?: [01]{8}){7}|[01]{1,32})\s*");
 				Match fullMatch=fullRegExp.Match(inputString);
 				if(fullMatch.Success)
 				{
 					if(fullMatch.Length==inputString.Length)
 					{
-						long val=Convert.ToInt64(fullMatch.Groups[VALUE].Value,2);
+						long val=Convert.ToInt64(fullMatch.Groups[VALUE].Value.Replace(" ",""),2);
 						outputHexString=Convert.ToString(val,16);
 						return true;
 					}
