@@ -1,6 +1,8 @@
 // Stand-in for the framework's function manager (outside the project): the state of the functions
-// (menu entries) by group, id and property.
+// (menu entries) by group, id and property, and the dialogs that services show.
+using System;
 using System.Collections.Generic;
+using System.Windows.Forms;
 using ArchitectureLayer.Architecture;
 
 namespace DD.FM.Architecture
@@ -8,6 +10,10 @@ namespace DD.FM.Architecture
     public interface IFunctionsProvider
     {
         void ChangeFunctionState(string functionGroup, string functionId, string property, string value);
+        MsgBt DisplayMessageDialogBox(MsgConf configuration, List<string> messages);
+        MsgBt DisplayMessageDialogBox(RENLAVO.FM.MsgConf configuration, List<string> messages);
+        object[] DisplayComplexDialogBox(string dialogId, params object[] userData);
+        object[] DisplayComplexDialogBoxNoBorder(string dialogId, params object[] userData);
     }
 
     public class FunctionsManagerBrick : Brick, IFunctionsProvider
@@ -24,6 +30,46 @@ namespace DD.FM.Architecture
         {
             string value;
             return states.TryGetValue(functionGroup + "|" + functionId + "|" + property, out value) ? value : null;
+        }
+
+        /// <summary>
+        /// Answers the dialogs in place of the user when set (only tests set it): given the dialog id (a
+        /// message box: its title) and its data (a message box: its lines), it returns the answer.
+        /// </summary>
+        public Func<string, object[], object> DialogAnswer { get; set; }
+
+        public MsgBt DisplayMessageDialogBox(MsgConf configuration, List<string> messages)
+        {
+            return ShowMessage(configuration.title, messages, configuration.WithCancel, configuration.iconType.ToString());
+        }
+
+        public MsgBt DisplayMessageDialogBox(RENLAVO.FM.MsgConf configuration, List<string> messages)
+        {
+            return ShowMessage(configuration.title, messages, configuration.buttonsList == RENLAVO.FM.MsgStyle.OK_CANCEL, configuration.iconType.ToString());
+        }
+
+        /// <summary>The answer to the dialog of that id; null while no panel is registered for it.</summary>
+        public object[] DisplayComplexDialogBox(string dialogId, params object[] userData)
+        {
+            return DialogAnswer == null ? null : (object[])DialogAnswer(dialogId, userData);
+        }
+
+        public object[] DisplayComplexDialogBoxNoBorder(string dialogId, params object[] userData)
+        {
+            return DisplayComplexDialogBox(dialogId, userData);
+        }
+
+        /// <summary>A message box shown on the UI thread (the main window's) while the caller waits.</summary>
+        private MsgBt ShowMessage(string title, List<string> messages, bool withCancel, string icon)
+        {
+            if (DialogAnswer != null)
+                return (MsgBt)DialogAnswer(title, messages.ToArray());
+            Func<object> show = () => MessageBox.Show(string.Join(Environment.NewLine, messages), title,
+                withCancel ? MessageBoxButtons.OKCancel : MessageBoxButtons.OK,
+                icon.Contains("Error") ? MessageBoxIcon.Error : icon.Contains("WARNING") ? MessageBoxIcon.Warning : MessageBoxIcon.Information);
+            Form main = Application.OpenForms.Count > 0 ? Application.OpenForms[0] : null;
+            object result = main != null && main.InvokeRequired ? main.Invoke(show) : show();
+            return (DialogResult)result == DialogResult.OK ? MsgBt.OK : MsgBt.CANCEL;
         }
     }
 }

@@ -1,11 +1,14 @@
 // Stand-in for the framework's device bricks (outside the project): the system device at the root of
 // the device tree and the devices under it, with their parameters managers and functions.
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml;
 using ArchitectureLayer.Architecture;
 using ArchitectureLayer.Services;
 using DD.FM.Architecture;
+using DD.ProtMgr.Architecture;
 using ParametersManager.Architecture;
+using ProtocolsManager.Architecture;
 
 namespace RENLAVO.SysDev.Architecture
 {
@@ -16,6 +19,8 @@ namespace RENLAVO.SysDev.Architecture
         IDeviceBrick ParentDevice { get; }
         Dictionary<string, IDeviceBrick> SubDevices { get; }
         IParametersManagerPort ParametersManager { get; }
+        IParametersManagerPort ExtraDataParametersManager { get; }
+        IProtocolsManagerPort ProtocolsManager { get; }
         bool SynchronousServiceExists(string serviceId);
         bool InitSynchronousDeviceService(string serviceId, object[] arguments);
         object[] ExecuteSynchronousDeviceService(string serviceId, object[] arguments);
@@ -26,20 +31,24 @@ namespace RENLAVO.SysDev.Architecture
 
     /// <summary>
     /// A device. Its module-list entry names the bricks it is joined to, by element id below the domain:
-    /// &lt;ParametersManager element="..."/&gt;, &lt;ParentDevice element="..."/&gt; (none for the system device), and its
-    /// services, &lt;Service assembly class/&gt;, each created with the device as owner and registered under the
-    /// id it gives its base class.
+    /// &lt;ParametersManager element="..."/&gt;, &lt;ProtocolsManager element="..."/&gt;, &lt;ParentDevice element="..."/&gt; (none
+    /// for the system device), and its services, &lt;Service assembly class/&gt;, each created with the device as
+    /// owner and registered under the id it gives its base class. The system device's check of service
+    /// authorizations ("CheckIsServiceAuthorized"), if any, may refuse a service's initialization.
     /// </summary>
     public class DeviceBrick : Brick, IDeviceBrick
     {
         protected XmlElement configuration;
         public IParametersManagerPort parametersManager;
+        public IProtocolsManagerPort protocolsManager;
         private readonly Dictionary<string, object> services = new Dictionary<string, object>();
 
         public string DeviceId { get; private set; }
         public IDeviceBrick ParentDevice { get; private set; }
         public Dictionary<string, IDeviceBrick> SubDevices { get; private set; }
         public IParametersManagerPort ParametersManager { get { return parametersManager; } }
+        public virtual IParametersManagerPort ExtraDataParametersManager { get { return null; } }
+        public IProtocolsManagerPort ProtocolsManager { get { return protocolsManager; } }
 
         public DeviceBrick()
         {
@@ -63,6 +72,7 @@ namespace RENLAVO.SysDev.Architecture
         {
             ParametersManagerBrick pm = Linked<ParametersManagerBrick>("ParametersManager");
             parametersManager = pm == null ? null : pm.parameterManagerPort;
+            protocolsManager = Linked<ProtocolsManagerBrick>("ProtocolsManager");
             DeviceBrick parent = Linked<DeviceBrick>("ParentDevice");
             if (parent != null)
             {
@@ -95,6 +105,9 @@ namespace RENLAVO.SysDev.Architecture
 
         public bool InitSynchronousDeviceService(string serviceId, object[] arguments)
         {
+            RENLAVO.SysDev.System.CheckIsServiceAuthorized authorization = ((DeviceBrick)GetRootDevice()).GetService<RENLAVO.SysDev.System.CheckIsServiceAuthorized>("CheckIsServiceAuthorized");
+            if (authorization != null && authorization.IsServiceAuthorized(serviceId, arguments) == RENLAVO.SysDev.System.ServiceResult.Refused)
+                return false;
             return GetService<SynchronousService>(serviceId).BeforeExecute();
         }
 
@@ -123,6 +136,16 @@ namespace RENLAVO.SysDev.Architecture
             GetService<AsynchronousWork>(serviceId).Stop();
         }
 
+        /// <summary>Runs a synchronous service (initialization, execution, end); null when absent or refused.</summary>
+        public object[] RunSynchronousService(string serviceId, params object[] arguments)
+        {
+            if (!SynchronousServiceExists(serviceId) || !InitSynchronousDeviceService(serviceId, arguments))
+                return null;
+            object[] result = ExecuteSynchronousDeviceService(serviceId, arguments);
+            EndSynchronousDeviceService(serviceId, arguments);
+            return result;
+        }
+
         public IDeviceBrick GetRootDevice()
         {
             IDeviceBrick device = this;
@@ -145,7 +168,7 @@ namespace RENLAVO.SysDev.Architecture
 
         public event TopologyApplied TopologyApplied;
 
-        public IParametersManagerPort ExtraDataParametersManager { get { return extraDataParametersManager; } }
+        public override IParametersManagerPort ExtraDataParametersManager { get { return extraDataParametersManager; } }
         public IFunctionsProvider FunctionManager { get { return functionManager; } }
         public bool IsInSynchroMode { get; set; }
 
@@ -155,6 +178,52 @@ namespace RENLAVO.SysDev.Architecture
             ParametersManagerBrick extraData = Linked<ParametersManagerBrick>("ExtraDataParametersManager");
             extraDataParametersManager = extraData == null ? null : extraData.parameterManagerPort;
             functionManager = Linked<FunctionsManagerBrick>("FunctionManager");
+        }
+
+        /// <summary>
+        /// Goes online: checks the drive on the line against the project, writes its identification into the
+        /// topology, checks the project data and whether the drive allows operations, prepares the drives,
+        /// then starts the refresh of the configuration and the synchronisation loops (each service when
+        /// present). False when the drive does not match or a step refuses.
+        /// </summary>
+        public bool Connect()
+        {
+            object[] check = RunSynchronousService("CheckPhysicalTopology");
+            bool matched = check != null && (bool)check[0];
+            RunSynchronousService("UpdateTopologyFromPhysical", matched);
+            if (!matched)
+                return false;
+            RunSynchronousService("CheckCompatibilityData");
+            if (Refused(RunSynchronousService("CheckOperationAllowed")))
+                return false;
+            foreach (DeviceBrick drive in SubDevices.Values)
+                if (Refused(drive.RunSynchronousService("BeforeConnectedMode")))
+                    return false;
+            IsInSynchroMode = true;
+            foreach (string loop in new[] { "RefreshConfigurationSystem", "StatesSynchro" })
+                if (AsynchronousServiceExists(loop))
+                    ExecuteAsynchronousDeviceService(loop, null, new object[0]);
+            if (AsynchronousServiceExists("ParametersSynchro") && SubDevices.Values.Any(d => d.SynchronousServiceExists("ParametersSynchro")))
+                ExecuteAsynchronousDeviceService("ParametersSynchro", null, new object[] { ParametersSynchroWaitTime });
+            return true;
+        }
+
+        /// <summary>Goes offline: stops the loops and the refresh, then lets the drives end their connected mode.</summary>
+        public void Disconnect()
+        {
+            foreach (string loop in new[] { "ParametersSynchro", "StatesSynchro", "RefreshConfigurationSystem" })
+                if (AsynchronousServiceExists(loop))
+                    StopAsynchronousDeviceService(loop);
+            IsInSynchroMode = false;
+            foreach (DeviceBrick drive in SubDevices.Values)
+                drive.RunSynchronousService("AfterConnectedMode");
+        }
+
+        public const int ParametersSynchroWaitTime = 500;
+
+        private static bool Refused(object[] result)
+        {
+            return result != null && result.Length > 0 && result[0] is bool && !(bool)result[0];
         }
 
         /// <summary>Tells the bricks that a topology has been applied to the project.</summary>

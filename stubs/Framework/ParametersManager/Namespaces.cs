@@ -1,0 +1,7 @@
+// Stand-in for namespaces of the framework's parameters manager (outside the project) that the project
+// imports without naming their types: a type in each.
+namespace ParametersManager.Texts { public static class Imported { } }
+namespace ParametersManager.DatatypeTools.Datatypes { public static class Imported { } }
+namespace ParametersManager.SelectorTools.Generator { public static class Imported { } }
+namespace ParametersManager.Valorizations.DefinitionAmendment { public static class Imported { } }
+namespace ParametersManager.DAPI.Routable { public static class Imported { } }

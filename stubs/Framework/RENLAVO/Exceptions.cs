@@ -1,0 +1,3 @@
+// Stand-in for the framework's device exceptions namespace (outside the project), which 010 imports
+// without naming its types.
+namespace RENLAVO.SysDev.Exceptions { public static class Imported { } }
