@@ -53,6 +53,17 @@ namespace ATS48ModbusDeviceService
 
         #endregion
 
+        #region Constructor
+
+        public CommunicationServiceTool(IDeviceBrick deviceBrick)
+        {
+            m_DeviceBrick = deviceBrick;
+            ATS48ParamMng = (IATS48ParameterManagerPort)deviceBrick.ParametersManager;
+            m_ServiceAvailable = InitConnection();
+        }
+
+        #endregion
+
         #region public methods
 
         public bool InitConnection()
@@ -215,6 +226,12 @@ namespace ATS48ModbusDeviceService
                 result = ReadParameter(param, ref value);
             }
             return result;
+        }
+
+        public bool ReadParameter(object mbAddress, ref object value)
+        {
+            //not already implemented !
+            throw new Exception("Not already implemented ...");
         }
 
         public bool WriteParameter(IParameter param, UInt16 value)

@@ -83,7 +83,7 @@ namespace ATS48SystemServices.CheckOperationAllowed
                 result = ResetFCSParameter();
                 if (!result)
                 {
-                    m_SystemDevice.Kernel.ServicesManager.NotifyError(ErrorLevel.F, "Factory setting Failed");
+                    m_SystemDevice.Kernel.ServicesManager.NotifyError(ErrorLevel.Failed, "Factory setting Failed");
                 }
             }
 

@@ -17,7 +17,6 @@ using ProtocolsManager.Protocols;
 using ParametersManager.DatatypeTools.Datatypes;
 using ParametersManager.SelectorTools.Generator;
 using ParametersManager.Valorizations.DefinitionAmendment;
-using ATS48ParameterManager.Architecture;
 using ParametersManager.DAPI.Routable;
 
 namespace ATS48SystemServices.Connect

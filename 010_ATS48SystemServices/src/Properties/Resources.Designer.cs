@@ -56,6 +56,22 @@ namespace ATS48SystemServices.Properties
             }
         }
 
+        internal static string CHECK_OPERATION_HEADER
+        {
+            get
+            {
+                return ResourceManager.GetString("CHECK_OPERATION_HEADER", resourceCulture);
+            }
+        }
+
+        internal static string CHECK_OPERATION_TEXT
+        {
+            get
+            {
+                return ResourceManager.GetString("CHECK_OPERATION_TEXT", resourceCulture);
+            }
+        }
+
         internal static string Message_ConnectionError
         {
             get
