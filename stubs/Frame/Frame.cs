@@ -1,12 +1,17 @@
 // Stand-in for the frame application (outside the project): creates a DTM by its ProgId as COM would,
 // starts it, docks its user interface in the main window and reads typed commands from standard input.
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using ProtocolsManager.Architecture;
+using ProtocolsManager.Protocols;
 using ParametersManager.Valorizations;
 using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Valorizations.Elements;
+using RENLAVO.SysDev.Architecture;
 using TechnologicalKernel.DtmCore;
 
 namespace Frame
@@ -18,11 +23,19 @@ namespace Frame
         /// <summary>Settings given after the ProgId, such as --device &lt;file&gt;.</summary>
         public Dictionary<string, string> Settings { get; private set; }
 
+        /// <summary>The protocols manager that the frame's drive (--device) is put on.</summary>
+        public ProtocolsManagerBrick Line { get; private set; }
+
         public FrameWindow(string progId, Dictionary<string, string> settings)
         {
             Settings = settings;
             Dtm = (DtmWrapper)ComActivator.CreateObject(progId);
             Dtm.Start();
+            Line = Dtm.Kernel.ElementsProvider.GetElements<ProtocolsManagerBrick>().FirstOrDefault();
+            string device;
+            if (Line != null && settings.TryGetValue("device", out device))
+                Line.Device = ModbusDevice.Load(device);
+            Dtm.Kernel.ServicesManager.ErrorNotified += (level, message) => Console.WriteLine(level + ": " + message);
             Text = progId;
             Width = 1024;
             Height = 768;
@@ -44,6 +57,19 @@ namespace Frame
                     return true;
                 case "set":
                     Console.WriteLine(Set(line.Trim().Substring(4).Trim()));
+                    return true;
+                case "connect":
+                    Console.WriteLine(SystemDevice.Connect() ? "online" : "not connected");
+                    return true;
+                case "disconnect":
+                    SystemDevice.Disconnect();
+                    Console.WriteLine("offline");
+                    return true;
+                case "run":
+                    Console.WriteLine(Run(words[1], words.Skip(2).Select(Argument).ToArray()));
+                    return true;
+                case "device":
+                    Console.WriteLine(Register(int.Parse(words[1]), words.Length > 2 ? words[2] : null));
                     return true;
                 default:
                     Console.WriteLine("unknown command: " + words[0]);
@@ -69,6 +95,53 @@ namespace Frame
                     return attribute.ChangeFromString(this, text.Substring(space + 1)) ? attribute.AsString() : "refused";
             }
             return "not found";
+        }
+
+        private SystemDeviceBrick SystemDevice
+        {
+            get { return Dtm.Kernel.ElementsProvider.GetElements<SystemDeviceBrick>().First(); }
+        }
+
+        /// <summary>Runs a service on the first device that offers it: the system device, then the others.</summary>
+        private string Run(string serviceId, object[] arguments)
+        {
+            foreach (DeviceBrick device in Dtm.Kernel.ElementsProvider.GetElements<DeviceBrick>())
+            {
+                if (device.SynchronousServiceExists(serviceId))
+                {
+                    object[] result = device.RunSynchronousService(serviceId, arguments);
+                    return result == null ? "refused" : string.Join(" ", result.Select(Format));
+                }
+                if (device.AsynchronousServiceExists(serviceId))
+                    return device.ExecuteAsynchronousDeviceService(serviceId, null, arguments) ? "started" : "refused";
+            }
+            return "not found";
+        }
+
+        /// <summary>A typed argument: a whole number, true/false, or the text.</summary>
+        private static object Argument(string word)
+        {
+            int number;
+            bool flag;
+            return int.TryParse(word, out number) ? (object)number : bool.TryParse(word, out flag) ? (object)flag : word;
+        }
+
+        private static string Format(object value)
+        {
+            if (value is IEnumerable && !(value is string))
+                return "[" + string.Join(" ", ((IEnumerable)value).Cast<object>().Select(Format)) + "]";
+            return value == null ? "null" : value.ToString();
+        }
+
+        /// <summary>Reads (and first sets, when a value is given) a register of the drive on the line.</summary>
+        private string Register(int address, string value)
+        {
+            if (Line == null || Line.Device == null)
+                return "no device";
+            ushort read;
+            if (value != null && !Line.Device.Write(address, ushort.Parse(value)))
+                return "not found";
+            return Line.Device.Read(address, out read) ? read.ToString() : "not found";
         }
 
         /// <summary>Commands run on their own thread, never on the UI thread.</summary>
