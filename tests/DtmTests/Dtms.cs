@@ -1,7 +1,11 @@
+using System.IO;
+using System.Linq;
 using ArchitectureLayer.Architecture;
 using ParametersManager.Architecture;
 using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Valorizations.Elements;
+using ProtocolsManager.Architecture;
+using ProtocolsManager.Protocols;
 using TechnologicalKernel.DtmCore;
 
 namespace DtmTests
@@ -19,6 +23,14 @@ namespace DtmTests
         public static IAttribute Attribute(this DtmWrapper dtm, string fullPath)
         {
             return ElementPath.GetAttribute(fullPath, dtm.Kernel);
+        }
+
+        /// <summary>Puts the drive of a file beside the tests on the DTM's line, as the frame's --device does.</summary>
+        public static ModbusDevice PutDriveOnLine(this DtmWrapper dtm, string file)
+        {
+            ModbusDevice drive = ModbusDevice.Load(Path.Combine(Path.GetDirectoryName(typeof(Dtms).Assembly.Location), file));
+            dtm.Kernel.ElementsProvider.GetElements<ProtocolsManagerBrick>().Single().Device = drive;
+            return drive;
         }
 
         public static T Element<T>(this DtmWrapper dtm, string elementId) where T : class

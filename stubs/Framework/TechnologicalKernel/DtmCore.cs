@@ -42,8 +42,19 @@ namespace TechnologicalKernel.DtmCore
         public object[] ArchiveList { get { return GetArchiveList(); } }
         public IKernel Kernel { get; private set; }
 
-        /// <summary>Unpacks the archive of bin/&lt;AppId&gt;/ beside it and boots the kernel from its files.</summary>
+        private static readonly object starting = new object();
+
+        /// <summary>
+        /// Unpacks the archive of bin/&lt;AppId&gt;/ beside it and boots the kernel from its files; one DTM at a
+        /// time, as they share the unpacked files.
+        /// </summary>
         public void Start()
+        {
+            lock (starting)
+                UnpackAndBoot();
+        }
+
+        private void UnpackAndBoot()
         {
             string appDir = Path.Combine(Path.GetDirectoryName(GetType().Assembly.Location), GetAppId());
             string archive = Path.Combine(appDir, (string)GetArchiveList()[1]);
