@@ -2,8 +2,10 @@
 // starts it, docks its user interface in the main window and reads typed commands from standard input.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using GUIManager.Architecture;
 using ParametersManager.Valorizations;
 using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Valorizations.Elements;
@@ -45,6 +47,9 @@ namespace Frame
                 case "set":
                     Console.WriteLine(Set(line.Trim().Substring(4).Trim()));
                     return true;
+                case "tab":
+                    Console.WriteLine(InvokeRequired ? (string)Invoke(new Func<string, string>(Tab), words.Length > 1 ? words[1] : "") : Tab(words.Length > 1 ? words[1] : ""));
+                    return true;
                 default:
                     Console.WriteLine("unknown command: " + words[0]);
                     return true;
@@ -69,6 +74,17 @@ namespace Frame
                     return attribute.ChangeFromString(this, text.Substring(space + 1)) ? attribute.AsString() : "refused";
             }
             return "not found";
+        }
+
+        /// <summary>Activates the page of the DTM's tabs panel that shows the panel of that id; gives "owner|pageId title".</summary>
+        private string Tab(string panelId)
+        {
+            GUIManagerBrick gui = Dtm.Kernel.ElementsProvider.GetElements<GUIManagerBrick>().FirstOrDefault();
+            TabPage page = gui == null || gui.GetPanel(panelId) == null ? null : gui.GetPanel(panelId).Parent as TabPage;
+            if (page == null)
+                return "not found";
+            gui.TabsPanel.Activate(page);
+            return page.Name + " " + page.Text;
         }
 
         /// <summary>Commands run on their own thread, never on the UI thread.</summary>

@@ -31,6 +31,7 @@ namespace ArchitectureLayer.Architecture
         IElementsProvider ElementsProvider { get; }
         ModulesManager ModulesManager { get; }
         ServicesManager ServicesManager { get; }
+        KernelInterfaces.Architecture.UserLevel UserLevel { get; }
         string GetFullAbsoluteDataPath(IArchitectureElement owner, string relativePath);
     }
 
@@ -159,6 +160,7 @@ namespace ArchitectureLayer.Architecture
         public ModulesManager ModulesManager { get { return modulesManager; } }
         public ServicesManager ServicesManager { get; private set; }
         public MessageExecutor MessageExecutor { get; private set; }
+        public KernelInterfaces.Architecture.UserLevel UserLevel { get; set; }
 
         public Kernel(string domainId, string dataPath)
         {

@@ -1,30 +1,43 @@
 // Stand-in for the framework's GUI manager (outside the project): loads the views of its module-list
-// entry and shows them in the device's tabs panel.
+// entry and shows them in the device's tabs panel, above the DTM's status bar.
 using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 using ArchitectureLayer.Architecture;
+using GUILibraryInterfaces.FunctionalPanel;
+using ParametersManager.Architecture;
+using ParametersManager.Valorizations.Attributes;
+using ParametersManager.Valorizations.Configurations;
+using ParametersManager.Valorizations.Parameters;
 
 namespace GUIManager.Architecture
 {
     public interface IGUIManagerPort
     {
         Control MainControl { get; }
+        void SetFunctionalProperty(string panelId, string propertyName, object value);
     }
 
     /// <summary>
     /// Its module-list entry names the views file: &lt;Views file="Views.xml"/&gt;. The file, in the GUIModule
     /// format, holds &lt;Panels&gt;&lt;Panel id assembly className isDialogBox/&gt;&lt;/Panels&gt; and
-    /// &lt;Views&gt;&lt;TabPage owner id title [panel]/&gt;&lt;/Views&gt;: the pages of the tabs panel, in order.
+    /// &lt;Views&gt;&lt;TabPage owner id title [panel]/&gt;&lt;/Views&gt;: the pages of the tabs panel, in order, each showing
+    /// the panel of that id. A Panel may hold &lt;DataSource element model dataSet/&gt;: given to the panel as
+    /// DATA_SOURCE_PMPORT_MODELID (the port of that parameters-manager element, the model id) and DATA_SOURCE_DATASET.
     /// </summary>
     public class GUIManagerBrick : Brick, IGUIManagerPort
     {
         private readonly List<string> viewFiles = new List<string>();
+        private readonly Dictionary<string, XmlElement> panelDefinitions = new Dictionary<string, XmlElement>();
+        private readonly Dictionary<string, FunctionalPanel> panels = new Dictionary<string, FunctionalPanel>();
 
         public IGUIManagerPort guiManagerPort;
 
         public DeviceView.TabsPanel TabsPanel { get; private set; }
+        public DeviceView.DTMStatusBar StatusBar { get; private set; }
         public Control MainControl { get { return TabsPanel; } }
 
         protected override void Loading(XmlDocument doc)
@@ -36,26 +49,81 @@ namespace GUIManager.Architecture
 
         protected override void Initializing()
         {
-            TabsPanel = new DeviceView.TabsPanel();
+            TabsPanel = new DeviceView.TabsPanel { Kernel = kernel };
             foreach (string file in viewFiles)
             {
                 XmlDocument doc = new XmlDocument();
                 doc.Load(kernel.GetFullAbsoluteDataPath(this, file));
+                foreach (XmlElement panel in doc.DocumentElement.SelectNodes("Panels/Panel"))
+                    panelDefinitions[panel.GetAttribute("id")] = panel;
                 foreach (XmlElement page in doc.DocumentElement.SelectNodes("Views/TabPage"))
-                    TabsPanel.AddPage(page.GetAttribute("owner"), page.GetAttribute("id"), page.GetAttribute("title"), null);
+                    TabsPanel.AddPage(page.GetAttribute("owner"), page.GetAttribute("id"), page.GetAttribute("title"), page.HasAttribute("panel") ? GetPanel(page.GetAttribute("panel")) : null);
             }
+            kernel.ServicesManager.RegisterInternalService("DeviceView.TabsPanel.EnableTab", a => { TabsPanel.EnableTab((string)a[0], (string)a[1], (bool)a[2]); return null; });
+            kernel.ServicesManager.RegisterInternalService("DeviceView.TabsPanel.ActivateTab", a => { TabsPanel.ActivateTab((string)a[0], (string)a[1]); return null; });
+            IConfiguration statusBar = kernel.ElementsProvider.GetElements<ParametersManagerBrick>().Select(b => b.GetElement("MDL#Environment|CFG#DTMStatusBar")).OfType<IConfiguration>().FirstOrDefault();
+            if (statusBar != null)
+                StatusBar = new DeviceView.DTMStatusBar(kernel, statusBar);
+        }
+
+        public override void Start()
+        {
+            TabsPanel.ShowSelectedPage();
+        }
+
+        protected override void Releasing()
+        {
+            foreach (FunctionalPanel panel in panels.Values)
+                panel.Unload();
+        }
+
+        /// <summary>The panel of that id in the views, created at its first use; null when there is none.</summary>
+        public FunctionalPanel GetPanel(string panelId)
+        {
+            FunctionalPanel panel;
+            XmlElement definition;
+            if (panels.TryGetValue(panelId, out panel) || !panelDefinitions.TryGetValue(panelId, out definition))
+                return panel;
+            panel = (FunctionalPanel)ArchitectureLayer.Architecture.Kernel.CreateInstance(definition.GetAttribute("assembly"), definition.GetAttribute("className"));
+            panels[panelId] = panel;
+            foreach (XmlElement source in definition.SelectNodes("DataSource"))
+            {
+                ParametersManagerBrick brick = kernel.ElementsProvider.GetElement<ParametersManagerBrick>(kernel.DomainId + "#" + source.GetAttribute("element"));
+                panel.SetPropertyValue("DATA_SOURCE_PMPORT_MODELID", new KeyValuePair<IParametersManagerPort, string>(brick.parameterManagerPort, source.GetAttribute("model")));
+                panel.SetPropertyValue("DATA_SOURCE_DATASET", source.GetAttribute("dataSet"));
+            }
+            return panel;
+        }
+
+        public void SetFunctionalProperty(string panelId, string propertyName, object value)
+        {
+            GetPanel(panelId).SetPropertyValue(propertyName, value);
         }
     }
 }
 
 namespace DeviceView
 {
-    /// <summary>The device's tabs panel: one page a panel, found by owner and page id.</summary>
+    /// <summary>
+    /// The device's tabs panel: one page a panel, found by owner and page id. The panel of the page shown
+    /// gets the kernel and BuildLayout; the one hidden gets DestroyLayout. A disabled page cannot be selected.
+    /// </summary>
     public class TabsPanel : TabControl
     {
+        private TabPage shownPage;
+
+        public IKernel Kernel { get; set; }
+
         public TabsPanel()
         {
             Dock = DockStyle.Fill;
+            SelectedIndexChanged += (s, e) => ShowPage(SelectedTab);
+            Selecting += (s, e) =>
+            {
+                e.Cancel = e.TabPage != null && !e.TabPage.Enabled;
+                if (!e.Cancel)
+                    ShowPage(e.TabPage);
+            };
         }
 
         public TabPage AddPage(string owner, string pageId, string title, Control panel)
@@ -73,6 +141,91 @@ namespace DeviceView
         public TabPage GetPage(string owner, string pageId)
         {
             return TabPages.Cast<TabPage>().FirstOrDefault(p => p.Name == owner + "|" + pageId);
+        }
+
+        public void EnableTab(string owner, string pageId, bool enabled)
+        {
+            UiThread.Run(this, () => { TabPage page = GetPage(owner, pageId); if (page != null) page.Enabled = enabled; });
+        }
+
+        public void ActivateTab(string owner, string pageId)
+        {
+            UiThread.Run(this, () => { TabPage page = GetPage(owner, pageId); if (page != null) Activate(page); });
+        }
+
+        /// <summary>Selects the page, its panel built before it shows.</summary>
+        public void Activate(TabPage page)
+        {
+            ShowPage(page);
+            SelectedTab = page;
+        }
+
+        public void ShowSelectedPage()
+        {
+            ShowPage(SelectedTab ?? (TabCount > 0 ? TabPages[0] : null));
+        }
+
+        private void ShowPage(TabPage page)
+        {
+            if (page == shownPage)
+                return;
+            FunctionalPanel hidden = PanelOf(shownPage), shown = PanelOf(page);
+            shownPage = page;
+            if (hidden != null)
+                hidden.DestroyLayout();
+            if (shown != null)
+            {
+                shown.SetKernel(Kernel);
+                shown.BuildLayout(null);
+            }
+        }
+
+        private static FunctionalPanel PanelOf(TabPage page)
+        {
+            return page == null ? null : page.Controls.OfType<FunctionalPanel>().FirstOrDefault();
+        }
+    }
+
+    /// <summary>
+    /// The DTM's status bar: an item a parameter of MDL#Environment|CFG#DTMStatusBar, showing its label.Text,
+    /// its icon.Path (an image file of the data folder) and its progressBar.Value.
+    /// </summary>
+    public class DTMStatusBar : StatusStrip
+    {
+        private readonly IKernel kernel;
+
+        public DTMStatusBar(IKernel kernel, IConfiguration statusBar)
+        {
+            this.kernel = kernel;
+            foreach (IParameter area in statusBar.GetParameters())
+            {
+                foreach (IExtendedAttribute attribute in area.GetAttributes().Values)
+                {
+                    ToolStripItem item = attribute.Id.StartsWith("progressBar") ? (ToolStripItem)new ToolStripProgressBar() : new ToolStripStatusLabel();
+                    ToolStripItem shown = Items.OfType<ToolStripItem>().FirstOrDefault(i => i.Name == area.Id && i.GetType() == item.GetType());
+                    if (shown == null)
+                    {
+                        item.Name = area.Id;
+                        Items.Add(shown = item);
+                    }
+                    attribute.ValueChanged += (sender, changed) => UiThread.Run(this, () => Show(shown, changed));
+                    Show(shown, attribute);
+                }
+            }
+        }
+
+        private void Show(ToolStripItem item, IAttribute attribute)
+        {
+            string value = attribute.AsString();
+            if (item is ToolStripProgressBar)
+                ((ToolStripProgressBar)item).Value = int.Parse(value);
+            else if (attribute.Id == "icon.Path")
+            {
+                string file = value.Length == 0 ? null : kernel.GetFullAbsoluteDataPath(null, value);
+                item.Image = file != null && File.Exists(file) ? Image.FromFile(file) : null;
+            }
+            else
+                item.Text = value;
         }
     }
 }

@@ -1,8 +1,14 @@
 // Stand-in for the framework's kernel interfaces (outside the project): the functional port that a brick
-// offers to the others.
+// offers to the others, and the user levels.
 namespace KernelInterfaces.Architecture
 {
     public delegate void IReleasingHandler(IFunctionalPort releasingFunctionalPort);
+
+    public enum UserLevel
+    {
+        Customer,
+        WorkbenchOperationUser
+    }
 
     public interface IFunctionalPort
     {

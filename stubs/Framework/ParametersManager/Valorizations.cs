@@ -167,7 +167,7 @@ namespace ParametersManager.Valorizations.Groups
         IList<IParameter> GetParameters();
         IDictionary<string, IParameter> GetParametersByLocalId();
         IList<IGroup> GetSubgroups();
-        IAttribute GetAttribute(string attributeId);
+        IExtendedAttribute GetAttribute(string attributeId);
         void AddParameter(IParameter parameter, string localId);
         void RemoveParameter(string localId);
         void AddSubGroup(IGroup group);
@@ -202,9 +202,9 @@ namespace ParametersManager.Valorizations.Groups
             return subgroups.ToList();
         }
 
-        public IAttribute GetAttribute(string attributeId)
+        public IExtendedAttribute GetAttribute(string attributeId)
         {
-            return FindChild("ATB", attributeId) as IAttribute;
+            return FindChild("ATB", attributeId) as IExtendedAttribute;
         }
 
         public void AddParameter(IParameter parameter, string localId)

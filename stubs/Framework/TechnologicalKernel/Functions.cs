@@ -1,5 +1,5 @@
 // Stand-in for the framework's HMI control (outside the project): the control that shows a kernel's
-// views, the main control of its GUI manager.
+// views, the main control of its GUI manager above its status bar.
 using System.Linq;
 using System.Windows.Forms;
 using ArchitectureLayer.Architecture;
@@ -22,6 +22,8 @@ namespace TechnologicalKernel.Functions
             GUIManagerBrick guiManager = kernel.ElementsProvider.GetElements<GUIManagerBrick>().FirstOrDefault();
             if (guiManager != null)
                 Controls.Add(guiManager.MainControl);
+            if (guiManager != null && guiManager.StatusBar != null)
+                Controls.Add(guiManager.StatusBar);
         }
     }
 }

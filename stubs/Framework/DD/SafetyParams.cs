@@ -1,0 +1,8 @@
+// Stand-in for the framework's safety parameters (outside the project).
+namespace DD.FM.Architecture.SafetyParams
+{
+    public enum ePopupButtonType
+    {
+        TYPE1
+    }
+}

@@ -1,0 +1,219 @@
+// Stand-in for the framework's extended GUI library (outside the project): the grid panel that lists the
+// parameters of a data set and edits their values.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping;
+using GUILibraryInterfaces.FunctionalPanel;
+using ParametersManager.Architecture;
+using ParametersManager.Valorizations;
+using ParametersManager.Valorizations.Attributes;
+using ParametersManager.Valorizations.Configurations;
+using ParametersManager.Valorizations.Groups;
+using ParametersManager.Valorizations.Model;
+using ParametersManager.Valorizations.Parameters;
+
+namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
+{
+    public enum CellStates
+    {
+        CurrentCellActivated,
+        CurrentCellExit,
+        CellSelected
+    }
+
+    public class StateTransitionEventArgs : EventArgs
+    {
+        public CellStates CellState { get; private set; }
+        public bool StateValue { get; private set; }
+        public IAttribute Attribute { get; private set; }
+        public bool Cancel { get; set; }
+
+        public StateTransitionEventArgs(CellStates cellState, bool stateValue, IAttribute attribute)
+        {
+            CellState = cellState;
+            StateValue = stateValue;
+            Attribute = attribute;
+        }
+    }
+}
+
+namespace ExtGUILibrary.Panels
+{
+    /// <summary>
+    /// A row a parameter (its Value attribute) of the data set: the group or configuration of that id in the
+    /// model given by DATA_SOURCE_PMPORT_MODELID, with those of its sub-sets. A cell selected raises
+    /// CellSelected; an edit raises CurrentCellActivated first (refused for a ReadOnly value or when
+    /// cancelled) and CurrentCellExit when it ends.
+    /// </summary>
+    public class GridPanel : FunctionalPanel
+    {
+        protected bool m_bLastSearchSuccessfull;
+        private readonly DataGridView grid = new DataGridView
+        {
+            Dock = DockStyle.Fill, AllowUserToAddRows = false, AllowUserToDeleteRows = false, RowHeadersVisible = false,
+            AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill, SelectionMode = DataGridViewSelectionMode.CellSelect
+        };
+        private readonly List<KeyValuePair<IAttribute, IAttributeValueChangedHandler>> watched = new List<KeyValuePair<IAttribute, IAttributeValueChangedHandler>>();
+        private IParametersManagerPort port;
+        private string modelId;
+        private string dataSetId;
+        private bool shown;
+
+        public GridPanel()
+        {
+            grid.Columns.Add("Code", "Code");
+            grid.Columns.Add("Value", "Value");
+            grid.Columns["Code"].ReadOnly = true;
+            grid.CellEnter += (s, e) => OnAfterStateTransition(this, new StateTransitionEventArgs(CellStates.CellSelected, true, AttributeOf(e.RowIndex)));
+            grid.CellBeginEdit += OnCellBeginEdit;
+            grid.CellEndEdit += OnCellEndEdit;
+            Controls.Add(grid);
+        }
+
+        public override void SetPropertyValue(string propertyName, object propertyValue)
+        {
+            Store(propertyName, propertyValue);
+        }
+
+        /// <summary>Sets the property and lists the rows again when they are shown.</summary>
+        public virtual bool UpdatePropertyValue(string propertyName, object propertyValue)
+        {
+            if (!Store(propertyName, propertyValue))
+                return false;
+            if (shown)
+                BuildLayout(null);
+            return true;
+        }
+
+        private bool Store(string propertyName, object propertyValue)
+        {
+            if (propertyName == "DATA_SOURCE_PMPORT_MODELID")
+            {
+                KeyValuePair<IParametersManagerPort, string> pair = (KeyValuePair<IParametersManagerPort, string>)propertyValue;
+                port = pair.Key;
+                modelId = pair.Value;
+            }
+            else if (propertyName == "DATA_SOURCE_DATASET")
+                dataSetId = (string)propertyValue;
+            else
+                return false;
+            return true;
+        }
+
+        public virtual object GetPropertyValue(string propertyName)
+        {
+            return null;
+        }
+
+        public override void BuildLayout(string context)
+        {
+            DestroyLayout();
+            shown = true;
+            foreach (IParameter parameter in ParametersOf(DataSet()))
+            {
+                IExtendedAttribute value = parameter.GetAttribute("Value");
+                if (value == null)
+                    continue;
+                DataGridViewRow row = grid.Rows[grid.Rows.Add(parameter.Id, value.AsString())];
+                row.Tag = value;
+                IAttributeValueChangedHandler handler = (sender, attribute) => UiThread.Run(this, () => row.Cells[1].Value = attribute.AsString());
+                value.ValueChanged += handler;
+                watched.Add(new KeyValuePair<IAttribute, IAttributeValueChangedHandler>(value, handler));
+            }
+        }
+
+        public override void DestroyLayout()
+        {
+            watched.ForEach(w => w.Key.ValueChanged -= w.Value);
+            watched.Clear();
+            grid.Rows.Clear();
+            shown = false;
+        }
+
+        /// <summary>Selects the next row whose code holds the text; LAST_SEARCH_SUCCESSFULL tells if one was found.</summary>
+        public bool Search(string text)
+        {
+            int start = grid.CurrentCell == null ? -1 : grid.CurrentCell.RowIndex;
+            DataGridViewRow found = grid.Rows.Cast<DataGridViewRow>().Skip(start + 1).Concat(grid.Rows.Cast<DataGridViewRow>().Take(start + 1))
+                .FirstOrDefault(r => ((string)r.Cells[0].Value).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0);
+            if (found != null)
+                grid.CurrentCell = found.Cells[1];
+            return m_bLastSearchSuccessfull = found != null;
+        }
+
+        /// <summary>True when the data set has sub-sets to expand or collapse.</summary>
+        protected bool ExpandCollapseSupported()
+        {
+            IElement dataSet = DataSet();
+            return dataSet is IGroup ? ((IGroup)dataSet).GetSubgroups().Count > 0 : dataSet is IConfiguration && ((IConfiguration)dataSet).GetSubConfigurations().Count > 0;
+        }
+
+        protected bool SearchSupported()
+        {
+            return grid.Rows.Count > 0;
+        }
+
+        /// <summary>The names of the visible columns, in the order shown.</summary>
+        protected List<string> VisibleColumnsOrder()
+        {
+            return grid.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).OrderBy(c => c.DisplayIndex).Select(c => c.Name).ToList();
+        }
+
+        protected virtual void OnBeforeStateTransition(object sender, StateTransitionEventArgs e) { }
+        protected virtual void OnAfterStateTransition(object sender, StateTransitionEventArgs e) { }
+
+        private IElement DataSet()
+        {
+            IModel model = port == null || modelId == null ? null : port.GetModel(modelId);
+            return model == null || dataSetId == null ? null : (IElement)(model.GetChild("GRP#" + dataSetId) ?? model.GetChild("CFG#" + dataSetId));
+        }
+
+        private static IEnumerable<IParameter> ParametersOf(IElement dataSet)
+        {
+            IGroup group = dataSet as IGroup;
+            IConfiguration configuration = dataSet as IConfiguration;
+            if (group != null)
+                return group.GetParameters().Concat(group.GetSubgroups().SelectMany(ParametersOf));
+            if (configuration != null)
+                return configuration.GetParameters().Concat(configuration.GetSubConfigurations().SelectMany(ParametersOf));
+            return Enumerable.Empty<IParameter>();
+        }
+
+        private IAttribute AttributeOf(int rowIndex)
+        {
+            return rowIndex < 0 || rowIndex >= grid.Rows.Count ? null : grid.Rows[rowIndex].Tag as IAttribute;
+        }
+
+        private void OnCellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
+        {
+            IAttribute attribute = AttributeOf(e.RowIndex);
+            IAttribute readOnly = attribute.GetProperty("ReadOnly");
+            if (readOnly != null && readOnly.AsBoolean())
+            {
+                e.Cancel = true;
+                return;
+            }
+            StateTransitionEventArgs transition = new StateTransitionEventArgs(CellStates.CurrentCellActivated, true, attribute);
+            OnBeforeStateTransition(this, transition);
+            e.Cancel = transition.Cancel;
+        }
+
+        private void OnCellEndEdit(object sender, DataGridViewCellEventArgs e)
+        {
+            IAttribute attribute = AttributeOf(e.RowIndex);
+            DataGridViewCell cell = grid.Rows[e.RowIndex].Cells[e.ColumnIndex];
+            if (!attribute.ChangeFromString(this, Convert.ToString(cell.Value)))
+                cell.Value = attribute.AsString();
+            OnBeforeStateTransition(this, new StateTransitionEventArgs(CellStates.CurrentCellExit, true, attribute));
+        }
+    }
+}
+
+namespace ExtGUILibrary.Controls.Tables { internal class Imported { } }
+namespace ExtGUILibrary.Controls.Tables.CellNodes { internal class Imported { } }
+namespace ExtGUILibrary.Controls.Tables.CellNodes.InPlaceNodes { internal class Imported { } }
+namespace ExtGUILibrary.HelpManager { internal class Imported { } }
+namespace ExtGUILibrary.TreeNodes { internal class Imported { } }
+namespace ExtGUILibrary.Manager.ValorizationManagers { internal class Imported { } }

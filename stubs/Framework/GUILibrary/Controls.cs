@@ -1,0 +1,36 @@
+// Stand-in for the framework's GUI library (outside the project): its WinForms controls, with the
+// property models that the designer code fills.
+using System;
+using System.Windows.Forms;
+using GUILibraryInterfaces.Common;
+using GUILibraryInterfaces.Common.PropertyModel;
+
+namespace GUILibrary.Controls.WindowsForms
+{
+    public class PSLabel : Label
+    {
+        public WidgetProperty PSText { get; } = new WidgetProperty();
+        public Type PropertyObjectType { get; set; }
+    }
+
+    public class PSGroupBox : GroupBox
+    {
+    }
+
+    public class PSComboBoxAdv : ComboBox
+    {
+        public WidgetProperty PSItems { get; } = new WidgetProperty();
+        public WidgetProperty PSSelectedItem { get; } = new WidgetProperty();
+        public Type PropertyObjectType { get; set; }
+    }
+
+    public class PSButton : Button
+    {
+        public ActionEvent EVTClick { get; } = new ActionEvent();
+        public WidgetProperty PSBitmap { get; } = new WidgetProperty();
+        public WidgetProperty PSEnabled { get; } = new WidgetProperty();
+        public WidgetProperty PSLabel { get; } = new WidgetProperty();
+        public WidgetProperty PSToolTip { get; } = new WidgetProperty();
+        public WidgetProperty PSVisible { get; } = new WidgetProperty();
+    }
+}
