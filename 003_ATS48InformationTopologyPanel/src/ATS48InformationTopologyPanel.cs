@@ -135,9 +135,9 @@ namespace ATS48InformationTopologyPanel
                 // it is recognised there.
                 Linker.RegisterLink("ATS48#SystemDeviceModule#SystemDeviceModule.CD.ParameterModel|MDL#Topology|CFG#Drive_Current|PRM#Drive_Identification|ATB#Drive_Reference|PPT#SupportedValues",
                     "ATS48#SystemDeviceModule#SystemDeviceModule.CD.ParameterModel|MDL#Topology|CFG#Drive_Current|PRM#Drive_Identification|ATB#Drive_Reference|PPT#SupportedValues");
+                Linker.RegisterLink("ATS48#SystemDeviceModule#SystemDeviceModule.CD.ParameterModel|MDL#Topology|CFG#Drive_Current|PRM#Drive_Identification|ATB#Drive_Firmware Version|PPT#SupportedValues",
+                    "ATS48#SystemDeviceModule#SystemDeviceModule.CD.ParameterModel|MDL#Topology|CFG#Drive_Current|PRM#Drive_Identification|ATB#Drive_Firmware Version|PPT#SupportedValues");
                 
-                // The software version label is linked here but is not released in the unlink
-                // branch below.
                 Linker.RegisterLink(this.lblSoftwareValue, "ATS48#SystemDeviceModule#SystemDeviceModule.CD.ParameterModel|MDL#Topology|CFG#Drive_Current|PRM#Drive_Identification|ATB#Drive_Software Version");
 					
 					
@@ -182,8 +182,10 @@ namespace ATS48InformationTopologyPanel
                 Linker.UnRegisterLink(labelReferenceValue);
                 Linker.UnRegisterLink(labelCurrentRatingValue);
                 Linker.UnRegisterLink(labelSupplyVoltageValue);
+                Linker.UnRegisterLink(lblSoftwareValue);
 
                 Linker.UnRegisterLink("ATS48#SystemDeviceModule#SystemDeviceModule.CD.ParameterModel|MDL#Topology|CFG#Drive_Current|PRM#Drive_Identification|ATB#Drive_Reference|PPT#SupportedValues");
+                Linker.UnRegisterLink("ATS48#SystemDeviceModule#SystemDeviceModule.CD.ParameterModel|MDL#Topology|CFG#Drive_Current|PRM#Drive_Identification|ATB#Drive_Firmware Version|PPT#SupportedValues");
             }
         }
 

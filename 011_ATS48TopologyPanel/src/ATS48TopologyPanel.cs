@@ -88,6 +88,7 @@ namespace ATS48TopologyPanel
                 Linker.RegisterLink(labelVoltageValue, Constants.SUPPLY_SELECTED_ITEM_VOLTAGE_PATH);
                 Linker.RegisterLink(labelNominalPowerValue, Constants.NOMINAL_SELECTED_ITEM_PATH);
                 Linker.RegisterLink(labelNominalCurrentValue, Constants.NOMINAL_CURRENT_SELECTED_ITEM_PATH);
+                Linker.RegisterLink(labelMaxTransientCurrentValue, Constants.NOMINAL_SELECTED_ITEM_PATH);
             }
             else
             {
