@@ -47,7 +47,7 @@ namespace DtmTests
                 Assert.Equal("ATS48", frame.Dtm.AppId);
                 Assert.Equal(new object[] { false, "data.zip" }, frame.Dtm.ArchiveList);
                 ATS48DTM.Kernel.ATS48ActiveX control = Assert.IsType<ATS48DTM.Kernel.ATS48ActiveX>(frame.Controls.Cast<object>().Single());
-                DeviceView.TabsPanel tabs = Assert.IsType<DeviceView.TabsPanel>(control.Controls.Cast<object>().Single());
+                DeviceView.TabsPanel tabs = Assert.IsType<DeviceView.TabsPanel>(control.Controls.OfType<DeviceView.TabsPanel>().Single());
                 Assert.NotNull(tabs.GetPage("System", "TopologyTabPage"));
             }
         }

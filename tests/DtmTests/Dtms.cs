@@ -4,6 +4,9 @@ using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Valorizations.Elements;
 using TechnologicalKernel.DtmCore;
 
+// DTMs started on several threads at once unpack into one folder and crash Mono's forms: one test at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace DtmTests
 {
     /// <summary>Starts a DTM as the frame does: created by its ProgId, then started.</summary>
