@@ -147,7 +147,9 @@ namespace ATS48InformationTopologyPanel
             dataGridViewCellStyle1.SelectionBackColor = System.Drawing.Color.FromArgb(((int)(((byte)(242)))), ((int)(((byte)(242)))), ((int)(((byte)(242)))));
             dataGridViewCellStyle1.SelectionForeColor = System.Drawing.SystemColors.ControlText;
             dataGridViewCellStyle1.WrapMode = System.Windows.Forms.DataGridViewTriState.False;
+            this.dataGridViewStructure.AllowUserToAddRows = false;
             this.dataGridViewStructure.AlternatingRowsDefaultCellStyle = dataGridViewCellStyle1;
+            this.dataGridViewStructure.AutoSizeColumnsMode = System.Windows.Forms.DataGridViewAutoSizeColumnsMode.AllCells;
             this.dataGridViewStructure.AutoSizeRowsMode = System.Windows.Forms.DataGridViewAutoSizeRowsMode.AllCells;
             this.dataGridViewStructure.BackgroundColor = System.Drawing.SystemColors.Control;
             this.dataGridViewStructure.BorderStyle = System.Windows.Forms.BorderStyle.None;
@@ -166,7 +168,6 @@ namespace ATS48InformationTopologyPanel
             this.SerialNumber,
             this.ColumnVersion,
             this.ColumnVendorName});
-            this.dataGridViewStructure.AutoSizeColumnsMode = System.Windows.Forms.DataGridViewAutoSizeColumnsMode.AllCells;
             resources.ApplyResources(this.dataGridViewStructure, "dataGridViewStructure");
             this.dataGridViewStructure.EnableHeadersVisualStyles = false;
             this.dataGridViewStructure.GridColor = System.Drawing.Color.FromArgb(((int)(((byte)(230)))), ((int)(((byte)(230)))), ((int)(((byte)(230)))));

@@ -21,7 +21,7 @@ namespace ATS48InformationTopologyPanel
 
             //Affichgage de la structure materielle
 
-            this.dataGridViewStructure.Rows.Add(2); //Ajout de 2 ligne, 3 lignes au total
+            this.dataGridViewStructure.Rows.Add(3); //Ajout de 3 lignes
             this.dataGridViewStructure.Rows[0].Cells[0].Value = global::ATS48InformationTopologyPanel.Properties.Resources.DeviceRowHeader;
             this.dataGridViewStructure.Rows[1].Cells[0].Value = global::ATS48InformationTopologyPanel.Properties.Resources.ControlBoardHeader;
             this.dataGridViewStructure.Rows[2].Cells[0].Value = global::ATS48InformationTopologyPanel.Properties.Resources.PowerBoardHeader;

@@ -83,7 +83,7 @@ namespace DtmTests
                 Assert.Equal("230-415 V", panel.ControlVoltageValue);
                 Assert.Equal("V1.1IEXX", panel.SoftwareReleaseValue);
                 Assert.Equal(new[] { "Device", "ATS-48D17Q-", "", "V1.1IEXX", "" }, panel.GetStructureRowCells(0));
-                Assert.Equal("Control board", panel.GetStructureRowCells(1)[0]);
+                Assert.Equal(new[] { "Control board", "Power board" }, new[] { panel.GetStructureRowCells(1)[0], panel.GetStructureRowCells(2)[0] });
 
                 frame.Execute("set " + Topology + "Drive_Current|PRM#Drive_Identification|ATB#Drive_In 22");
                 Assert.Equal("22 A", panel.NominialCurrentValue);
