@@ -8,6 +8,7 @@ using System.Threading;
 using System.Windows.Forms;
 using ProtocolsManager.Architecture;
 using ProtocolsManager.Protocols;
+using GUIManager.Architecture;
 using ParametersManager.Valorizations;
 using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Valorizations.Elements;
@@ -70,6 +71,9 @@ namespace Frame
                     return true;
                 case "device":
                     Console.WriteLine(Register(int.Parse(words[1]), words.Length > 2 ? words[2] : null));
+                    return true;
+                case "tab":
+                    Console.WriteLine(InvokeRequired ? (string)Invoke(new Func<string, string>(Tab), words.Length > 1 ? words[1] : "") : Tab(words.Length > 1 ? words[1] : ""));
                     return true;
                 default:
                     Console.WriteLine("unknown command: " + words[0]);
@@ -142,6 +146,17 @@ namespace Frame
             if (value != null && !Line.Device.Write(address, ushort.Parse(value)))
                 return "not found";
             return Line.Device.Read(address, out read) ? read.ToString() : "not found";
+        }
+
+        /// <summary>Activates the page of the DTM's tabs panel that shows the panel of that id; gives "owner|pageId title".</summary>
+        private string Tab(string panelId)
+        {
+            GUIManagerBrick gui = Dtm.Kernel.ElementsProvider.GetElements<GUIManagerBrick>().FirstOrDefault();
+            TabPage page = gui == null || gui.GetPanel(panelId) == null ? null : gui.GetPanel(panelId).Parent as TabPage;
+            if (page == null)
+                return "not found";
+            gui.TabsPanel.Activate(page);
+            return page.Name + " " + page.Text;
         }
 
         /// <summary>Commands run on their own thread, never on the UI thread.</summary>

@@ -258,7 +258,7 @@ namespace DtmTests
             Assert.Equal("12", Value("Speed").AsString());
             Assert.False(new AttributeChanger(Value("Speed"), 5000, true).Execute(false));
             Assert.False(new AttributeChanger(null, 1, true, false).Execute(false));
-            Assert.True(new AttributeChanger(Value("Speed"), 5000, false).Execute(true));
+            Assert.True(new AttributeChanger(Value("Speed"), 20, false).Execute(true));
         }
 
         [Fact]

@@ -5,3 +5,8 @@ namespace ParametersManager.DatatypeTools.Datatypes { public static class Import
 namespace ParametersManager.SelectorTools.Generator { public static class Imported { } }
 namespace ParametersManager.Valorizations.DefinitionAmendment { public static class Imported { } }
 namespace ParametersManager.DAPI.Routable { public static class Imported { } }
+// imports without using a type of them.
+namespace ParametersManager.Valorizations.Lists { internal class Imported { } }
+namespace ParametersManager.Valorizations.ParametersGroups { internal class Imported { } }
+namespace ParametersManager.Valorizations.Bricks { internal class Imported { } }
+namespace ParametersManager.Valorizations.Property { internal class Imported { } }
