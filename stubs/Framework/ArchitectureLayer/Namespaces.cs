@@ -13,6 +13,12 @@ namespace ArchitectureLayer.Architecture.Attributes
 
         public bool IsDefault { get; private set; }
     }
+
+    /// <summary>Marks a public field of a brick that holds a port the brick offers to the others.</summary>
+    [System.AttributeUsage(System.AttributeTargets.Field)]
+    public class ProvidedPort : System.Attribute
+    {
+    }
 }
 
 namespace ArchitectureLayer.Architecture.Exceptions

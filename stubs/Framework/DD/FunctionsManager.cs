@@ -3,7 +3,9 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using System.Xml;
 using ArchitectureLayer.Architecture;
+using ParametersManager.Architecture;
 
 namespace DD.FM.Architecture
 {
@@ -16,9 +18,70 @@ namespace DD.FM.Architecture
         object[] DisplayComplexDialogBoxNoBorder(string dialogId, params object[] userData);
     }
 
+    /// <summary>
+    /// The function manager's port: function models loaded into and unloaded from its parameters manager,
+    /// and Releasing raised when the function manager releases.
+    /// </summary>
+    public class FunctionsManagerPort : KernelInterfaces.Architecture.IFunctionalPort
+    {
+        private readonly ParametersManagerBrick parametersManagerBrick;
+        private readonly IParametersManagerPort parametersManager;
+
+        public event KernelInterfaces.Architecture.IReleasingHandler Releasing;
+
+        internal FunctionsManagerPort(ParametersManagerBrick parametersManagerBrick)
+        {
+            this.parametersManagerBrick = parametersManagerBrick;
+            parametersManager = parametersManagerBrick.parameterManagerPort;
+        }
+
+        /// <summary>Loads the model file (its model is modelName) into the parameters manager.</summary>
+        public void LoadFunctionsModelFile(string modelName, string modelFilePath, string modelDataFilePath)
+        {
+            parametersManagerBrick.LoadModelsFromFiles(new List<string> { modelFilePath }, null);
+        }
+
+        public void UnloadFunctionsModel(string modelName)
+        {
+            parametersManagerBrick.UnloadModel(modelName);
+        }
+
+        internal void OnReleasing()
+        {
+            if (Releasing != null)
+                Releasing(this);
+        }
+    }
+
+    /// <summary>
+    /// Its module-list entry names the parameters manager of its function models:
+    /// &lt;ParametersManager element="..."/&gt; (element id below the domain).
+    /// </summary>
     public class FunctionsManagerBrick : Brick, IFunctionsProvider
     {
         private readonly Dictionary<string, string> states = new Dictionary<string, string>();
+        private string parametersManagerId;
+
+        /// <summary>Its port, once initialized when its parameters manager is named; else null.</summary>
+        public FunctionsManagerPort functionsManagerPort;
+
+        protected override void Loading(XmlDocument doc)
+        {
+            XmlElement link = doc.DocumentElement.SelectSingleNode("ParametersManager") as XmlElement;
+            parametersManagerId = link == null ? null : link.GetAttribute("element");
+        }
+
+        protected override void Initializing()
+        {
+            if (parametersManagerId != null)
+                functionsManagerPort = new FunctionsManagerPort(kernel.ElementsProvider.GetElement<ParametersManagerBrick>(kernel.DomainId + "#" + parametersManagerId));
+        }
+
+        protected override void Releasing()
+        {
+            if (functionsManagerPort != null)
+                functionsManagerPort.OnReleasing();
+        }
 
         public void ChangeFunctionState(string functionGroup, string functionId, string property, string value)
         {

@@ -24,6 +24,22 @@ namespace GUILibrary.Controls.WindowsForms
         public Type PropertyObjectType { get; set; }
     }
 
+    public class PSTextBox : TextBox
+    {
+        public WidgetProperty PSText { get; } = new WidgetProperty();
+        public Type PropertyObjectType { get; set; }
+    }
+
+    /// <summary>A spin edit: a number stepped by its up and down buttons.</summary>
+    public class PSSpinEdit : NumericUpDown
+    {
+        public GUILibrary.Common.NumericDataTypes NumericType { get; set; }
+        public WidgetProperty PSCurrentValue { get; } = new WidgetProperty();
+        public WidgetProperty PSMaximum { get; } = new WidgetProperty();
+        public WidgetProperty PSMinimum { get; } = new WidgetProperty();
+        public Type PropertyObjectType { get; set; }
+    }
+
     public class PSButton : Button
     {
         public ActionEvent EVTClick { get; } = new ActionEvent();
@@ -32,5 +48,26 @@ namespace GUILibrary.Controls.WindowsForms
         public WidgetProperty PSLabel { get; } = new WidgetProperty();
         public WidgetProperty PSToolTip { get; } = new WidgetProperty();
         public WidgetProperty PSVisible { get; } = new WidgetProperty();
+    }
+}
+
+namespace GUILibrary.Common
+{
+    public enum NumericDataTypes
+    {
+    }
+}
+
+namespace GUILibrary.Parameters
+{
+    /// <summary>Event data carrying one value.</summary>
+    public class EventArgs<T> : EventArgs
+    {
+        public T Value { get; private set; }
+
+        public EventArgs(T value)
+        {
+            Value = value;
+        }
     }
 }

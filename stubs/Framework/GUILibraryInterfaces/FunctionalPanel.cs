@@ -9,7 +9,8 @@ namespace GUILibraryInterfaces.Common.PropertyModel
 {
     public enum OperationValue
     {
-        Equal
+        Equal,
+        NONE
     }
 
     /// <summary>A property of a widget bound to a model attribute (left empty by the designer code here).</summary>
@@ -68,7 +69,7 @@ namespace GUILibraryInterfaces.FunctionalPanel
     internal static class UiThread
     {
         /// <summary>Runs the action on the control's thread, at once when called there.</summary>
-        public static void Run(Control control, Action action)
+        public static void Run(System.Windows.Forms.Control control, Action action)
         {
             if (control.IsDisposed)
                 return;
@@ -84,3 +85,5 @@ namespace GUILibraryInterfaces.BaseClassContainer { internal class Imported { } 
 namespace GUILibraryInterfaces.ScreenProperties { internal class Imported { } }
 namespace GUILibraryInterfaces.CoreBindings { internal class Imported { } }
 namespace GUILibraryInterfaces.CoreBindings.WirableProperties { internal class Imported { } }
+namespace GUILibraryInterfaces.UserInterface { internal class Imported { } }
+namespace GUILibraryInterfaces.Control { internal class Imported { } }

@@ -19,6 +19,22 @@ namespace GUIManager.Architecture
     {
         Control MainControl { get; }
         void SetFunctionalProperty(string panelId, string propertyName, object value);
+        void SetFunctionalProperty(OwnerUI owner, string panelId, string propertyName, object value);
+        void LoadGraphicalViews(OwnerUI owner, string views);
+        void UnLoadGraphicalViews(OwnerUI owner);
+    }
+
+    /// <summary>Who loads views or sets properties: an object (a brick) and a name.</summary>
+    public class OwnerUI
+    {
+        public object Owner { get; private set; }
+        public string Name { get; private set; }
+
+        public OwnerUI(object owner, string name)
+        {
+            Owner = owner;
+            Name = name;
+        }
     }
 
     /// <summary>
@@ -33,6 +49,7 @@ namespace GUIManager.Architecture
         private readonly List<string> viewFiles = new List<string>();
         private readonly Dictionary<string, XmlElement> panelDefinitions = new Dictionary<string, XmlElement>();
         private readonly Dictionary<string, FunctionalPanel> panels = new Dictionary<string, FunctionalPanel>();
+        private readonly Dictionary<OwnerUI, List<string>> ownersPanels = new Dictionary<OwnerUI, List<string>>();
 
         public IGUIManagerPort guiManagerPort;
 
@@ -99,6 +116,68 @@ namespace GUIManager.Architecture
         {
             GetPanel(panelId).SetPropertyValue(propertyName, value);
         }
+
+        /// <summary>
+        /// A property of a panel, or of the tabs panel (DeviceView.TabsPanel): ADD_DEBUG_TAB_PAGE {owner name,
+        /// panel id, page id, title path, bitmap path, ports by owner name and PMId} adds a page of that owner
+        /// showing the panel, titled by the attribute at "PMId|path" of those ports and pictured by the image
+        /// file its bitmap attribute names; REMOVE_DEBUG_TAB_PAGE {owner name, page id} removes the page.
+        /// </summary>
+        public void SetFunctionalProperty(OwnerUI owner, string panelId, string propertyName, object value)
+        {
+            if (panelId != "DeviceView.TabsPanel")
+            {
+                SetFunctionalProperty(panelId, propertyName, value);
+                return;
+            }
+            object[] arguments = (object[])value;
+            if (propertyName == "REMOVE_DEBUG_TAB_PAGE")
+                TabsPanel.RemovePage((string)arguments[0], (string)arguments[1]);
+            if (propertyName != "ADD_DEBUG_TAB_PAGE")
+                return;
+            Dictionary<string, IParametersManagerPort> ports = ((Dictionary<string, Dictionary<string, IParametersManagerPort>>)arguments[5])[(string)arguments[0]];
+            System.Func<string, string> text = path => ports[path.Substring(0, path.IndexOf('|'))].GetAttribute(path.Substring(path.IndexOf('|') + 1)).AsString();
+            TabPage page = TabsPanel.AddPage((string)arguments[0], (string)arguments[2], text((string)arguments[3]), GetPanel((string)arguments[1]));
+            string bitmap = text((string)arguments[4]);
+            if (bitmap.Length > 0 && File.Exists(kernel.GetFullAbsoluteDataPath(this, bitmap)))
+            {
+                if (TabsPanel.ImageList == null)
+                    TabsPanel.ImageList = new ImageList();
+                TabsPanel.ImageList.Images.Add(page.Name, Image.FromFile(kernel.GetFullAbsoluteDataPath(this, bitmap)));
+                page.ImageKey = page.Name;
+            }
+        }
+
+        /// <summary>Adds the panels of a views document (the GUIModule format) for that owner.</summary>
+        public void LoadGraphicalViews(OwnerUI owner, string views)
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(views);
+            List<string> ids = new List<string>();
+            foreach (XmlElement panel in doc.DocumentElement.SelectNodes("Panels/Panel"))
+            {
+                panelDefinitions[panel.GetAttribute("id")] = panel;
+                ids.Add(panel.GetAttribute("id"));
+            }
+            ownersPanels[owner] = ids;
+        }
+
+        /// <summary>Unloads and forgets the panels that owner added.</summary>
+        public void UnLoadGraphicalViews(OwnerUI owner)
+        {
+            List<string> ids;
+            if (!ownersPanels.TryGetValue(owner, out ids))
+                return;
+            ownersPanels.Remove(owner);
+            foreach (string id in ids)
+            {
+                FunctionalPanel panel;
+                if (panels.TryGetValue(id, out panel))
+                    panel.Unload();
+                panels.Remove(id);
+                panelDefinitions.Remove(id);
+            }
+        }
     }
 }
 
@@ -136,6 +215,20 @@ namespace DeviceView
             }
             TabPages.Add(page);
             return page;
+        }
+
+        /// <summary>Removes the page, its panel destroyed first when it is shown.</summary>
+        public void RemovePage(string owner, string pageId)
+        {
+            UiThread.Run(this, () =>
+            {
+                TabPage page = GetPage(owner, pageId);
+                if (page == null)
+                    return;
+                if (page == shownPage)
+                    ShowPage(null);
+                TabPages.Remove(page);
+            });
         }
 
         public TabPage GetPage(string owner, string pageId)

@@ -49,6 +49,7 @@ namespace ParametersManager.Architecture
         private readonly Dictionary<string, IModel> models = new Dictionary<string, IModel>();
         private readonly List<string> modelFiles = new List<string>();
 
+        [ArchitectureLayer.Architecture.Attributes.ProvidedPort]
         public ParametersManagerPort parameterManagerPort;
 
         protected override void Loading(XmlDocument doc)
@@ -72,12 +73,12 @@ namespace ParametersManager.Architecture
         public virtual void LoadModelsFromFiles(IList<string> modelFilePathsList, IList<string> modelDataBuffersList)
         {
             foreach (string file in modelFilePathsList)
-                AddModel(Model.Read(File.ReadAllText(file)));
+                AddModel(Valorizations.Model.Model.Read(File.ReadAllText(file)));
         }
 
         public virtual void LoadModelFromResource(string moduleId, string modelBuffer, string modelDataBuffer)
         {
-            AddModel(Model.Read(modelBuffer));
+            AddModel(Valorizations.Model.Model.Read(modelBuffer));
         }
 
         public void AddModel(IModel model)

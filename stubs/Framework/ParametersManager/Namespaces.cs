@@ -10,3 +10,4 @@ namespace ParametersManager.Valorizations.Lists { internal class Imported { } }
 namespace ParametersManager.Valorizations.ParametersGroups { internal class Imported { } }
 namespace ParametersManager.Valorizations.Bricks { internal class Imported { } }
 namespace ParametersManager.Valorizations.Property { internal class Imported { } }
+namespace ParametersManager.Model { internal class Imported { } }

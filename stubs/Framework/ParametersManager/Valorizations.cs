@@ -44,6 +44,12 @@ namespace ParametersManager.Valorizations
             return children.Where(c => c.Prefix == prefix).OfType<T>();
         }
 
+        /// <summary>The elements directly below this one, in file order.</summary>
+        public IList<Element> GetChildren()
+        {
+            return children.ToList();
+        }
+
         public void AddChild(Element child)
         {
             child.Parent = this;
