@@ -70,9 +70,9 @@ namespace ATS48OperatePanel
         {
             try
             {
-                if (tVParameter.SelectedNode != null)
+                if (tVParameter.SelectedNode != null && btnAddOrSelect.Enabled)
                 {
-                    // A double-click is handled as if Add had been pressed.
+                    // A double-click is handled as if Add had been pressed, so only while Add is enabled.
                     OnButtonClick(btnAddOrSelect, EventArgs.Empty);
                 }
             }

@@ -67,6 +67,8 @@ namespace ATS48OperatePanel
         {
             this.InitializeComponent();
             psTextBox.GotFocus += this.psTextBox_GotFocus;
+            psTextBox.TextChanged += this.psTextBox_TextChanged;
+            psTextBox.Validated += this.internalControl_Validated;
             spinEditExt.OnIncrement += this.spinEdit_OnIncrement;
             spinEditExt.OnDecrement += this.spinEdit_OnDecrement;
             // Tab stops only on the text box. The spin buttons are reached by mouse alone.
