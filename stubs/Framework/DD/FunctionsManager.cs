@@ -25,6 +25,7 @@ namespace DD.FM.Architecture
     public class FunctionsManagerPort : KernelInterfaces.Architecture.IFunctionalPort
     {
         private readonly ParametersManagerBrick parametersManagerBrick;
+        // The parameters manager of the function models; callers read it by this name.
         private readonly IParametersManagerPort parametersManager;
 
         public event KernelInterfaces.Architecture.IReleasingHandler Releasing;

@@ -138,12 +138,12 @@ namespace GUIManager.Architecture
             Dictionary<string, IParametersManagerPort> ports = ((Dictionary<string, Dictionary<string, IParametersManagerPort>>)arguments[5])[(string)arguments[0]];
             System.Func<string, string> text = path => ports[path.Substring(0, path.IndexOf('|'))].GetAttribute(path.Substring(path.IndexOf('|') + 1)).AsString();
             TabPage page = TabsPanel.AddPage((string)arguments[0], (string)arguments[2], text((string)arguments[3]), GetPanel((string)arguments[1]));
-            string bitmap = text((string)arguments[4]);
-            if (bitmap.Length > 0 && File.Exists(kernel.GetFullAbsoluteDataPath(this, bitmap)))
+            string bitmap = kernel.GetFullAbsoluteDataPath(this, text((string)arguments[4]));
+            if (File.Exists(bitmap))
             {
                 if (TabsPanel.ImageList == null)
                     TabsPanel.ImageList = new ImageList();
-                TabsPanel.ImageList.Images.Add(page.Name, Image.FromFile(kernel.GetFullAbsoluteDataPath(this, bitmap)));
+                TabsPanel.ImageList.Images.Add(page.Name, Image.FromFile(bitmap));
                 page.ImageKey = page.Name;
             }
         }
