@@ -15,7 +15,8 @@ public class ConstantATS48
         Upload = 1,
         Download = 2,
         Connect = 3,
-        UnKnown = 4
+        UnKnown = 4,
+        Unlock = 5
     }
 
     public const string MODE_DOWNLOAD_ONLY = "DOWNLOAD_ONLY";

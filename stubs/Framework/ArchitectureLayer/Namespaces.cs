@@ -29,3 +29,5 @@ namespace ArchitectureLayer.Envs { public static class Imported { } }
 namespace ArchitectureLayer.Kernel { public static class Imported { } }
 namespace ArchitectureLayer.Model { public static class Imported { } }
 namespace ArchitectureLayer.Model.DataInterfaces { public static class Imported { } }
+namespace ArchitectureLayer.UICommons { public static class Imported { } }
+namespace ArchitectureLayer.FunctionalLayer.CommonParameters { public static class Imported { } }

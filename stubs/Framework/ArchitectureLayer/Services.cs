@@ -39,7 +39,7 @@ namespace ArchitectureLayer.Services
         protected SynchronousService(string serviceId, IServiceOwner owner) : base(serviceId, owner) { }
 
         public virtual bool BeforeExecute() { return true; }
-        protected abstract object[] DoExecute(params object[] arguments);
+        protected virtual object[] DoExecute(params object[] arguments) { return null; }
         public virtual void EndExecute() { }
 
         public object[] Execute(params object[] arguments)
@@ -101,7 +101,7 @@ namespace ArchitectureLayer.Services
         }
     }
 
-    /// <summary>Runs DoOneStep, then waits the wait time, until stopped.</summary>
+    /// <summary>Runs DoOneStep, then waits the wait time, until stopped; the first step runs even when stopped at once.</summary>
     public abstract class AsynchronousServiceLoop : AsynchronousWork
     {
         private int waitTime = 500;
@@ -117,12 +117,13 @@ namespace ArchitectureLayer.Services
 
         protected override void Run(object[] arguments)
         {
-            while (!interrupted)
+            do
             {
                 DoOneStep();
                 for (int waited = 0; waited < waitTime && !interrupted; waited += 10)
                     Thread.Sleep(10);
             }
+            while (!interrupted);
         }
     }
 
@@ -132,6 +133,21 @@ namespace ArchitectureLayer.Services
         Warning,
         Failed,
         Severe
+    }
+
+    /// <summary>The link states written into the environment's ConnexionStatus (its labels OFFLINE, ONLINE, CONNECTING, DISCONNECTING).</summary>
+    public enum ConnectedState : uint
+    {
+        Disconnected = 0,
+        Connected = 1,
+        Connecting = 2,
+        Synchronizing = 3
+    }
+
+    /// <summary>The environment's Synchronized state (its labels NO, YES).</summary>
+    public enum SynchronizationState : uint
+    {
+        Unsynchronized = 0
     }
 
     public delegate object[] InternalService(object[] arguments);

@@ -2,6 +2,7 @@
 // (menu entries) by group, id and property, and the dialogs that services show.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 using ArchitectureLayer.Architecture;
 
@@ -14,11 +15,14 @@ namespace DD.FM.Architecture
         MsgBt DisplayMessageDialogBox(RENLAVO.FM.MsgConf configuration, List<string> messages);
         object[] DisplayComplexDialogBox(string dialogId, params object[] userData);
         object[] DisplayComplexDialogBoxNoBorder(string dialogId, params object[] userData);
+        void EnableFunctions(params string[] functionIds);
+        void DisableFunctions(params string[] functionIds);
     }
 
     public class FunctionsManagerBrick : Brick, IFunctionsProvider
     {
         private readonly Dictionary<string, string> states = new Dictionary<string, string>();
+        private readonly HashSet<string> disabled = new HashSet<string>();
 
         public void ChangeFunctionState(string functionGroup, string functionId, string property, string value)
         {
@@ -30,6 +34,21 @@ namespace DD.FM.Architecture
         {
             string value;
             return states.TryGetValue(functionGroup + "|" + functionId + "|" + property, out value) ? value : null;
+        }
+
+        public void EnableFunctions(params string[] functionIds)
+        {
+            disabled.ExceptWith(functionIds);
+        }
+
+        public void DisableFunctions(params string[] functionIds)
+        {
+            disabled.UnionWith(functionIds);
+        }
+
+        public bool IsFunctionEnabled(string functionId)
+        {
+            return !disabled.Contains(functionId);
         }
 
         /// <summary>
@@ -48,15 +67,44 @@ namespace DD.FM.Architecture
             return ShowMessage(configuration.title, messages, configuration.buttonsList == RENLAVO.FM.MsgStyle.OK_CANCEL, configuration.iconType.ToString());
         }
 
-        /// <summary>The answer to the dialog of that id; null while no panel is registered for it.</summary>
         public object[] DisplayComplexDialogBox(string dialogId, params object[] userData)
         {
-            return DialogAnswer == null ? null : (object[])DialogAnswer(dialogId, userData);
+            return ShowPanel(dialogId, userData, FormBorderStyle.FixedDialog);
         }
 
         public object[] DisplayComplexDialogBoxNoBorder(string dialogId, params object[] userData)
         {
-            return DisplayComplexDialogBox(dialogId, userData);
+            return ShowPanel(dialogId, userData, FormBorderStyle.None);
+        }
+
+        /// <summary>
+        /// Shows the panel registered under that id in the views as a modal dialog, on the UI thread while the
+        /// caller waits; gives { 1 } when its OK closed it, else { 0 }; null when no panel has that id.
+        /// </summary>
+        private object[] ShowPanel(string dialogId, object[] userData, FormBorderStyle border)
+        {
+            if (DialogAnswer != null)
+                return (object[])DialogAnswer(dialogId, userData);
+            GUIManager.Architecture.GUIManagerBrick gui = kernel.ElementsProvider.GetElements<GUIManager.Architecture.GUIManagerBrick>().FirstOrDefault();
+            GUILibraryInterfaces.FunctionalPanel.FunctionalPanel panel = gui == null ? null : gui.GetPanel(dialogId);
+            if (panel == null)
+                return null;
+            Func<object> show = () =>
+            {
+                using (Form dialog = new Form { FormBorderStyle = border, StartPosition = FormStartPosition.CenterParent, ClientSize = panel.Size, ShowInTaskbar = false })
+                {
+                    panel.Dock = DockStyle.Fill;
+                    dialog.Controls.Add(panel);
+                    panel.SetKernel(kernel);
+                    panel.BuildLayout(null);
+                    DialogResult result = dialog.ShowDialog();
+                    panel.DestroyLayout();
+                    dialog.Controls.Remove(panel);
+                    return result == DialogResult.OK ? 1 : 0;
+                }
+            };
+            Form main = Application.OpenForms.Count > 0 ? Application.OpenForms[0] : null;
+            return new[] { main != null && main.InvokeRequired ? main.Invoke(show) : show() };
         }
 
         /// <summary>A message box shown on the UI thread (the main window's) while the caller waits.</summary>

@@ -3,6 +3,12 @@ namespace DD.FM.Architecture.SafetyParams
 {
     public enum ePopupButtonType
     {
-        TYPE1
+        TYPE1,
+        NO_BUTTONS
+    }
+
+    public enum eSafetyType
+    {
+        DANGER
     }
 }

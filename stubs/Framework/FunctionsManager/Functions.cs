@@ -8,3 +8,6 @@ namespace FunctionsManager.Functions
         public string Id { get; set; }
     }
 }
+
+namespace FunctionsManager.Architecture { public static class Imported { } }
+namespace FunctionsManager.UserLevel { public static class Imported { } }

@@ -2,6 +2,7 @@
 // safety popup.
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using DD.FM.Architecture.SafetyParams;
 using GUIDeviceLibrary.TopologyPanel.TopologyControl;
@@ -100,6 +101,43 @@ namespace GUIDeviceLibrary.SafetyPopup
         public new DialogResult ShowDialog(IWin32Window owner)
         {
             return TestAnswer ?? base.ShowDialog(owner);
+        }
+    }
+
+    /// <summary>
+    /// A safety dialog panel: its type and message above its title and statements, then OK (answer 1) and
+    /// Cancel (answer 0), whatever its button type, since the callers read an answer from each.
+    /// </summary>
+    public class GenericSafetyDialogBox : GUILibraryInterfaces.FunctionalPanel.FunctionalPanel
+    {
+        protected GUILibraryInterfaces.FunctionalPanel.FunctionalPanel safetyPopupControl = new GUILibraryInterfaces.FunctionalPanel.FunctionalPanel { Dock = DockStyle.Fill };
+        private readonly Label text = new Label { Dock = DockStyle.Fill, ForeColor = Color.DarkRed };
+        private readonly string heading;
+        private string title, hazard, avoidance, consequence;
+
+        public GenericSafetyDialogBox(eSafetyType safetyType, string message, ePopupButtonType buttonType)
+        {
+            heading = safetyType + ": " + message;
+            Size = new Size(420, 220);
+            safetyPopupControl.Controls.Add(text);
+            FlowLayoutPanel buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 35, FlowDirection = FlowDirection.RightToLeft };
+            buttons.Controls.Add(new Button { Text = "Cancel", DialogResult = DialogResult.Cancel });
+            buttons.Controls.Add(new Button { Text = "OK", DialogResult = DialogResult.OK });
+            Controls.Add(safetyPopupControl);
+            Controls.Add(buttons);
+            ShowText();
+        }
+
+        public string Title { get { return title; } set { title = value; ShowText(); } }
+        public string StatementOfHazard { get { return hazard; } set { hazard = value; ShowText(); } }
+        public string StatementOfAvoidance { get { return avoidance; } set { avoidance = value; ShowText(); } }
+        public string StatementOfConsequence { get { return consequence; } set { consequence = value; ShowText(); } }
+
+        public virtual void ChangeUICulture(System.Globalization.CultureInfo newCulture) { }
+
+        private void ShowText()
+        {
+            text.Text = string.Join("\n\n", new[] { heading, title, hazard, avoidance, consequence }.Where(t => !string.IsNullOrWhiteSpace(t)));
         }
     }
 }

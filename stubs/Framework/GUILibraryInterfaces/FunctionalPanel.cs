@@ -9,7 +9,9 @@ namespace GUILibraryInterfaces.Common.PropertyModel
 {
     public enum OperationValue
     {
-        Equal
+        Equal,
+        AlwaysUpdate,
+        READ_CONNECTION
     }
 
     /// <summary>A property of a widget bound to a model attribute (left empty by the designer code here).</summary>

@@ -9,12 +9,24 @@ using ParametersManager.Valorizations.Elements;
 
 namespace Linker
 {
+    /// <summary>What the linker delivers the linked attributes to.</summary>
+    public interface ILinkerOwner
+    {
+        void NotificationLinkedDataHasChanged(object objectId, object newValue);
+    }
+
+    public interface ILinker
+    {
+        void RegisterLink(object id, string path);
+        void UnRegisterLink(object id);
+    }
+
     /// <summary>
     /// Links an id of the panel's choice to the attribute at "&lt;element id&gt;|MDL#...": the panel gets the value
     /// (a list for a list of strings, else its text) at once, then on each change, on its own thread, with
     /// the very id object it registered. Ids are matched by Equals.
     /// </summary>
-    public class LinkManager
+    public class LinkManager : ILinker
     {
         private class Link
         {
@@ -68,3 +80,6 @@ namespace Linker
         }
     }
 }
+
+namespace Linker.Framework.Attributes { internal class Imported { } }
+namespace Linker.Framework.Model { internal class Imported { } }

@@ -10,3 +10,17 @@ namespace ParametersManager.Valorizations.Lists { internal class Imported { } }
 namespace ParametersManager.Valorizations.ParametersGroups { internal class Imported { } }
 namespace ParametersManager.Valorizations.Bricks { internal class Imported { } }
 namespace ParametersManager.Valorizations.Property { internal class Imported { } }
+namespace ParametersManager.Architecture.Filters { internal class Imported { } }
+namespace ParametersManager.MarkupPublicInterfaces { internal class Imported { } }
+namespace ParametersManager.IO { internal class Imported { } }
+namespace ParametersManager.Valorizations.Parameters.Enums { internal class Imported { } }
+
+namespace ParametersManager.Valorizations.Cache
+{
+    /// <summary>The model's states as the environment's ConnexionStatus reads them: no flags is OFFLINE, visualization DISCONNECTING.</summary>
+    public enum ModelState : uint
+    {
+        NoFlagsState = 0,
+        VisualizationId = 3
+    }
+}

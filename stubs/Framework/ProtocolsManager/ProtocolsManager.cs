@@ -18,8 +18,8 @@ namespace DD.ProtMgr.Architecture
     {
         string GetWorkingPhysicalProtocol();
         object[] GetUserConnectionInfoAsObjects();
-        object[] Connect(object[] arguments);
-        object[] Disconnect(object[] arguments);
+        object[] Connect(params object[] arguments);
+        object[] Disconnect(params object[] arguments);
         object[] ExecuteCommunicationService(string serviceId, object[] arguments);
         bool IsInTimeout();
     }
@@ -82,7 +82,7 @@ namespace ProtocolsManager.Architecture
         public bool IsInTimeout() { return timedOut; }
 
         /// <summary>{ byte slave, int timeout } -> { connection id }, or null when nothing answers.</summary>
-        public object[] Connect(object[] arguments)
+        public object[] Connect(params object[] arguments)
         {
             timedOut = Device == null || Device.Address != (byte)arguments[0];
             if (timedOut)
@@ -94,7 +94,7 @@ namespace ProtocolsManager.Architecture
         }
 
         /// <summary>{ connection id, int timeout } -> { connection id }, or null for an unknown id.</summary>
-        public object[] Disconnect(object[] arguments)
+        public object[] Disconnect(params object[] arguments)
         {
             lock (connections)
                 return connections.Remove(arguments[0] as string) ? new object[] { arguments[0] } : null;
@@ -198,3 +198,5 @@ namespace ProtocolsManager.Protocols
         }
     }
 }
+
+namespace ProtocolsManager.Xml { internal class Imported { } }

@@ -50,6 +50,9 @@ namespace RENLAVO.SysDev.Architecture
         public virtual IParametersManagerPort ExtraDataParametersManager { get { return null; } }
         public IProtocolsManagerPort ProtocolsManager { get { return protocolsManager; } }
 
+        /// <summary>The function manager of the system device at the root.</summary>
+        public IFunctionsProvider FunctionManager { get { return ((SystemDeviceBrick)GetRootDevice()).functionManager; } }
+
         public DeviceBrick()
         {
             SubDevices = new Dictionary<string, IDeviceBrick>();
@@ -156,6 +159,13 @@ namespace RENLAVO.SysDev.Architecture
     }
 
     public delegate void TopologyApplied();
+
+    /// <summary>The context the frame opens the DTM in.</summary>
+    public enum FdtDtmContextPhase
+    {
+        OfflineProject,
+        Configuration
+    }
 
     /// <summary>
     /// The root device. Besides a device's links it names &lt;ExtraDataParametersManager element="..."/&gt; and

@@ -4,7 +4,6 @@ using ArchitectureLayer.Services;
 using ParametersManager.Architecture;
 using ParametersManager.Valorizations.Attributes;
 using ATS48DriveV1Services.Properties;
-using ConstantATS48;
 
 
 namespace ATS48DriveV1Services.Command

@@ -4,7 +4,7 @@ using ArchitectureLayer.UICommons;
 using System.Windows.Forms;
 using System.Drawing;
 using GUIDeviceLibrary.SafetyPopup;
-using DD.FM.Architecture;
+using SafetyParams = DD.FM.Architecture.SafetyParams;
 namespace ATS48DriveV1Services.Command
 {
     /// <summary>

@@ -11,7 +11,6 @@ using GUILibraryInterfaces.Extensions;
 using ParametersManager.Valorizations.Attributes;
 using System.Xml;
 using System.Resources;
-using ATS48ServiceToolsFactory;
 
 namespace ATS48DriveV1Services.Common
 {
@@ -50,6 +49,20 @@ namespace ATS48DriveV1Services.Common
         protected XmlDocument progressDocument;
         protected TransfertTool transfertTool;
         protected ATS48ParameterManager.IATS48ParameterManagerPort ATS48ParamMng;
+
+        #endregion
+
+        #region Constructor
+
+        protected TransfertService(string serviceId, IDeviceBrick serviceOwner)
+            : base(serviceId, serviceOwner)
+        {
+            device = serviceOwner;
+            systemDevice = (DeviceBrick)GetRootDevice((DeviceBrick)serviceOwner);
+            ATS48ParamMng = (ATS48ParameterManager.IATS48ParameterManagerPort)serviceOwner.ParametersManager;
+            progressBarValueAttribute = (Int16Attribute)systemDevice.ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#DTMStatusBar|PRM#ProgressAction_Area|ATB#progressBar.Value");
+            transfertTool = new TransfertTool(device, systemDevice, ATS48ParamMng, progressBarValueAttribute);
+        }
 
         #endregion
 

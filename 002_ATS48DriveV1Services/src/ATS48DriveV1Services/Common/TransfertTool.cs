@@ -46,6 +46,26 @@ namespace ATS48DriveV1Services.Common
 
         #endregion
 
+        #region Constructor
+
+        /// <summary>
+        /// The tool of a service: its device, the root device, the device's parameters and the
+        /// status-bar progress attribute that the service also sets.
+        /// </summary>
+        public TransfertTool(IDeviceBrick device, DeviceBrick systemDevice, IATS48ParameterManagerPort parameterManager, Int16Attribute progressBarValueAttribute)
+        {
+            this.device = device;
+            this.systemDevice = systemDevice;
+            ATS48ParamMng = parameterManager;
+            this.progressBarValueAttribute = progressBarValueAttribute;
+            progressDocument = new XmlDocument();
+            onProgressElement = (XmlElement)progressDocument.AppendChild(progressDocument.CreateElement("OnProgress"));
+            onProgressElement.SetAttribute(TITLE_ATTRIBUTE_NAME, "");
+            onProgressElement.SetAttribute(PERCENT_ATTRIBUTE_NAME, "");
+        }
+
+        #endregion
+
         #region Properties
 
         public CommunicationService.ICommunicationService CommunicationService

@@ -3,7 +3,6 @@ using ArchitectureLayer.Services;
 using ParametersManager.Architecture;
 using ATS48DriveV1Services.src;
 using ParametersManager.Valorizations.Attributes;
-using ConstantATS48;
 using ATS48DriveV1Services.Properties;
 using ParametersManager.Valorizations.Parameters;
 using FunctionsManager.Architecture;

@@ -61,7 +61,8 @@ namespace ATS48DriveV1Services.StatesSynchro
                     if (paramToUpdate1 != null)
                     {  
                         // Disturbed or offline communication unlocks editing through this handler,
-                        // independently of the periodic run.
+                        // independently of the periodic run; subscribed once.
+                        connexionStatus.ValueChanged -= new IAttributeValueChangedHandler(connexionStatus_ValueChanged);
                         connexionStatus.ValueChanged += new IAttributeValueChangedHandler(connexionStatus_ValueChanged);
                     }
 

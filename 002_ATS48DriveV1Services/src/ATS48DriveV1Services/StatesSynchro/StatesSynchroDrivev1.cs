@@ -154,8 +154,6 @@ namespace ATS48DriveV1Services.StatesSynchro
         #region Service called method
         public override void EndExecute()
         {
-            // Clearing the map makes any later ChangeAttributeValue call do nothing.
-            statusAttributes.Clear();
             if (communicationService != null)
             {
                 transfertTool.Disconnect();
@@ -472,7 +470,6 @@ namespace ATS48DriveV1Services.StatesSynchro
                 object[] result = { isError };
                 return result;
             }
-             // transfertTool not currently initialized in the case of V1
             if (communicationService == null)
                 transfertTool.GetCommunicationServiceInstance();
             if (communicationService != null)
@@ -519,7 +516,6 @@ namespace ATS48DriveV1Services.StatesSynchro
                 object[] result = { success };
                 return result;
             }
-            isError = true;
             object[] finalresult = { isError };
             return finalresult;
 

@@ -1,4 +1,3 @@
-using ConstantATS48;
 using ATS48DriveV1Services.Common;
 using ArchitectureLayer.Architecture.Attributes;
 using ArchitectureLayer.Services;
