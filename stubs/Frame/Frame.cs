@@ -122,12 +122,12 @@ namespace Frame
             return "not found";
         }
 
-        /// <summary>A typed argument: a whole number, true/false, or the text.</summary>
-        private static object Argument(string word)
+        /// <summary>A typed argument: a whole number, true/false, the element of that id|path, or the text.</summary>
+        private object Argument(string word)
         {
             int number;
             bool flag;
-            return int.TryParse(word, out number) ? (object)number : bool.TryParse(word, out flag) ? (object)flag : word;
+            return int.TryParse(word, out number) ? (object)number : bool.TryParse(word, out flag) ? (object)flag : (object)ElementPath.GetElement(word, Dtm.Kernel) ?? word;
         }
 
         private static string Format(object value)

@@ -112,15 +112,17 @@ namespace DtmTests
         [Fact]
         public void TakingControlOnlineIsRefusedWhileTheMotorRuns()
         {
-            dtm.PutDriveOnLine("ATS48Drive.xml");
+            ModbusDevice drive = dtm.PutDriveOnLine("ATS48Drive.xml");
+            drive.Write(250, 2);
             Assert.True(system.Connect());
-            Set("DeviceStates|PRM#MotorRunning|ATB#value", true);
+            Assert.True(SpinWait.SpinUntil(() => Get("DeviceStates|PRM#MotorRunning|ATB#value"), 5000));
             Set("FCSStates|PRM#FCSInProgress|ATB#value", true);
             answer = MsgBt.OK;
             Assert.Equal(new object[] { ServiceResult.Refused }, Authorize("ConnectCommandService"));
             Assert.Equal(new[] { Text("AUTHORIZED_OPERATION_HEADER") + ": " + Text("AUTHORIZED_OPERATION_TEXT") }, dialogs);
             Assert.True(Get("FCSStates|PRM#FCSInProgress|ATB#value"));
-            Set("DeviceStates|PRM#MotorRunning|ATB#value", false);
+            drive.Write(250, 0);
+            Assert.True(SpinWait.SpinUntil(() => !Get("DeviceStates|PRM#MotorRunning|ATB#value"), 5000));
             Assert.Equal(new object[] { ServiceResult.Accepted }, Authorize("ConnectCommandService"));
             Assert.False(Get("FCSStates|PRM#FCSInProgress|ATB#value"));
             system.Disconnect();

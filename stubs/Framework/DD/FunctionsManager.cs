@@ -86,25 +86,26 @@ namespace DD.FM.Architecture
             if (DialogAnswer != null)
                 return (object[])DialogAnswer(dialogId, userData);
             GUIManager.Architecture.GUIManagerBrick gui = kernel.ElementsProvider.GetElements<GUIManager.Architecture.GUIManagerBrick>().FirstOrDefault();
-            GUILibraryInterfaces.FunctionalPanel.FunctionalPanel panel = gui == null ? null : gui.GetPanel(dialogId);
-            if (panel == null)
-                return null;
+            Form main = Application.OpenForms.Count > 0 ? Application.OpenForms[0] : null;
             Func<object> show = () =>
             {
+                GUILibraryInterfaces.FunctionalPanel.FunctionalPanel panel = gui == null ? null : gui.GetPanel(dialogId);
+                if (panel == null)
+                    return null;
                 using (Form dialog = new Form { FormBorderStyle = border, StartPosition = FormStartPosition.CenterParent, ClientSize = panel.Size, ShowInTaskbar = false })
                 {
                     panel.Dock = DockStyle.Fill;
                     dialog.Controls.Add(panel);
                     panel.SetKernel(kernel);
                     panel.BuildLayout(null);
-                    DialogResult result = dialog.ShowDialog();
+                    DialogResult result = dialog.ShowDialog(main);
                     panel.DestroyLayout();
                     dialog.Controls.Remove(panel);
                     return result == DialogResult.OK ? 1 : 0;
                 }
             };
-            Form main = Application.OpenForms.Count > 0 ? Application.OpenForms[0] : null;
-            return new[] { main != null && main.InvokeRequired ? main.Invoke(show) : show() };
+            object answer = main != null && main.InvokeRequired ? main.Invoke(show) : show();
+            return answer == null ? null : new[] { answer };
         }
 
         /// <summary>A message box shown on the UI thread (the main window's) while the caller waits.</summary>

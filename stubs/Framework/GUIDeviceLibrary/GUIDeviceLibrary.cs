@@ -117,7 +117,7 @@ namespace GUIDeviceLibrary.SafetyPopup
 
         public GenericSafetyDialogBox(eSafetyType safetyType, string message, ePopupButtonType buttonType)
         {
-            heading = safetyType + ": " + message;
+            heading = message;
             Size = new Size(420, 220);
             safetyPopupControl.Controls.Add(text);
             FlowLayoutPanel buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 35, FlowDirection = FlowDirection.RightToLeft };
