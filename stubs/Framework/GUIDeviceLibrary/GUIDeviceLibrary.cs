@@ -105,8 +105,8 @@ namespace GUIDeviceLibrary.SafetyPopup
     }
 
     /// <summary>
-    /// A safety dialog panel: its type and message above its title and statements, then OK (answer 1) and
-    /// Cancel (answer 0), whatever its button type, since the callers read an answer from each.
+    /// A safety dialog panel: its message, title and statements above OK (answer 1) and
+    /// Cancel (answer 0), whatever its type and button type, since the callers read an answer from each.
     /// </summary>
     public class GenericSafetyDialogBox : GUILibraryInterfaces.FunctionalPanel.FunctionalPanel
     {
