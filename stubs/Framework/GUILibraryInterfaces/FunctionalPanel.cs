@@ -10,7 +10,9 @@ namespace GUILibraryInterfaces.Common.PropertyModel
     public enum OperationValue
     {
         Equal,
-        NONE
+        NONE,
+        AlwaysUpdate,
+        READ_CONNECTION
     }
 
     /// <summary>A property of a widget bound to a model attribute (left empty by the designer code here).</summary>
