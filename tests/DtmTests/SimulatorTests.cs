@@ -84,7 +84,7 @@ namespace DtmTests
                 GUIManagerBrick gui = Gui;
                 TreeView tree = Tree;
                 ParametersManagerBrick functions = frame.Dtm.Element<ParametersManagerBrick>("ATS48#FunctionModule#FunctionModule.CD.ParameterModel");
-                frame.Dtm.Element<Brick>("ATS48#SimulatorModule#SimulatorModule.DD.Simulator").BeforeRelease();
+                ((ArchitectureLayer.Architecture.Kernel)frame.Dtm.Kernel).Release();
                 Assert.Null(gui.TabsPanel.GetPage("Simulator", "SimulatorTabPage"));
                 Assert.Null(functions.GetModel("DebugFunctions"));
                 Assert.Empty(tree.Nodes);

@@ -211,13 +211,13 @@ namespace ArchitectureLayer.Architecture
                 ArchitectureUpdated();
         }
 
-        /// <summary>Stops and releases every brick: Stop, BeforeRelease, Releasing.</summary>
+        /// <summary>Releases every brick: BeforeRelease, Releasing, then Stop.</summary>
         public void Release()
         {
             List<Brick> bricks = modulesManager.Bricks.Reverse().ToList();
-            bricks.ForEach(b => b.Stop());
             bricks.ForEach(b => b.BeforeRelease());
             bricks.ForEach(b => b.Release());
+            bricks.ForEach(b => b.Stop());
             foreach (Module module in modulesManager.Modules.ToList())
                 modulesManager.Remove(module);
             elements.Clear();

@@ -90,7 +90,7 @@ namespace GUIManager.Architecture
 
         protected override void Releasing()
         {
-            foreach (FunctionalPanel panel in panels.Values)
+            foreach (FunctionalPanel panel in panels.Values.Where(p => p.Linker != null))
                 panel.Unload();
         }
 
