@@ -60,7 +60,12 @@ namespace Frame
                     Console.WriteLine(Set(line.Trim().Substring(4).Trim()));
                     return true;
                 case "connect":
-                    Console.WriteLine(SystemDevice.Connect() ? "online" : "not connected");
+                    bool online = SystemDevice.Connect();
+                    // The upload that follows a connection runs on its own thread: its end is awaited.
+                    ArchitectureLayer.Services.AsynchronousWork refresh = SystemDevice.GetService<ArchitectureLayer.Services.AsynchronousWork>("RefreshConfigurationSystem");
+                    while (refresh != null && refresh.IsRunning)
+                        Thread.Sleep(50);
+                    Console.WriteLine(online ? "online" : "not connected");
                     return true;
                 case "disconnect":
                     SystemDevice.Disconnect();
