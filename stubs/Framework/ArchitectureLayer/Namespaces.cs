@@ -37,3 +37,10 @@ namespace ArchitectureLayer.Model { public static class Imported { } }
 namespace ArchitectureLayer.Model.DataInterfaces { public static class Imported { } }
 namespace ArchitectureLayer.UICommons { public static class Imported { } }
 namespace ArchitectureLayer.FunctionalLayer.CommonParameters { public static class Imported { } }
+namespace ArchitectureLayer.Tools.Xml { internal class Imported { } }
+namespace ArchitectureLayer.Tools.Logs { internal class Imported { } }
+namespace ArchitectureLayer.Interfaces { internal class Imported { } }
+namespace ArchitectureLayer.ElementFolding { internal class Imported { } }
+namespace ArchitectureLayer.HMILinkage { internal class Imported { } }
+namespace ArchitectureLayer.Operators { internal class Imported { } }
+namespace ArchitectureLayer.Valorizations { internal class Imported { } }

@@ -23,6 +23,7 @@ namespace ArchitectureLayer.Services
         protected IKernel kernel;
 
         public string ServiceId { get; private set; }
+        protected IKernel Kernel { get { return kernel; } }
 
         protected Service(string serviceId, IServiceOwner owner)
         {

@@ -4,11 +4,13 @@ namespace DD.FM.Architecture.SafetyParams
     public enum ePopupButtonType
     {
         TYPE1,
-        NO_BUTTONS
+        NO_BUTTONS,
+        Default
     }
 
     public enum eSafetyType
     {
-        DANGER
+        DANGER,
+        SafetyDanger
     }
 }

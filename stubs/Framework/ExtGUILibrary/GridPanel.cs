@@ -20,7 +20,9 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
     {
         CurrentCellActivated,
         CurrentCellExit,
-        CellSelected
+        CellSelected,
+        DisplayForWarning,
+        DisplayForError
     }
 
     public class StateTransitionEventArgs : EventArgs
@@ -44,8 +46,8 @@ namespace ExtGUILibrary.Panels
     /// <summary>
     /// A row a parameter (its Value attribute) of the data set: the group or configuration of that id in the
     /// model given by DATA_SOURCE_PMPORT_MODELID, with those of its sub-sets. A cell selected raises
-    /// CellSelected; an edit raises CurrentCellActivated first (refused for a ReadOnly value or when
-    /// cancelled) and CurrentCellExit when it ends.
+    /// CellSelected; an edit raises DisplayForWarning, then CurrentCellActivated (refused for a ReadOnly value
+    /// or when either is cancelled), DisplayForError when its value is refused, and CurrentCellExit when it ends.
     /// </summary>
     public class GridPanel : FunctionalPanel
     {
@@ -195,9 +197,12 @@ namespace ExtGUILibrary.Panels
                 e.Cancel = true;
                 return;
             }
+            StateTransitionEventArgs warning = new StateTransitionEventArgs(CellStates.DisplayForWarning, true, attribute);
+            OnBeforeStateTransition(this, warning);
             StateTransitionEventArgs transition = new StateTransitionEventArgs(CellStates.CurrentCellActivated, true, attribute);
-            OnBeforeStateTransition(this, transition);
-            e.Cancel = transition.Cancel;
+            if (!warning.Cancel)
+                OnBeforeStateTransition(this, transition);
+            e.Cancel = warning.Cancel || transition.Cancel;
         }
 
         private void OnCellEndEdit(object sender, DataGridViewCellEventArgs e)
@@ -205,7 +210,10 @@ namespace ExtGUILibrary.Panels
             IAttribute attribute = AttributeOf(e.RowIndex);
             DataGridViewCell cell = grid.Rows[e.RowIndex].Cells[e.ColumnIndex];
             if (!attribute.ChangeFromString(this, Convert.ToString(cell.Value)))
+            {
                 cell.Value = attribute.AsString();
+                OnBeforeStateTransition(this, new StateTransitionEventArgs(CellStates.DisplayForError, true, attribute));
+            }
             OnBeforeStateTransition(this, new StateTransitionEventArgs(CellStates.CurrentCellExit, true, attribute));
         }
     }

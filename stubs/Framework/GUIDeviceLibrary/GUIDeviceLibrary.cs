@@ -86,6 +86,8 @@ namespace GUIDeviceLibrary.SafetyPopup
         /// <summary>Set by tests only: the answer ShowDialog gives without showing the window.</summary>
         public static DialogResult? TestAnswer;
 
+        public SafetyPopupWindow(SafetyParametersValueType safetyParameter) : this(safetyParameter, ePopupButtonType.TYPE1) { }
+
         public SafetyPopupWindow(SafetyParametersValueType safetyParameter, ePopupButtonType buttonType)
         {
             Text = "Safety";

@@ -31,10 +31,12 @@ namespace GUILibraryInterfaces.DialogBox
     public enum DialogBoxStyle
     {
         OK,
-        CLOSE_ONLY
+        CLOSE_ONLY,
+        Question,
+        RoundGlassBox
     }
 
-    /// <summary>A dialog panel above its button: OK (answer 1) or Close (answer 0), by its style.</summary>
+    /// <summary>A dialog panel above its button: OK (answer 1; styles OK, Question) or Close (answer 0), by its style.</summary>
     public class PSDialogBoxStandard : FunctionalPanel.FunctionalPanel
     {
         private readonly Button button = new Button { Dock = DockStyle.Bottom };
@@ -52,8 +54,9 @@ namespace GUILibraryInterfaces.DialogBox
             set
             {
                 dialogBoxStyle = value;
-                button.Text = value == DialogBoxStyle.OK ? "OK" : "Close";
-                button.DialogResult = value == DialogBoxStyle.OK ? DialogResult.OK : DialogResult.Cancel;
+                bool ok = value == DialogBoxStyle.OK || value == DialogBoxStyle.Question;
+                button.Text = ok ? "OK" : "Close";
+                button.DialogResult = ok ? DialogResult.OK : DialogResult.Cancel;
             }
         }
     }
@@ -61,3 +64,4 @@ namespace GUILibraryInterfaces.DialogBox
 
 namespace GUILibraryInterfaces.Extensions { internal class Imported { } }
 namespace GUILibraryInterfaces.GUIDevice { internal class Imported { } }
+namespace GUILibraryInterfaces.LibraryInterface { internal class Imported { } }

@@ -12,7 +12,9 @@ namespace GUILibraryInterfaces.Common.PropertyModel
         Equal,
         NONE,
         AlwaysUpdate,
-        READ_CONNECTION
+        READ_CONNECTION,
+        Read,
+        DIRECT
     }
 
     /// <summary>A property of a widget bound to a model attribute (left empty by the designer code here).</summary>

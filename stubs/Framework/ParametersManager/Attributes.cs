@@ -91,11 +91,11 @@ namespace ParametersManager.Valorizations.Attributes
             return System.Text.Encoding.ASCII.GetBytes(AsString());
         }
 
-        /// <summary>The value in hexadecimal, two digits a byte of its type.</summary>
+        /// <summary>The value in hexadecimal without leading zeros (1 gives "1"), the bytes of its type.</summary>
         public string AsHexString()
         {
-            byte[] bytes = AsBytes();
-            return string.Concat(bytes.Reverse().Select(b => b.ToString("X2")));
+            string hex = string.Concat(AsBytes().Reverse().Select(b => b.ToString("X2"))).TrimStart('0');
+            return hex.Length == 0 ? "0" : hex;
         }
 
         public virtual bool ChangeFrom(object sender, object newValue)

@@ -25,3 +25,8 @@ namespace ParametersManager.Valorizations.Cache
         VisualizationId = 3
     }
 }
+namespace ParametersManager.Units { internal class Imported { } }
+namespace ParametersManager.Imaging { internal class Imported { } }
+namespace ParametersManager.Valorizations.Help { internal class Imported { } }
+namespace ParametersManager.Valorizations.Items.Enums { internal class Imported { } }
+namespace ParametersManager.Valorizations.Attributes.Bool { internal class Imported { } }

@@ -20,7 +20,7 @@ namespace DD.ProtMgr.Architecture
         object[] GetUserConnectionInfoAsObjects();
         object[] Connect(params object[] arguments);
         object[] Disconnect(params object[] arguments);
-        object[] ExecuteCommunicationService(string serviceId, object[] arguments);
+        object[] ExecuteCommunicationService(string serviceId, params object[] arguments);
         bool IsInTimeout();
     }
 }
@@ -104,7 +104,7 @@ namespace ProtocolsManager.Architecture
         /// Runs a service on an open connection; null when the id is unknown, the drive does not answer or
         /// refuses (a register it has not).
         /// </summary>
-        public object[] ExecuteCommunicationService(string serviceId, object[] arguments)
+        public object[] ExecuteCommunicationService(string serviceId, params object[] arguments)
         {
             string id = arguments[0] as string;
             bool open;

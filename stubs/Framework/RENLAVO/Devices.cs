@@ -8,6 +8,7 @@ using ArchitectureLayer.Services;
 using DD.FM.Architecture;
 using DD.ProtMgr.Architecture;
 using ParametersManager.Architecture;
+using ParametersManager.Valorizations.Attributes;
 using ProtocolsManager.Architecture;
 
 namespace RENLAVO.SysDev.Architecture
@@ -40,14 +41,16 @@ namespace RENLAVO.SysDev.Architecture
     {
         protected XmlElement configuration;
         public IParametersManagerPort parametersManager;
+        public IParametersManagerPort extraDataParametersManager;
         public IProtocolsManagerPort protocolsManager;
         private readonly Dictionary<string, object> services = new Dictionary<string, object>();
 
         public string DeviceId { get; private set; }
-        public IDeviceBrick ParentDevice { get; private set; }
+        public DeviceBrick ParentDevice { get; private set; }
+        IDeviceBrick IDeviceBrick.ParentDevice { get { return ParentDevice; } }
         public Dictionary<string, IDeviceBrick> SubDevices { get; private set; }
         public IParametersManagerPort ParametersManager { get { return parametersManager; } }
-        public virtual IParametersManagerPort ExtraDataParametersManager { get { return null; } }
+        public IParametersManagerPort ExtraDataParametersManager { get { return extraDataParametersManager; } }
         public IProtocolsManagerPort ProtocolsManager { get { return protocolsManager; } }
 
         /// <summary>The function manager of the system device at the root.</summary>
@@ -173,12 +176,10 @@ namespace RENLAVO.SysDev.Architecture
     /// </summary>
     public class SystemDeviceBrick : DeviceBrick
     {
-        public IParametersManagerPort extraDataParametersManager;
         public IFunctionsProvider functionManager;
 
         public event TopologyApplied TopologyApplied;
 
-        public override IParametersManagerPort ExtraDataParametersManager { get { return extraDataParametersManager; } }
         public IFunctionsProvider FunctionManager { get { return functionManager; } }
         public bool IsInSynchroMode { get; set; }
 
@@ -190,16 +191,31 @@ namespace RENLAVO.SysDev.Architecture
             functionManager = Linked<FunctionsManagerBrick>("FunctionManager");
         }
 
+        /// <summary>Registers its services, then the framework's drive service launchers of the ids it has no service for.</summary>
+        protected override void Initializing()
+        {
+            base.Initializing();
+            foreach (DriveServiceLauncher launcher in new[]
+            {
+                new DriveServiceLauncher(this, "RefreshConfigurationSystem", "RefreshConfigurationDevice", true),
+                new DriveServiceLauncher(this, "StatesSynchro", "StatesSynchro", false),
+                new DriveServiceLauncher(this, "ParametersSynchro", "ParametersSynchro", false)
+            })
+                if (GetService<object>(launcher.ServiceId) == null)
+                    RegisterService(launcher);
+        }
+
         /// <summary>
-        /// Goes online: checks the drive on the line against the project, writes its identification into the
-        /// topology, checks the project data and whether the drive allows operations, prepares the drives,
-        /// then starts the refresh of the configuration and the synchronisation loops (each service when
-        /// present). False when the drive does not match or a step refuses.
+        /// Goes online: checks the drive on the line against the project (any drive matches when there is no
+        /// check), writes its identification into the topology, checks the project data and whether the drive
+        /// allows operations, prepares the drives, marks the environment ONLINE, then starts the refresh of the
+        /// configuration and the synchronisation loops (each service when present). False when the drive does
+        /// not match or a step refuses.
         /// </summary>
         public bool Connect()
         {
             object[] check = RunSynchronousService("CheckPhysicalTopology");
-            bool matched = check != null && (bool)check[0];
+            bool matched = check != null ? (bool)check[0] : !SynchronousServiceExists("CheckPhysicalTopology");
             RunSynchronousService("UpdateTopologyFromPhysical", matched);
             if (!matched)
                 return false;
@@ -209,6 +225,7 @@ namespace RENLAVO.SysDev.Architecture
             foreach (DeviceBrick drive in SubDevices.Values)
                 if (Refused(drive.RunSynchronousService("BeforeConnectedMode")))
                     return false;
+            SetConnexionStatus(ConnectedState.Connected);
             IsInSynchroMode = true;
             foreach (string loop in new[] { "RefreshConfigurationSystem", "StatesSynchro" })
                 if (AsynchronousServiceExists(loop))
@@ -218,7 +235,7 @@ namespace RENLAVO.SysDev.Architecture
             return true;
         }
 
-        /// <summary>Goes offline: stops the loops and the refresh, then lets the drives end their connected mode.</summary>
+        /// <summary>Goes offline: stops the loops and the refresh, lets the drives end their connected mode, marks the environment OFFLINE.</summary>
         public void Disconnect()
         {
             foreach (string loop in new[] { "ParametersSynchro", "StatesSynchro", "RefreshConfigurationSystem" })
@@ -227,9 +244,17 @@ namespace RENLAVO.SysDev.Architecture
             IsInSynchroMode = false;
             foreach (DeviceBrick drive in SubDevices.Values)
                 drive.RunSynchronousService("AfterConnectedMode");
+            SetConnexionStatus(ConnectedState.Disconnected);
         }
 
         public const int ParametersSynchroWaitTime = 500;
+
+        private void SetConnexionStatus(ConnectedState state)
+        {
+            IAttribute status = extraDataParametersManager == null ? null : extraDataParametersManager.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#ConnexionStatus|ATB#value");
+            if (status != null)
+                status.ChangeFrom(this, (uint)state);
+        }
 
         private static bool Refused(object[] result)
         {
@@ -241,6 +266,48 @@ namespace RENLAVO.SysDev.Architecture
         {
             if (TopologyApplied != null)
                 TopologyApplied();
+        }
+    }
+
+    /// <summary>
+    /// The framework's system service of that id, unless the DTM gives its own: it runs the drive service of
+    /// its drive id on every drive that offers it (initialized, executed, then ended), once or at each step
+    /// of a loop (an int argument gives the wait time).
+    /// </summary>
+    public class DriveServiceLauncher : AsynchronousServiceLoop
+    {
+        private readonly SystemDeviceBrick systemDevice;
+        private readonly string driveServiceId;
+        private readonly bool once;
+        private List<DeviceBrick> drives = new List<DeviceBrick>();
+
+        public DriveServiceLauncher(SystemDeviceBrick systemDevice, string serviceId, string driveServiceId, bool once) : base(serviceId, systemDevice)
+        {
+            this.systemDevice = systemDevice;
+            this.driveServiceId = driveServiceId;
+            this.once = once;
+        }
+
+        public override bool BeforeRun(params object[] arguments)
+        {
+            if (arguments.Length > 0 && arguments[0] is int)
+                ChangeWaitTime((int)arguments[0]);
+            drives = systemDevice.SubDevices.Values.OfType<DeviceBrick>()
+                .Where(d => d.SynchronousServiceExists(driveServiceId) && d.InitSynchronousDeviceService(driveServiceId, new object[0])).ToList();
+            return drives.Count > 0;
+        }
+
+        protected override void DoOneStep()
+        {
+            drives.ForEach(d => d.ExecuteSynchronousDeviceService(driveServiceId, null));
+            if (once)
+                interrupted = true;
+        }
+
+        public override object[] AfterRun(bool interupted, params object[] arguments)
+        {
+            drives.ForEach(d => d.EndSynchronousDeviceService(driveServiceId, new object[0]));
+            return new object[] { true };
         }
     }
 }
