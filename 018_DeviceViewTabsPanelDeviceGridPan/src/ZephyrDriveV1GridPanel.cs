@@ -429,7 +429,7 @@ namespace DeviceView.TabsPanel.DeviceGridPanel
                     // dataSetId is only assigned through the DATA_SOURCE_DATASET property. Expand
                     // support is reported only for data sets whose id ends with "MyDataSource";
                     // any other id returns false.
-                    if (dataSetId.EndsWith(_MYMENU_DATA_SET_ID))
+                    if (dataSetId != null && dataSetId.EndsWith(_MYMENU_DATA_SET_ID))
                     {
                         objReturn = base.ExpandCollapseSupported();
                     }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using ArchitectureLayer.Services;
 using RENLAVO.SysDev.Architecture;
@@ -168,6 +169,11 @@ namespace ZephyrDriveV1Services.Connect
                     List<ushort> data = new List<ushort>();
                     // Family 2 values are indexed by list position, not by address.
                     status = communicationService.ReadMultipleParameter(param2, ref data, 0x0022);
+                    if (!status)
+                    {
+                        rst[0] = false;
+                        return rst;
+                    }
 
                     for (int i = 0; i < params2Param.Count; i++)
                     {

@@ -14,7 +14,7 @@ using ParametersManager.Valorizations.Attributes.Enum;
 using ParametersManager.Valorizations.Groups;
 using ParametersManager.Valorizations.Model;
 using ParametersManager.Valorizations.Parameters;
-using ServiceToolsFactory = global::ServiceToolsFactory.ServiceToolsFactory;
+using ServiceToolsFactory;
 using DD.ProtMgr.Architecture;
 using ZephyrDriveV1Services.Properties;
 
@@ -247,7 +247,7 @@ namespace ZephyrDriveV1Services.Download
 
         private void GetCommunicationServiceInstance()
         {
-            communicationService = ServiceToolsFactory.GetCommonServiceToolsInstance(device);
+            communicationService = ServiceToolsFactory.ServiceToolsFactory.GetCommonServiceToolsInstance(device);
         }
 
         private void InitializeTransfer()

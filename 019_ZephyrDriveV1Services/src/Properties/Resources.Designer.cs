@@ -89,6 +89,22 @@ namespace ZephyrDriveV1Services.Properties
             }
         }
 
+        internal static string TransferInterruption_Avoidance
+        {
+            get
+            {
+                return ResourceManager.GetString("TransferInterruption_Avoidance", resourceCulture);
+            }
+        }
+
+        internal static string TransferInterruption_Hazard
+        {
+            get
+            {
+                return ResourceManager.GetString("TransferInterruption_Hazard", resourceCulture);
+            }
+        }
+
         internal static string Upload_Warning
         {
             get

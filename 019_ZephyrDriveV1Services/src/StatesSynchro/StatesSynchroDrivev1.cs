@@ -18,7 +18,7 @@ using ParametersManager.Valorizations.Attributes.Enum;
 using ParametersManager.Valorizations.Configurations;
 using ParametersManager.Valorizations.Model;
 using ParametersManager.Valorizations.Parameters;
-using ServiceToolsFactory = global::ServiceToolsFactory.ServiceToolsFactory;
+using ServiceToolsFactory;
 
 namespace ZephyrDriveV1Services.StatesSynchro
 {
@@ -215,7 +215,7 @@ namespace ZephyrDriveV1Services.StatesSynchro
 
         private void GetCommunicationServiceInstance()
         {
-            communicationService = ServiceToolsFactory.GetCommonServiceToolsInstance(device);
+            communicationService = ServiceToolsFactory.ServiceToolsFactory.GetCommonServiceToolsInstance(device);
         }
 
 
