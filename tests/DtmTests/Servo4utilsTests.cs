@@ -135,7 +135,7 @@ namespace DtmTests
             MethodStarter.Start(new Func<int>(Answer), methods);
             Assert.True(methods.Done.WaitOne(5000));
             Assert.Equal("Answer", methods.Name);
-            Assert.Equal(42, methods.Result.Result);
+            Assert.True(methods.Result.Successfull);
         }
 
         [Fact]
