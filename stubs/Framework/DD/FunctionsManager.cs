@@ -115,6 +115,22 @@ namespace DD.FM.Architecture
             return !disabled.Contains(functionId);
         }
 
+        private readonly Dictionary<string, RENLAVO.SysDev.Device.FunctionService> functions = new Dictionary<string, RENLAVO.SysDev.Device.FunctionService>();
+
+        public void RegisterFunction(RENLAVO.SysDev.Device.FunctionService function)
+        {
+            functions[function.FunctionModelId] = function;
+        }
+
+        /// <summary>Runs the function of that id, as picking it in the menu does; null when there is none or it is disabled.</summary>
+        public bool? InvokeFunction(string functionId)
+        {
+            RENLAVO.SysDev.Device.FunctionService function;
+            if (!functions.TryGetValue(functionId, out function) || !IsFunctionEnabled(functionId))
+                return null;
+            return function.Execute();
+        }
+
         /// <summary>
         /// Answers the dialogs in place of the user when set (only tests set it): given the dialog id (a
         /// message box: its title) and its data (a message box: its lines), it returns the answer.
@@ -142,8 +158,9 @@ namespace DD.FM.Architecture
         }
 
         /// <summary>
-        /// Shows the panel registered under that id in the views as a modal dialog, on the UI thread while the
-        /// caller waits; gives { 1 } when its OK closed it, else { 0 }; null when no panel has that id.
+        /// Shows the panel registered under that id in the views as a modal dialog (titled by the panel's text,
+        /// given the user data), on the UI thread while the caller waits; gives { 1 } when its OK closed it,
+        /// else { 0 }; null when no panel has that id.
         /// </summary>
         private object[] ShowPanel(string dialogId, object[] userData, FormBorderStyle border)
         {
@@ -156,11 +173,12 @@ namespace DD.FM.Architecture
                 GUILibraryInterfaces.FunctionalPanel.FunctionalPanel panel = gui == null ? null : gui.GetPanel(dialogId);
                 if (panel == null)
                     return null;
-                using (Form dialog = new Form { FormBorderStyle = border, StartPosition = FormStartPosition.CenterParent, ClientSize = panel.Size, ShowInTaskbar = false })
+                using (Form dialog = new Form { FormBorderStyle = border, StartPosition = FormStartPosition.CenterParent, ClientSize = panel.Size, ShowInTaskbar = false, Text = panel.Text })
                 {
                     panel.Dock = DockStyle.Fill;
                     dialog.Controls.Add(panel);
                     panel.SetKernel(kernel);
+                    panel.SetUserData(userData);
                     panel.BuildLayout(null);
                     DialogResult result = dialog.ShowDialog(main);
                     panel.DestroyLayout();

@@ -1,5 +1,6 @@
 // Stand-in for the framework's message-box settings (outside the project): what the function manager's
-// message box shows. The project spells some members two ways; both are here.
+// message box shows, and the message box shown through it. The project spells some members two ways;
+// both are here.
 namespace DD.FM
 {
     public enum MsgIco
@@ -50,5 +51,14 @@ namespace DD.FM
 
         /// <summary>True when the box offers Cancel besides OK.</summary>
         public bool WithCancel { get { return buttons == MsgBt.OC || buttonsList == MsgStyle.OK_CANCEL; } }
+    }
+
+    /// <summary>A message box shown by the kernel's function manager.</summary>
+    public static class CommonMessageBox
+    {
+        public static MsgBt ShowModal(MsgConf configuration, System.Collections.Generic.List<string> messages, ArchitectureLayer.Architecture.IKernel kernel)
+        {
+            return System.Linq.Enumerable.First(kernel.ElementsProvider.GetElements<DD.FM.Architecture.FunctionsManagerBrick>()).DisplayMessageDialogBox(configuration, messages);
+        }
     }
 }

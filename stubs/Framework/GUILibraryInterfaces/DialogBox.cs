@@ -31,7 +31,22 @@ namespace GUILibraryInterfaces.DialogBox
     public enum DialogBoxStyle
     {
         OK,
-        CLOSE_ONLY
+        CLOSE_ONLY,
+        STYLE_OKCANCELHELP,
+        OkCancelHelp
+    }
+
+    /// <summary>A dialog's answer when it is cancelled (int-based, as the dialogs' own answers).</summary>
+    public enum DialogBoxResult : int
+    {
+        CANCELLED
+    }
+
+    /// <summary>The buttons of a dialog's command bar, by index.</summary>
+    public enum UserButton
+    {
+        CancelButton,
+        OkButton
     }
 
     /// <summary>A dialog panel above its button: OK (answer 1) or Close (answer 0), by its style.</summary>

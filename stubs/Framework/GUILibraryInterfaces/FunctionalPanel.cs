@@ -12,7 +12,9 @@ namespace GUILibraryInterfaces.Common.PropertyModel
         Equal,
         NONE,
         AlwaysUpdate,
-        READ_CONNECTION
+        READ_CONNECTION,
+        NOTHING,
+        None
     }
 
     /// <summary>A property of a widget bound to a model attribute (left empty by the designer code here).</summary>
@@ -65,6 +67,8 @@ namespace GUILibraryInterfaces.FunctionalPanel
         public virtual void DestroyLayout() { }
         public virtual void Unload() { }
         public virtual void SetPropertyValue(string propertyName, object propertyValue) { }
+        /// <summary>A dialog panel's data, given before it is built.</summary>
+        public virtual void SetUserData(params object[] userData) { }
         public virtual void NotificationLinkedDataHasChanged(object objectId, object newValue) { }
     }
 
@@ -89,3 +93,4 @@ namespace GUILibraryInterfaces.CoreBindings { internal class Imported { } }
 namespace GUILibraryInterfaces.CoreBindings.WirableProperties { internal class Imported { } }
 namespace GUILibraryInterfaces.UserInterface { internal class Imported { } }
 namespace GUILibraryInterfaces.Control { internal class Imported { } }
+namespace GUILibraryInterfaces.Common.ToolTip { internal class Imported { } }

@@ -33,8 +33,10 @@ namespace RENLAVO.SysDev.Architecture
     /// A device. Its module-list entry names the bricks it is joined to, by element id below the domain:
     /// &lt;ParametersManager element="..."/&gt;, &lt;ProtocolsManager element="..."/&gt;, &lt;ParentDevice element="..."/&gt; (none
     /// for the system device), and its services, &lt;Service assembly class/&gt;, each created with the device as
-    /// owner and registered under the id it gives its base class. The system device's check of service
-    /// authorizations ("CheckIsServiceAuthorized"), if any, may refuse a service's initialization.
+    /// owner and registered under the id it gives its base class, and its functions, &lt;Function assembly
+    /// class/&gt;, each created with the device as owner and registered with the function manager. The system
+    /// device's check of service authorizations ("CheckIsServiceAuthorized"), if any, may refuse a service's
+    /// initialization.
     /// </summary>
     public class DeviceBrick : Brick, IDeviceBrick
     {
@@ -88,6 +90,8 @@ namespace RENLAVO.SysDev.Architecture
         {
             foreach (XmlElement service in configuration.SelectNodes("Service"))
                 RegisterService(ArchitectureLayer.Architecture.Kernel.CreateInstance(service.GetAttribute("assembly"), service.GetAttribute("class"), this));
+            foreach (XmlElement function in configuration.SelectNodes("Function"))
+                ((FunctionsManagerBrick)FunctionManager).RegisterFunction((RENLAVO.SysDev.Device.FunctionService)ArchitectureLayer.Architecture.Kernel.CreateInstance(function.GetAttribute("assembly"), function.GetAttribute("class"), this));
         }
 
         public void RegisterService(object service)
