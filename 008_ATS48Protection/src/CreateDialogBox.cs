@@ -162,7 +162,7 @@ namespace ATS48Protection
                 this.isPasswordConfirmed    =   true;
                 // The format check runs only once both entries match, so ShowError reports a
                 // mismatch before it reports a bad format.
-                if (ATS48ProtectionUtilities.IsValidPassword(this.passwordTextBox.Text))
+                if (ATS48ProtectionUtilities.ATS48ProtectionUtilities.IsValidPassword(this.passwordTextBox.Text))
                 {
                     this.isPasswordValid        =   true;
                     // Result[0] carries the outcome and Result[1] the typed text; the service

@@ -37,6 +37,15 @@ namespace ATS48Protection
         private int errorMask;
         private string currentPassword;
 
+        public ATS48ProtectionRemovePassword(ArchitectureLayer.Architecture.IArchitectureElement serviceOwner)
+            : base(_FunctionModelId, _FunctionModelId, serviceOwner)
+        {
+            deviceBrick = (IDeviceBrick)serviceOwner;
+            functionManager = deviceBrick.Kernel.ElementsProvider.GetElement<FunctionsManagerBrick>("ATS48#FunctionModule#FunctionModule.DD.UserFunctions");
+            ATS48ProtectionManager = new ATS48ProtectionManager(deviceBrick);
+            ATS48ProtectionManager.RegisterLockStatus();
+        }
+
         protected override bool ExecuteFunction()
         {
             bool newPasswordDefined = false;

@@ -43,7 +43,7 @@ namespace ATS48Protection
             InitializeComponent();
 
             this.Title = global::ATS48ProtectionRemovePassword.Properties.Resources.TITLE_DIALOG_BOX;
-            this.CommandBar.DialogBoxStyle = DialogBox.DialogBoxStyle.OkCancelHelp;
+            this.CommandBar.DialogBoxStyle = GUILibraryInterfaces.DialogBox.DialogBoxStyle.OkCancelHelp;
 
             this.CommandBar.TabIndex = 1;
             this.CommandBar.buttonOK.TabIndex = 2;
@@ -196,7 +196,7 @@ namespace ATS48Protection
             // Enter acts like the OK button so the password can be confirmed from the keyboard.
             if (e.KeyData == Keys.Return)
             {
-                OnButtonClicked(sender, (int)DialogBox.UserButton.OkButton);
+                OnButtonClicked(sender, (int)GUILibraryInterfaces.DialogBox.UserButton.OkButton);
             }
         }
     }
