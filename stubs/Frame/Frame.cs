@@ -69,6 +69,9 @@ namespace Frame
                 case "run":
                     Console.WriteLine(Run(words[1], words.Skip(2).Select(Argument).ToArray()));
                     return true;
+                case "function":
+                    Console.WriteLine(Function(words[1]));
+                    return true;
                 case "device":
                     Console.WriteLine(Register(int.Parse(words[1]), words.Length > 2 ? words[2] : null));
                     return true;
@@ -135,6 +138,13 @@ namespace Frame
             if (value is IEnumerable && !(value is string))
                 return "[" + string.Join(" ", ((IEnumerable)value).Cast<object>().Select(Format)) + "]";
             return value == null ? "null" : value.ToString();
+        }
+
+        /// <summary>Runs a function by id through the function manager; prints what it returns.</summary>
+        private string Function(string functionId)
+        {
+            bool? result = Dtm.Kernel.ElementsProvider.GetElements<DD.FM.Architecture.FunctionsManagerBrick>().Select(f => f.InvokeFunction(functionId)).FirstOrDefault(r => r != null);
+            return result == null ? "not found" : result.ToString();
         }
 
         /// <summary>Reads (and first sets, when a value is given) a register of the drive on the line.</summary>
