@@ -13,7 +13,11 @@ namespace ATS48FactorySettings
     /// </summary>
     public class DeferredCloseDialogBox : FunctionalPanel
     {
-        /// <summary>What the dialog and the waiting service share.</summary>
+        /// <summary>
+        /// What the dialog and the waiting service share: BeforeClosing is set when the dialog has answered
+        /// (Result, and Param the rest of its Result), CloseDialogBox by the service to let it close. Param holds
+        /// the given data until then.
+        /// </summary>
         public class ModalParam
         {
             public readonly AutoResetEvent BeforeClosing = new AutoResetEvent(false);
