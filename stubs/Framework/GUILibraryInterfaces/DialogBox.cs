@@ -33,7 +33,22 @@ namespace GUILibraryInterfaces.DialogBox
         OK,
         CLOSE_ONLY,
         Question,
-        RoundGlassBox
+        RoundGlassBox,
+        STYLE_OKCANCELHELP,
+        OkCancelHelp
+    }
+
+    /// <summary>A dialog's answer when it is cancelled (int-based, as the dialogs' own answers).</summary>
+    public enum DialogBoxResult : int
+    {
+        CANCELLED
+    }
+
+    /// <summary>The buttons of a dialog's command bar, by index.</summary>
+    public enum UserButton
+    {
+        CancelButton,
+        OkButton
     }
 
     /// <summary>A dialog panel above its button: OK (answer 1; styles OK, Question) or Close (answer 0), by its style.</summary>

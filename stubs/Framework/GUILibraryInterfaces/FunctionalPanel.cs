@@ -14,7 +14,9 @@ namespace GUILibraryInterfaces.Common.PropertyModel
         AlwaysUpdate,
         READ_CONNECTION,
         Read,
-        DIRECT
+        DIRECT,
+        NOTHING,
+        None
     }
 
     /// <summary>A property of a widget bound to a model attribute (left empty by the designer code here).</summary>
@@ -67,6 +69,8 @@ namespace GUILibraryInterfaces.FunctionalPanel
         public virtual void DestroyLayout() { }
         public virtual void Unload() { }
         public virtual void SetPropertyValue(string propertyName, object propertyValue) { }
+        /// <summary>A dialog panel's data, given before it is built.</summary>
+        public virtual void SetUserData(params object[] userData) { }
         public virtual void NotificationLinkedDataHasChanged(object objectId, object newValue) { }
     }
 
@@ -91,3 +95,4 @@ namespace GUILibraryInterfaces.CoreBindings { internal class Imported { } }
 namespace GUILibraryInterfaces.CoreBindings.WirableProperties { internal class Imported { } }
 namespace GUILibraryInterfaces.UserInterface { internal class Imported { } }
 namespace GUILibraryInterfaces.Control { internal class Imported { } }
+namespace GUILibraryInterfaces.Common.ToolTip { internal class Imported { } }
