@@ -244,7 +244,7 @@ namespace ZephyrInformationTopologyPanel
 
 			// Adds the fixed rows. Row 0 is the device, row 1 the control board and row 2 the
 			// power board. The link registration and unregistration use these indexes.
-			this.dataGridViewStructure.Rows.Add(2);
+			this.dataGridViewStructure.Rows.Add(3);
 			this.dataGridViewStructure.Rows[0].Cells[0].Value = Properties.Resources.DeviceRowHeader;
 			this.dataGridViewStructure.Rows[1].Cells[0].Value = Properties.Resources.ControlBoardHeader;
 			this.dataGridViewStructure.Rows[2].Cells[0].Value = Properties.Resources.PowerBoardHeader;
@@ -360,8 +360,9 @@ namespace ZephyrInformationTopologyPanel
             {
                 #region SupportedValues
 
-                // Reference value Supported Values
+                // Reference value and firmware version Supported Values
                 this.Linker.RegisterLink(modelPath + "|" + "MDL#Topology|CFG#Drive_Current|PRM#Drive_Identification|ATB#Drive_Reference" + "|" + "PPT#SupportedValues", modelPath + "|" + "MDL#Topology|CFG#Drive_Current|PRM#Drive_Identification|ATB#Drive_Reference" + "|" + "PPT#SupportedValues");
+                this.Linker.RegisterLink(modelPath + "|" + "MDL#Topology|CFG#Drive_Current|PRM#Drive_Identification|ATB#Drive_Firmware Version" + "|" + "PPT#SupportedValues", modelPath + "|" + "MDL#Topology|CFG#Drive_Current|PRM#Drive_Identification|ATB#Drive_Firmware Version" + "|" + "PPT#SupportedValues");
 
                 #endregion
                 #region StarterIdentification
@@ -432,6 +433,7 @@ namespace ZephyrInformationTopologyPanel
                 this.Linker.UnRegisterLink(this.labelLinevoltageValue);
                 this.Linker.UnRegisterLink(this.lblSoftwareValue);
                 this.Linker.UnRegisterLink(modelPath + "|" + "MDL#Topology|CFG#Drive_Current|PRM#Drive_Identification|ATB#Drive_Reference" + "|" + "PPT#SupportedValues");
+                this.Linker.UnRegisterLink(modelPath + "|" + "MDL#Topology|CFG#Drive_Current|PRM#Drive_Identification|ATB#Drive_Firmware Version" + "|" + "PPT#SupportedValues");
             }
 		}
 
@@ -767,6 +769,7 @@ namespace ZephyrInformationTopologyPanel
 			dataGridViewCellStyle2.SelectionBackColor = System.Drawing.Color.FromArgb(((int)(((byte)(242)))), ((int)(((byte)(242)))), ((int)(((byte)(242)))));
 			dataGridViewCellStyle2.SelectionForeColor = System.Drawing.SystemColors.ControlText;
 			dataGridViewCellStyle2.WrapMode = System.Windows.Forms.DataGridViewTriState.False;
+			this.dataGridViewStructure.AllowUserToAddRows = false;
 			this.dataGridViewStructure.AlternatingRowsDefaultCellStyle = dataGridViewCellStyle2;
 			this.dataGridViewStructure.AutoSizeColumnsMode = System.Windows.Forms.DataGridViewAutoSizeColumnsMode.AllCells;
 			this.dataGridViewStructure.AutoSizeRowsMode = System.Windows.Forms.DataGridViewAutoSizeRowsMode.AllCells;

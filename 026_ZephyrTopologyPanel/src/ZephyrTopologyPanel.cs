@@ -135,6 +135,15 @@ namespace ZephyrTopologyPanel
                 Linker.RegisterLink(labelNominalPowerValue, "ATS22#SystemDeviceModule#SystemDeviceModule.CD.ParameterModel|MDL#Topology|CFG#Drive_Temp|PRM#Drive_Identification|ATB#Drive_In");                 // ATS22 label
                 Linker.RegisterLink(labelNominalCurrentValue, "ATS22#SystemDeviceModule#SystemDeviceModule.CD.ParameterModel|MDL#Topology|CFG#Drive_Temp|PRM#Drive_Identification|ATB#Drive_ICL");              // ATS22 label
                 Linker.RegisterLink(labelLinevoltageValue, "ATS22#SystemDeviceModule#SystemDeviceModule.CD.ParameterModel|MDL#Topology|CFG#Drive_Temp|PRM#Drive_Identification|ATB#Drive_ULN");                // ATS22 label
+                Linker.RegisterLink(labelMaxTransientCurrentValue, "ATS22#SystemDeviceModule#SystemDeviceModule.CD.ParameterModel|MDL#Topology|CFG#Drive_Temp|PRM#Drive_Identification|ATB#Drive_In");         // ATS22 label
+            }
+            else
+            {
+                Linker.UnRegisterLink(labelVoltageValue);
+                Linker.UnRegisterLink(labelNominalPowerValue);
+                Linker.UnRegisterLink(labelNominalCurrentValue);
+                Linker.UnRegisterLink(labelLinevoltageValue);
+                Linker.UnRegisterLink(labelMaxTransientCurrentValue);
             }
         }
 
@@ -168,6 +177,8 @@ namespace ZephyrTopologyPanel
             {
                 // Detaching keeps a destroyed layout from writing selections into the model.
                 comboBox.SelectedIndexChanged -= OnComboSelectedIndexChanged;
+                Linker.UnRegisterLink(itemsId);
+                Linker.UnRegisterLink(selectedItemId);
             }
         }
 

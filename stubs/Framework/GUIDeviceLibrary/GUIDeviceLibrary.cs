@@ -45,6 +45,17 @@ namespace GUIDeviceLibrary.TopologyPanel
         {
             panelTopologyActions.Controls.AddRange(new Control[] { psButtonOK, psButtonCancel, psButtonHelp });
             Controls.Add(panelTopologyActions);
+            psButtonOK.Click += (sender, e) => ClickingButtonOK();
+            psButtonCancel.Click += (sender, e) => ClickingButtonCancel();
+        }
+
+        protected virtual void ClickingButtonOK() { }
+        protected virtual void ClickingButtonCancel() { }
+
+        /// <summary>Shows the help topic of that key.</summary>
+        protected void ShowHelp(string helpKey)
+        {
+            MessageBox.Show(this, helpKey, "Help");
         }
     }
 }
@@ -145,3 +156,4 @@ namespace GUIDeviceLibrary.SafetyPopup
 }
 
 namespace GUIDeviceLibrary.Port.Controllers { internal class Imported { } }
+namespace GUIDeviceLibrary.Helpers { internal class Imported { } }

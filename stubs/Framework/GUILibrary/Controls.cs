@@ -71,3 +71,5 @@ namespace GUILibrary.Parameters
         }
     }
 }
+
+namespace GUILibrary.Interfaces.WindowsForms { internal class Imported { } }

@@ -32,7 +32,8 @@ namespace GUILibraryInterfaces.Common
 {
     public enum ActionType
     {
-        Service
+        Service,
+        MainThread
     }
 
     /// <summary>What a button's click runs.</summary>
@@ -96,3 +97,4 @@ namespace GUILibraryInterfaces.CoreBindings.WirableProperties { internal class I
 namespace GUILibraryInterfaces.UserInterface { internal class Imported { } }
 namespace GUILibraryInterfaces.Control { internal class Imported { } }
 namespace GUILibraryInterfaces.Common.ToolTip { internal class Imported { } }
+namespace GUILibraryInterfaces.Common.Events { internal class Imported { } }

@@ -15,3 +15,7 @@ namespace KernelInterfaces.Architecture
         event IReleasingHandler Releasing;
     }
 }
+
+namespace KernelInterfaces.Licensing { internal class Imported { } }
+namespace KernelInterfaces.ArchitectureElements { internal class Imported { } }
+namespace KernelInterfaces.Architecture.UICommunicationProtocol.GUIInterfacesServices { internal class Imported { } }

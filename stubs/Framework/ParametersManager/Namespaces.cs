@@ -30,3 +30,6 @@ namespace ParametersManager.Imaging { internal class Imported { } }
 namespace ParametersManager.Valorizations.Help { internal class Imported { } }
 namespace ParametersManager.Valorizations.Items.Enums { internal class Imported { } }
 namespace ParametersManager.Valorizations.Attributes.Bool { internal class Imported { } }
+namespace ParametersManager.Valorizations.Attributes.RawAttributes { internal class Imported { } }
+namespace ParametersManager.Valorizations.Attributes.Sequences { internal class Imported { } }
+namespace ParametersManager.Valorizations.Attributes.Singles { internal class Imported { } }
