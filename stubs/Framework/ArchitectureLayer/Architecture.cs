@@ -31,6 +31,7 @@ namespace ArchitectureLayer.Architecture
         IElementsProvider ElementsProvider { get; }
         ModulesManager ModulesManager { get; }
         ServicesManager ServicesManager { get; }
+        MessageExecutor MessageExecutor { get; }
         KernelInterfaces.Architecture.UserLevel UserLevel { get; }
         string GetFullAbsoluteDataPath(IArchitectureElement owner, string relativePath);
     }

@@ -44,3 +44,4 @@ namespace ArchitectureLayer.ElementFolding { internal class Imported { } }
 namespace ArchitectureLayer.HMILinkage { internal class Imported { } }
 namespace ArchitectureLayer.Operators { internal class Imported { } }
 namespace ArchitectureLayer.Valorizations { internal class Imported { } }
+namespace ArchitectureLayer.Common.Exceptions { internal class Imported { } }

@@ -2,6 +2,8 @@
 // devices run by id, error and event notification, and the internal services that panels offer by id.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 using ArchitectureLayer.Architecture;
 
@@ -102,6 +104,12 @@ namespace ArchitectureLayer.Services
         }
     }
 
+    /// <summary>Runs OnRun once, one run at a time.</summary>
+    public abstract class AsynchronousServiceSingle : AsynchronousService
+    {
+        protected AsynchronousServiceSingle(string serviceId, IServiceOwner owner) : base(serviceId, owner) { }
+    }
+
     /// <summary>Runs DoOneStep, then waits the wait time, until stopped; the first step runs even when stopped at once.</summary>
     public abstract class AsynchronousServiceLoop : AsynchronousWork
     {
@@ -199,6 +207,15 @@ namespace ArchitectureLayer.Services
         public MessageExecutor(IKernel kernel)
         {
             this.kernel = kernel;
+        }
+
+        /// <summary>Runs the message (a delegate) with the arguments, an empty array for a params array left out; gives what it returns.</summary>
+        public object Execute(Delegate message, params object[] arguments)
+        {
+            ParameterInfo[] parameters = message.GetType().GetMethod("Invoke").GetParameters();
+            if (arguments.Length == parameters.Length - 1 && parameters.Last().IsDefined(typeof(ParamArrayAttribute), false))
+                arguments = arguments.Concat(new object[] { Array.CreateInstance(parameters.Last().ParameterType.GetElementType(), 0) }).ToArray();
+            return message.DynamicInvoke(arguments);
         }
     }
 }

@@ -12,7 +12,9 @@ using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Valorizations.Configurations;
 using ParametersManager.Valorizations.Groups;
 using ParametersManager.Valorizations.Model;
+using ParametersManager.Services;
 using ParametersManager.Valorizations.Parameters;
+using RENLAVO.SysDev.Architecture;
 
 namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
 {
@@ -44,7 +46,8 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
 namespace ExtGUILibrary.Panels
 {
     /// <summary>
-    /// A row a parameter (its Value attribute) of the data set: the group or configuration of that id in the
+    /// A row a parameter (its Value attribute, shown and written through the system device's parameters-manager
+    /// services when it has them) of the data set: the group or configuration of that id in the
     /// model given by DATA_SOURCE_PMPORT_MODELID, with those of its sub-sets. A cell selected raises
     /// CellSelected; an edit raises DisplayForWarning, then CurrentCellActivated (refused for a ReadOnly value
     /// or when either is cancelled), DisplayForError when its value is refused, and CurrentCellExit when it ends.
@@ -62,6 +65,7 @@ namespace ExtGUILibrary.Panels
         private string modelId;
         private string dataSetId;
         private bool shown;
+        private ParametersManagerServices services;
 
         public GridPanel()
         {
@@ -113,16 +117,21 @@ namespace ExtGUILibrary.Panels
         {
             DestroyLayout();
             shown = true;
+            services = kernel == null ? null : kernel.ElementsProvider.GetElements<SystemDeviceBrick>()
+                .Select(s => s.GetService<ParametersManagerServices>(ParametersManagerServices.ServiceIdentifier)).FirstOrDefault(s => s != null);
             foreach (IParameter parameter in ParametersOf(DataSet()))
             {
                 IExtendedAttribute value = parameter.GetAttribute("Value");
                 if (value == null)
                     continue;
-                DataGridViewRow row = grid.Rows[grid.Rows.Add(parameter.Id, value.AsString())];
+                DataGridViewRow row = grid.Rows[grid.Rows.Add(parameter.Id, ShownText(value))];
                 row.Tag = value;
-                IAttributeValueChangedHandler handler = (sender, attribute) => UiThread.Run(this, () => row.Cells[1].Value = attribute.AsString());
-                value.ValueChanged += handler;
-                watched.Add(new KeyValuePair<IAttribute, IAttributeValueChangedHandler>(value, handler));
+                IAttributeValueChangedHandler handler = (sender, attribute) => UiThread.Run(this, () => row.Cells[1].Value = ShownText(value));
+                foreach (IAttribute shown in new IAttribute[] { value, parameter.GetAttribute("DisplayedValue") }.Where(a => a != null))
+                {
+                    shown.ValueChanged += handler;
+                    watched.Add(new KeyValuePair<IAttribute, IAttributeValueChangedHandler>(shown, handler));
+                }
             }
         }
 
@@ -183,6 +192,12 @@ namespace ExtGUILibrary.Panels
             return Enumerable.Empty<IParameter>();
         }
 
+        /// <summary>The value as shown: by the parameters-manager services of the system device (its DisplayedValue), when it has them.</summary>
+        private string ShownText(IAttribute value)
+        {
+            return services == null ? value.AsString() : services.GetDisplayModeValue(((IParameter)value.Parent).GetAttribute("DisplayedValue") ?? value);
+        }
+
         private IAttribute AttributeOf(int rowIndex)
         {
             return rowIndex < 0 || rowIndex >= grid.Rows.Count ? null : grid.Rows[rowIndex].Tag as IAttribute;
@@ -209,9 +224,9 @@ namespace ExtGUILibrary.Panels
         {
             IAttribute attribute = AttributeOf(e.RowIndex);
             DataGridViewCell cell = grid.Rows[e.RowIndex].Cells[e.ColumnIndex];
-            if (!attribute.ChangeFromString(this, Convert.ToString(cell.Value)))
+            if (!(services == null ? attribute.ChangeFromString(this, Convert.ToString(cell.Value)) : services.WriteEditModeValue(this, attribute, Convert.ToString(cell.Value))))
             {
-                cell.Value = attribute.AsString();
+                cell.Value = ShownText(attribute);
                 OnBeforeStateTransition(this, new StateTransitionEventArgs(CellStates.DisplayForError, true, attribute));
             }
             OnBeforeStateTransition(this, new StateTransitionEventArgs(CellStates.CurrentCellExit, true, attribute));

@@ -11,3 +11,4 @@ namespace FunctionsManager.Functions
 
 namespace FunctionsManager.Architecture { public static class Imported { } }
 namespace FunctionsManager.UserLevel { public static class Imported { } }
+namespace FunctionsManager.Services.Enum { internal class Imported { } }

@@ -194,7 +194,7 @@ namespace ParametersManager.Valorizations.Attributes
 
     public class UInt16Attribute : NumericAttribute
     {
-        public ushort Value { get { return (ushort)AsObject(); } }
+        public ushort Value { get { return (ushort)AsObject(); } set { ChangeFrom(this, value); } }
     }
 
     public class Int32Attribute : NumericAttribute
@@ -243,7 +243,23 @@ namespace ParametersManager.Valorizations.Attributes.Enum
     {
     }
 
+    public class UInt16EnumAttribute : EnumAttribute
+    {
+    }
+
     public class UInt32EnumAttribute : EnumAttribute
+    {
+    }
+}
+
+namespace ParametersManager.Valorizations.Attributes.Mixed
+{
+    /// <summary>The attribute of a mixed type: a number that may also show as a label.</summary>
+    public abstract class AbstractMixedAttribute : NumericAttribute
+    {
+    }
+
+    public class UInt16MixedAttribute : AbstractMixedAttribute
     {
     }
 }

@@ -31,6 +31,7 @@ namespace ParametersManager.Descriptors.DataTypes
             { "Double", () => new DoubleType() },
             { "Enum", () => new Enums.Int16EnumType() },
             { "Int16Enum", () => new Enums.Int16EnumType() },
+            { "UInt16Enum", () => new Enums.UInt16EnumType() },
             { "UInt32Enum", () => new Enums.UInt32EnumType() },
             { "UInt16Mixed", () => new Mixed.UInt16MixedType() },
             { "UInt16Register", () => new GenericRegisterType(new UInt16Type()) },
@@ -200,8 +201,13 @@ namespace ParametersManager.Descriptors.DataTypes
 
 namespace ParametersManager.Descriptors.DataTypes.Enums
 {
+    /// <summary>A type derived from an enumeration.</summary>
+    public interface IEnumDerivedType : IDataType
+    {
+    }
+
     /// <summary>An enumerated type: a numeric code with a label for each known code.</summary>
-    public abstract class AbstractEnumType : DataType
+    public abstract class AbstractEnumType : DataType, IEnumDerivedType
     {
         private readonly NumericType internalType;
 
@@ -248,6 +254,12 @@ namespace ParametersManager.Descriptors.DataTypes.Enums
         protected override Attribute NewAttribute() { return new Valorizations.Attributes.Enum.Int16EnumAttribute(); }
     }
 
+    public class UInt16EnumType : AbstractEnumType
+    {
+        public UInt16EnumType() : base("UINT16ENUM", new UInt16Type()) { }
+        protected override Attribute NewAttribute() { return new Valorizations.Attributes.Enum.UInt16EnumAttribute(); }
+    }
+
     public class UInt32EnumType : AbstractEnumType
     {
         public UInt32EnumType() : base("UINT32ENUM", new UInt32Type()) { }
@@ -279,6 +291,6 @@ namespace ParametersManager.Descriptors.DataTypes.Mixed
     public class UInt16MixedType : AbstractMixedType
     {
         public UInt16MixedType() : base("MIXED", new UInt16Type()) { }
-        protected override Attribute NewAttribute() { return new UInt16Attribute(); }
+        protected override Attribute NewAttribute() { return new Valorizations.Attributes.Mixed.UInt16MixedAttribute(); }
     }
 }

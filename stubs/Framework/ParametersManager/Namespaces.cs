@@ -30,3 +30,6 @@ namespace ParametersManager.Imaging { internal class Imported { } }
 namespace ParametersManager.Valorizations.Help { internal class Imported { } }
 namespace ParametersManager.Valorizations.Items.Enums { internal class Imported { } }
 namespace ParametersManager.Valorizations.Attributes.Bool { internal class Imported { } }
+namespace ParametersManager.Valorizations.Attributes.Links { internal class Imported { } }
+namespace ParametersManager.Valorizations.Attributes.Selection { internal class Imported { } }
+namespace ParametersManager.Valorizations.Attributes.Standard.Text { internal class Imported { } }

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Threading;
 using System.Xml;
 using ArchitectureLayer.Architecture;
 using DD.ProtMgr.Architecture;
@@ -22,6 +23,8 @@ namespace DD.ProtMgr.Architecture
         object[] Disconnect(params object[] arguments);
         object[] ExecuteCommunicationService(string serviceId, params object[] arguments);
         bool IsInTimeout();
+        void LockProtocol();
+        void ReleaseProtocolLock();
     }
 }
 
@@ -67,6 +70,7 @@ namespace ProtocolsManager.Architecture
         private string protocol;
         private byte slave;
         private bool timedOut;
+        private readonly object line = new object();
 
         /// <summary>The drive on the line, or null.</summary>
         public ModbusDevice Device { get; set; }
@@ -100,11 +104,21 @@ namespace ProtocolsManager.Architecture
                 return connections.Remove(arguments[0] as string) ? new object[] { arguments[0] } : null;
         }
 
+        /// <summary>Keeps the line for the calling thread until it releases it: the services of other threads wait.</summary>
+        public void LockProtocol() { Monitor.Enter(line); }
+        public void ReleaseProtocolLock() { Monitor.Exit(line); }
+
         /// <summary>
         /// Runs a service on an open connection; null when the id is unknown, the drive does not answer or
         /// refuses (a register it has not).
         /// </summary>
         public object[] ExecuteCommunicationService(string serviceId, params object[] arguments)
+        {
+            lock (line)
+                return Execute(serviceId, arguments);
+        }
+
+        private object[] Execute(string serviceId, object[] arguments)
         {
             string id = arguments[0] as string;
             bool open;

@@ -34,8 +34,9 @@ namespace RENLAVO.SysDev.Architecture
     /// A device. Its module-list entry names the bricks it is joined to, by element id below the domain:
     /// &lt;ParametersManager element="..."/&gt;, &lt;ProtocolsManager element="..."/&gt;, &lt;ParentDevice element="..."/&gt; (none
     /// for the system device), and its services, &lt;Service assembly class/&gt;, each created with the device as
-    /// owner and registered under the id it gives its base class, and its functions, &lt;Function assembly
-    /// class/&gt;, each created with the device as owner and registered with the function manager. The system
+    /// owner and registered under the id it gives its base class (and under its alias="..." when given), and its
+    /// functions, &lt;Function assembly class/&gt;, each created with the device as owner and registered with the
+    /// function manager. The system
     /// device's check of service authorizations ("CheckIsServiceAuthorized"), if any, may refuse a service's
     /// initialization.
     /// </summary>
@@ -92,7 +93,12 @@ namespace RENLAVO.SysDev.Architecture
         protected override void Initializing()
         {
             foreach (XmlElement service in configuration.SelectNodes("Service"))
-                RegisterService(ArchitectureLayer.Architecture.Kernel.CreateInstance(service.GetAttribute("assembly"), service.GetAttribute("class"), this));
+            {
+                object instance = ArchitectureLayer.Architecture.Kernel.CreateInstance(service.GetAttribute("assembly"), service.GetAttribute("class"), this);
+                RegisterService(instance);
+                if (service.HasAttribute("alias"))
+                    services[service.GetAttribute("alias")] = instance;
+            }
             foreach (XmlElement function in configuration.SelectNodes("Function"))
                 ((FunctionsManagerBrick)FunctionManager).RegisterFunction((RENLAVO.SysDev.Device.FunctionService)ArchitectureLayer.Architecture.Kernel.CreateInstance(function.GetAttribute("assembly"), function.GetAttribute("class"), this));
         }
@@ -181,11 +187,20 @@ namespace RENLAVO.SysDev.Architecture
     public class SystemDeviceBrick : DeviceBrick
     {
         public IFunctionsProvider functionManager;
+        public DependenciesEngine.DependencyGroups dependenciesEngine = new DependenciesEngine.DependencyGroups();
 
         public event TopologyApplied TopologyApplied;
 
         public IFunctionsProvider FunctionManager { get { return functionManager; } }
         public bool IsInSynchroMode { get; set; }
+
+        /// <summary>True once the project's topology is read, when the bricks start.</summary>
+        public bool IsTopologyInitialized { get; private set; }
+
+        public override void Start()
+        {
+            IsTopologyInitialized = true;
+        }
 
         public override void PrepareToInitialize()
         {

@@ -25,6 +25,27 @@ namespace RENLAVO.SysDev.System
         Passed
     }
 
+    /// <summary>The configuration files a loader gives a box: file contents (hexadecimal text) by file id.</summary>
+    public class LoaderConfigWrapper
+    {
+        public Dictionary<string, string> ConfigFiles { get; } = new Dictionary<string, string>();
+    }
+
+    /// <summary>What a loader gives the system services to configure the boxes: a configuration a box.</summary>
+    public class DeviceStructure
+    {
+        public List<LoaderConfigWrapper> Configuration { get; } = new List<LoaderConfigWrapper>();
+    }
+
+    public static class HexaTool
+    {
+        /// <summary>"34120100" gives { 0x34, 0x12, 0x01, 0x00 }.</summary>
+        public static byte[] HexaStringToByteArray(string hexa)
+        {
+            return Enumerable.Range(0, hexa.Length / 2).Select(i => Convert.ToByte(hexa.Substring(2 * i, 2), 16)).ToArray();
+        }
+    }
+
     /// <summary>
     /// Writes the identification of the drive on the line into the topology. Its argument says whether
     /// the drive matches the project (IsTopologyMatch); returns { UpdateTopologyData's result }.
