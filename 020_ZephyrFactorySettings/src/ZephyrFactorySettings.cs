@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using ArchitectureLayer.Architecture;
+using ATS48FactorySettings;
 using ArchitectureLayer.Services;
 using CommunicationService;
 using DD.FM.Architecture;

@@ -13,6 +13,7 @@ using ParametersManager.Valorizations.Attributes.Enum;
 
 using CommunicationService;
 using ServiceToolsFactory;
+using ZephyrFactorySettings;
 
 namespace ZephyrProtection
 {
@@ -168,7 +169,7 @@ namespace ZephyrProtection
  			    }
                  // If the read failed, value is still 0 here, so the local code is set to 0.
                  attributeCoD.ChangeFrom(this, value);
- 			    communicationService.Disconnect () ;
+ 			    communicationService?.Disconnect () ;
  		    }
  		    return result ;
  	    }
@@ -189,7 +190,7 @@ namespace ZephyrProtection
  			    }
                 // If the read failed, value is still 0 here, so the local code is set to 0.
                 attributeCoD.ChangeFrom(this, value);
- 			    communicationService.Disconnect ();
+ 			    communicationService?.Disconnect ();
  		    }
  		    return result;
  	    }

@@ -1003,6 +1003,8 @@ namespace ZephyrSystemServices.Common
                                 UpdateFaultGridRowsWithLAC();
                             }
 
+                            if (IsFromEditBox)
+                                UpdateSpecialParameterCase(parentParameter);
                             IsFromEditBox = false;
                         }
 
@@ -1026,7 +1028,7 @@ namespace ZephyrSystemServices.Common
         void UpdateFaultGridRowsWithLAC()
         {
             IDeviceBrick currentDevice;
-            foreach (KeyValuePair<Address, IDeviceBrick> deviceAddress in systemDevice.SubDevices)
+            foreach (KeyValuePair<string, IDeviceBrick> deviceAddress in systemDevice.SubDevices)
             {
                 currentDevice = deviceAddress.Value;
                 if (currentDevice.SynchronousServiceExists("FaultHistoryService"))
@@ -1039,7 +1041,7 @@ namespace ZephyrSystemServices.Common
         void UpdateSpecialParameterCase(IParameter specialParameter)
         {
             IDeviceBrick currentDevice;
-            foreach (KeyValuePair<Address, IDeviceBrick> deviceAddress in systemDevice.SubDevices)
+            foreach (KeyValuePair<string, IDeviceBrick> deviceAddress in systemDevice.SubDevices)
             {
                 currentDevice = deviceAddress.Value;
                 if (currentDevice.SynchronousServiceExists("ZephyrSpecialWriteParameters"))
@@ -1048,6 +1050,15 @@ namespace ZephyrSystemServices.Common
                 }
             }
         }
+        /// <summary>
+        /// The value of a MinValue, MaxValue or Value attribute as the signed word the edit rules
+        /// compare: 0xFFFF gives -1.
+        /// </summary>
+        static short ConvertToUInt16(IAttribute attribute)
+        {
+            return unchecked((short)Convert.ToInt64(attribute.AsObject(), CultureInfo.InvariantCulture));
+        }
+
         void computeMaxILT()
         {
             // ILT max = (ICL drive * 350 / IN drive). rounded to ten.
@@ -1176,7 +1187,7 @@ namespace ZephyrSystemServices.Common
             // checks skip them after that.
             if (deviceModel == null)
             {
-                foreach (KeyValuePair<Address, IDeviceBrick> deviceAddress in systemDevice.SubDevices)
+                foreach (KeyValuePair<string, IDeviceBrick> deviceAddress in systemDevice.SubDevices)
                 {
                     IDeviceBrick currentDevice = deviceAddress.Value;
                     deviceModel = currentDevice.ParametersManager.GetModel("DeviceParameters");
