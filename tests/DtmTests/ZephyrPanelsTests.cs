@@ -58,7 +58,7 @@ namespace DtmTests
                 DataGridView grid = ShowGrid();
                 Assert.Equal("ATS22", frame.Dtm.AppId);
                 Assert.Equal(25, grid.Rows.Count);
-                Assert.Equal("17", Value(grid, "In").Value);
+                Assert.Equal("17 A", Value(grid, "In").Value);
                 Assert.Equal(true, ((GridPanel)grid.Parent).GetPropertyValue("EXPAND_SUPPORTED"));
             }
         }
