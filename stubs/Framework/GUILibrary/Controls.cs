@@ -22,6 +22,17 @@ namespace GUILibrary.Controls.WindowsForms
         public WidgetProperty PSItems { get; } = new WidgetProperty();
         public WidgetProperty PSSelectedItem { get; } = new WidgetProperty();
         public Type PropertyObjectType { get; set; }
+
+        /// <summary>An item that is not in the list leaves the selection as it is.</summary>
+        public new object SelectedItem
+        {
+            get { return base.SelectedItem; }
+            set
+            {
+                if (value == null || Items.Contains(value))
+                    base.SelectedItem = value;
+            }
+        }
     }
 
     public class PSTextBox : TextBox

@@ -33,3 +33,6 @@ namespace ParametersManager.Valorizations.Attributes.Bool { internal class Impor
 namespace ParametersManager.Valorizations.Attributes.RawAttributes { internal class Imported { } }
 namespace ParametersManager.Valorizations.Attributes.Sequences { internal class Imported { } }
 namespace ParametersManager.Valorizations.Attributes.Singles { internal class Imported { } }
+namespace ParametersManager.Valorizations.Attributes.Links { internal class Imported { } }
+namespace ParametersManager.Valorizations.Attributes.Selection { internal class Imported { } }
+namespace ParametersManager.Valorizations.Attributes.Standard.Text { internal class Imported { } }
