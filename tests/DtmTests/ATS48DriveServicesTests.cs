@@ -316,6 +316,21 @@ namespace DtmTests
         }
 
         [Fact]
+        public void TheCommandBarMarksControlTakenUntilItIsReleased()
+        {
+            ModbusDevice drive = Online();
+            DeviceView.DTMCommandBar bar = dtm.Kernel.ElementsProvider.GetElements<GUIManagerBrick>().Single().CommandBar;
+            IAttribute taken = Env("ATVCommandState|PRM#State_IsConnected|ATB#command.state");
+            bar.Run("ConnectCommandService");
+            Assert.True(taken.AsBoolean());
+            answer = DD.FM.MsgBt.OK;
+            Assert.Equal("False", system.RunSynchronousService("CloseDTMWindowService")[0]);
+            bar.Run("DisconnectCommandService");
+            Assert.False(taken.AsBoolean());
+            Assert.Equal("True", system.RunSynchronousService("CloseDTMWindowService")[0]);
+        }
+
+        [Fact]
         public void StopIsSentOnlyWhileTheMotorRuns()
         {
             ModbusDevice drive = Online();

@@ -81,7 +81,12 @@ namespace GUIManager.Architecture
             IConfiguration statusBar = kernel.ElementsProvider.GetElements<ParametersManagerBrick>().Select(b => b.GetElement("MDL#Environment|CFG#DTMStatusBar")).OfType<IConfiguration>().FirstOrDefault();
             if (statusBar != null)
                 StatusBar = new DeviceView.DTMStatusBar(kernel, statusBar);
+            IAttribute isConnected = kernel.ElementsProvider.GetElements<ParametersManagerBrick>().Select(b => b.GetElement(DeviceView.DTMCommandBar.IsConnectedPath)).OfType<IAttribute>().FirstOrDefault();
+            if (isConnected != null)
+                CommandBar = new DeviceView.DTMCommandBar(kernel, isConnected);
         }
+
+        public DeviceView.DTMCommandBar CommandBar { get; private set; }
 
         public override void Start()
         {
@@ -319,6 +324,58 @@ namespace DeviceView
             }
             else
                 item.Text = value;
+        }
+    }
+
+    /// <summary>
+    /// The DTM's command buttons: each runs the command service of that id on the device that offers it, on a
+    /// worker thread. Taking and releasing control set State_IsConnected from their result, and the buttons
+    /// are enabled by it.
+    /// </summary>
+    public class DTMCommandBar : ToolStrip
+    {
+        public const string IsConnectedPath = "MDL#Environment|CFG#ATVCommandState|PRM#State_IsConnected|ATB#command.state";
+
+        private readonly IKernel kernel;
+        private readonly IAttribute isConnected;
+
+        public DTMCommandBar(IKernel kernel, IAttribute isConnected)
+        {
+            this.kernel = kernel;
+            this.isConnected = isConnected;
+            Dock = DockStyle.Top;
+            Add("ConnectCommandService", "Take control", false);
+            Add("DisconnectCommandService", "Release control", true);
+            Add("StopCommandService", "Stop", true);
+            Add("ResetCommandService", "Reset", true);
+            isConnected.ValueChanged += (sender, attribute) => UiThread.Run(this, Follow);
+            Follow();
+        }
+
+        private void Add(string serviceId, string text, bool whenConnected)
+        {
+            ToolStripButton button = new ToolStripButton(text) { Name = serviceId, Tag = whenConnected };
+            button.Click += (sender, e) => new System.Threading.Thread(() => Run(serviceId)) { IsBackground = true }.Start();
+            Items.Add(button);
+        }
+
+        private void Follow()
+        {
+            foreach (ToolStripItem button in Items)
+                button.Enabled = (bool)button.Tag == isConnected.AsBoolean();
+        }
+
+        /// <summary>Runs the command service; taking or releasing control that succeeds sets State_IsConnected.</summary>
+        public object[] Run(string serviceId)
+        {
+            RENLAVO.SysDev.Architecture.DeviceBrick device = kernel.ElementsProvider.GetElements<RENLAVO.SysDev.Architecture.DeviceBrick>().FirstOrDefault(d => d.SynchronousServiceExists(serviceId));
+            object[] result = device == null ? null : device.RunSynchronousService(serviceId);
+            bool succeeded = result != null && result.Length > 0 && result[0] is bool && (bool)result[0];
+            if (succeeded && serviceId == "ConnectCommandService")
+                isConnected.ChangeFrom(this, true);
+            if (succeeded && serviceId == "DisconnectCommandService")
+                isConnected.ChangeFrom(this, false);
+            return result;
         }
     }
 }

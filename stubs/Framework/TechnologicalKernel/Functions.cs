@@ -1,5 +1,5 @@
 // Stand-in for the framework's HMI control (outside the project): the control that shows a kernel's
-// views, the main control of its GUI manager above its status bar.
+// views, the main control of its GUI manager between its command bar and its status bar.
 using System.Linq;
 using System.Windows.Forms;
 using ArchitectureLayer.Architecture;
@@ -24,6 +24,8 @@ namespace TechnologicalKernel.Functions
                 Controls.Add(guiManager.MainControl);
             if (guiManager != null && guiManager.StatusBar != null)
                 Controls.Add(guiManager.StatusBar);
+            if (guiManager != null && guiManager.CommandBar != null)
+                Controls.Add(guiManager.CommandBar);
         }
     }
 }
