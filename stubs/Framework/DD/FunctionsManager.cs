@@ -167,7 +167,7 @@ namespace DD.FM.Architecture
             if (DialogAnswer != null)
                 return (object[])DialogAnswer(dialogId, userData);
             GUIManager.Architecture.GUIManagerBrick gui = kernel.ElementsProvider.GetElements<GUIManager.Architecture.GUIManagerBrick>().FirstOrDefault();
-            Form main = Application.OpenForms.Count > 0 ? Application.OpenForms[0] : null;
+            Form main = MainForm;
             Func<object> show = () =>
             {
                 GUILibraryInterfaces.FunctionalPanel.FunctionalPanel panel = gui == null ? null : gui.GetPanel(dialogId);
@@ -186,8 +186,20 @@ namespace DD.FM.Architecture
                     return result == DialogResult.OK ? 1 : 0;
                 }
             };
-            object answer = main != null && main.InvokeRequired ? main.Invoke(show) : show();
+            object answer = OnUiThread(show);
             return answer == null ? null : new[] { answer };
+        }
+
+        private static Form MainForm
+        {
+            get { return Application.OpenForms.Count > 0 ? Application.OpenForms[0] : null; }
+        }
+
+        /// <summary>Runs on the main window's thread while the caller waits, at once when there is none or it is that thread.</summary>
+        private static object OnUiThread(Func<object> show)
+        {
+            Form main = MainForm;
+            return main != null && main.InvokeRequired ? main.Invoke(show) : show();
         }
 
         /// <summary>A message box shown on the UI thread (the main window's) while the caller waits.</summary>
@@ -198,8 +210,7 @@ namespace DD.FM.Architecture
             Func<object> show = () => MessageBox.Show(string.Join(Environment.NewLine, messages), title,
                 withCancel ? MessageBoxButtons.OKCancel : MessageBoxButtons.OK,
                 icon.Contains("Error") ? MessageBoxIcon.Error : icon.Contains("WARNING") ? MessageBoxIcon.Warning : MessageBoxIcon.Information);
-            Form main = Application.OpenForms.Count > 0 ? Application.OpenForms[0] : null;
-            object result = main != null && main.InvokeRequired ? main.Invoke(show) : show();
+            object result = OnUiThread(show);
             return (DialogResult)result == DialogResult.OK ? MsgBt.OK : MsgBt.CANCEL;
         }
     }

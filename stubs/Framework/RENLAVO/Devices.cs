@@ -191,7 +191,6 @@ namespace RENLAVO.SysDev.Architecture
 
         public event TopologyApplied TopologyApplied;
 
-        public IFunctionsProvider FunctionManager { get { return functionManager; } }
         public bool IsInSynchroMode { get; set; }
 
         /// <summary>True once the project's topology is read, when the bricks start.</summary>
