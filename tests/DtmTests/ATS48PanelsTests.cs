@@ -191,6 +191,47 @@ namespace DtmTests
             }
         }
 
+        [Fact]
+        public void AGridEditReachesTheDriveOnlyOnline()
+        {
+            using (frame)
+            {
+                ProtocolsManager.Protocols.ModbusDevice drive = frame.Dtm.PutDriveOnLine("ATS48Drive.xml");
+                DataGridView grid = ShowGrid();
+                ushort register;
+                grid.Edit("ACC", "20");
+                Assert.True(drive.Read(5, out register));
+                Assert.Equal(15, register);
+                frame.Execute("connect");
+                grid.Edit("ACC", "33");
+                Assert.True(drive.Read(5, out register));
+                Assert.Equal(33, register);
+                frame.Execute("disconnect");
+            }
+        }
+
+        [Fact]
+        public void TheGridRefusesAValueOutOfTheParameterRange()
+        {
+            using (frame)
+            {
+                DataGridView grid = ShowGrid();
+                grid.Edit("ACC", "99");
+                Assert.Equal("15", Get(Drive + "ACC|ATB#Value"));
+                Assert.Equal("15", Value(grid, "ACC").Value);
+            }
+        }
+
+        [Fact]
+        public void TheGridRefusesAnEnumerationCodeWithoutLabel()
+        {
+            using (frame)
+            {
+                ShowGrid().Edit("dLt", "7");
+                Assert.Equal("off", Get(Drive + "dLt|ATB#Value"));
+            }
+        }
+
         private static ExtGUILibrary.Panels.GridPanel GridPanelOf(DataGridView grid)
         {
             return (ExtGUILibrary.Panels.GridPanel)grid.Parent;

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using ArchitectureLayer.Architecture;
 using ParametersManager.Architecture;
 using ParametersManager.Valorizations.Attributes;
@@ -39,6 +40,15 @@ namespace DtmTests
         public static T Element<T>(this DtmWrapper dtm, string elementId) where T : class
         {
             return dtm.Kernel.ElementsProvider.GetElement<T>(elementId);
+        }
+
+        /// <summary>Edits the value of the grid's row of that code as a user does.</summary>
+        public static void Edit(this DataGridView grid, string code, string text)
+        {
+            grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == code).Cells[1];
+            Xunit.Assert.True(grid.BeginEdit(true));
+            grid.EditingControl.Text = text;
+            grid.EndEdit();
         }
     }
 }

@@ -111,10 +111,7 @@ namespace DtmTests
 
         private static void Edit(DataGridView grid, string code, string text)
         {
-            grid.CurrentCell = Cell(grid, code);
-            Assert.True(grid.BeginEdit(true));
-            grid.EditingControl.Text = text;
-            grid.EndEdit();
+            grid.Edit(code, text);
         }
 
         [Fact]
@@ -326,6 +323,17 @@ namespace DtmTests
                 Assert.Equal("125", Param("Set|PRM#ttO").AsString());
                 Assert.Equal("12.5", Cell(grid, "ttO").Value);
                 Assert.Equal("true", ((FunctionsManagerBrick)system.FunctionManager).GetFunctionState("SystemFunctions", "SelectPrintableData", "Status.hidden"));
+            }
+        }
+
+        [Fact]
+        public void OnlineAGridEditReachesTheDrive()
+        {
+            using (frame)
+            {
+                ModbusDevice drive = Online();
+                Edit(ShowGrid(), "EdC", "30");
+                Assert.Equal(30, Register(drive, 10));
             }
         }
 

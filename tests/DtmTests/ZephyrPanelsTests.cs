@@ -44,10 +44,7 @@ namespace DtmTests
 
         private static void Edit(DataGridView grid, string code, string text)
         {
-            grid.CurrentCell = Value(grid, code);
-            Assert.True(grid.BeginEdit(true));
-            grid.EditingControl.Text = text;
-            grid.EndEdit();
+            grid.Edit(code, text);
         }
 
         [Fact]

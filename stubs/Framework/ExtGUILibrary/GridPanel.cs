@@ -50,7 +50,8 @@ namespace ExtGUILibrary.Panels
     /// services when it has them) of the data set: the group or configuration of that id in the
     /// model given by DATA_SOURCE_PMPORT_MODELID, with those of its sub-sets. A cell selected raises
     /// CellSelected; an edit raises DisplayForWarning, then CurrentCellActivated (refused for a ReadOnly value
-    /// or when either is cancelled), DisplayForError when its value is refused, and CurrentCellExit when it ends.
+    /// or when either is cancelled), DisplayForError when its value is refused or, online, its drive refuses
+    /// it, and CurrentCellExit when it ends.
     /// </summary>
     public class GridPanel : FunctionalPanel
     {
@@ -224,12 +225,26 @@ namespace ExtGUILibrary.Panels
         {
             IAttribute attribute = AttributeOf(e.RowIndex);
             DataGridViewCell cell = grid.Rows[e.RowIndex].Cells[e.ColumnIndex];
-            if (!(services == null ? attribute.ChangeFromString(this, Convert.ToString(cell.Value)) : services.WriteEditModeValue(this, attribute, Convert.ToString(cell.Value))))
-            {
+            bool changed = services == null ? attribute.ChangeFromString(this, Convert.ToString(cell.Value)) : services.WriteEditModeValue(this, attribute, Convert.ToString(cell.Value));
+            if (!changed)
                 cell.Value = ShownText(attribute);
+            if (!changed || !WrittenToDrive((IParameter)attribute.Parent))
                 OnBeforeStateTransition(this, new StateTransitionEventArgs(CellStates.DisplayForError, true, attribute));
-            }
             OnBeforeStateTransition(this, new StateTransitionEventArgs(CellStates.CurrentCellExit, true, attribute));
+        }
+
+        /// <summary>
+        /// While the system device is ONLINE, the drive whose parameters the grid shows writes the parameter by its
+        /// WriteSynchronizedParameter service; false when that write fails. Offline nothing is written.
+        /// </summary>
+        private bool WrittenToDrive(IParameter parameter)
+        {
+            DeviceBrick drive = kernel.ElementsProvider.GetElements<DeviceBrick>().FirstOrDefault(d => d.ParentDevice != null && d.ParametersManager == port);
+            IAttribute status = drive == null ? null : drive.GetRootDevice().ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#ConnexionStatus|ATB#value");
+            if (status == null || status.AsString() != "ONLINE" || !drive.SynchronousServiceExists("WriteSynchronizedParameter"))
+                return true;
+            object[] result = drive.RunSynchronousService("WriteSynchronizedParameter", parameter);
+            return result != null && result.Length > 0 && true.Equals(result[0]);
         }
     }
 }

@@ -224,7 +224,7 @@ namespace ParametersManager.Descriptors.DataTypes.Enums
             return internalType;
         }
 
-        /// <summary>A label or a code.</summary>
+        /// <summary>A label or a code that has a label; throws for a code without one.</summary>
         public override object Convert(object value)
         {
             string text = value as string;
@@ -234,7 +234,10 @@ namespace ParametersManager.Descriptors.DataTypes.Enums
                     if (label.Value == text.Trim())
                         return internalType.Convert(label.Key);
             }
-            return internalType.Convert(value);
+            object code = internalType.Convert(value);
+            if (!Labels.ContainsKey(System.Convert.ToInt64(code, CultureInfo.InvariantCulture)))
+                throw new ArgumentOutOfRangeException("value", "No label for the code " + code);
+            return code;
         }
 
         /// <summary>The label of the code, or the code when it has none.</summary>

@@ -209,10 +209,15 @@ namespace RENLAVO.SysDev.Architecture
             functionManager = Linked<FunctionsManagerBrick>("FunctionManager");
         }
 
-        /// <summary>Registers its services, then the framework's drive service launchers of the ids it has no service for.</summary>
+        /// <summary>
+        /// Registers its services, then the framework's drive service launchers of the ids it has no service for, and
+        /// the framework's parameters-manager services when it has none of its own.
+        /// </summary>
         protected override void Initializing()
         {
             base.Initializing();
+            if (GetService<object>(global::ParametersManager.Services.ParametersManagerServices.ServiceIdentifier) == null)
+                RegisterService(new global::ParametersManager.Services.ParametersManagerServices(this));
             foreach (DriveServiceLauncher launcher in new[]
             {
                 new DriveServiceLauncher(this, "RefreshConfigurationSystem", "RefreshConfigurationDevice", true),
