@@ -242,6 +242,17 @@ namespace DtmTests
         }
 
         [Fact]
+        public void WhileOnlineMonitoringFollowsTheDriveAndMirrorsItsFaultBits()
+        {
+            ModbusDevice drive = dtm.PutDriveOnLine("ATS48Drive.xml");
+            Connect();
+            drive.Write(260, 123);
+            drive.Write(254, 1 << 3);
+            Assert.True(SpinWait.SpinUntil(() => Param("LCr", "DisplayedValue").AsString() == "12.3" && Param("OCF", "Status").AsString() == "1", 5000));
+            system.Disconnect();
+        }
+
+        [Fact]
         public void AnEmptyFaultSlotClearsTheLabelOfItsHistory()
         {
             Online();
@@ -369,10 +380,13 @@ namespace DtmTests
         public void PrintedTablesShowTheColumnsOfTheirDataSource()
         {
             Assert.Equal("68", Printed("GRP#ParametersListDataSources", "MinValue"));
+            Assert.Equal("In", Printed("GRP#ParametersListDataSources", "Code"));
+            Assert.Equal("170", Printed("GRP#ParametersListDataSources", "Value"));
             Assert.Equal("", Printed("GRP#ParametersListDataSources", "Unit"));
             Assert.Equal("NOF", Printed("GRP#FaultDataSources", "Value"));
             Assert.Equal("", Printed("GRP#FaultDataSources", "MinValue"));
             Assert.Equal("", Printed("GRP#FaultDataSources|GRP#FaultDataSources.TVFault.Board", "Value"));
+            Assert.Equal("INH", Printed("GRP#FaultDataSources|GRP#FaultDataSources.TVFault.Board", "Label"));
         }
     }
 }

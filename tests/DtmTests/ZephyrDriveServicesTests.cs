@@ -89,6 +89,17 @@ namespace DtmTests
         }
 
         [Fact]
+        public void WhileOnlineMonitoringFollowsTheDrive()
+        {
+            ModbusDevice drive = dtm.PutDriveOnLine("ATS22Drive.xml");
+            Assert.True(system.Connect());
+            drive.Write(300, 123);
+            drive.Write(311, 3);
+            Assert.True(SpinWait.SpinUntil(() => Param("SUP|PRM#StPr", "DisplayedValue").AsString() == "12.3" && Param("SUP|PRM#LF1").AsString() == "OCF", 5000));
+            system.Disconnect();
+        }
+
+        [Fact]
         public void TheFactoryToolReadsAndWritesTheDrive()
         {
             ModbusDevice drive = dtm.PutDriveOnLine("ATS22Drive.xml");

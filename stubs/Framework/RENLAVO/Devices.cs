@@ -217,7 +217,8 @@ namespace RENLAVO.SysDev.Architecture
             {
                 new DriveServiceLauncher(this, "RefreshConfigurationSystem", "RefreshConfigurationDevice", true),
                 new DriveServiceLauncher(this, "StatesSynchro", "StatesSynchro", false),
-                new DriveServiceLauncher(this, "ParametersSynchro", "ParametersSynchro", false)
+                new DriveServiceLauncher(this, "ParametersSynchro", "ParametersSynchro", false),
+                new DriveServiceLauncher(this, "Monitoring", "Monitoring", false)
             })
                 if (GetService<object>(launcher.ServiceId) == null)
                     RegisterService(launcher);
@@ -227,7 +228,7 @@ namespace RENLAVO.SysDev.Architecture
         /// Goes online: checks the drive on the line against the project (any drive matches when there is no
         /// check), writes its identification into the topology, checks the project data and whether the drive
         /// allows operations, prepares the drives, marks the environment ONLINE, then starts the refresh of the
-        /// configuration and the synchronisation loops (each service when present). False when the drive does
+        /// configuration, the synchronisation loops and the drives' monitoring loop (each service when present). False when the drive does
         /// not match or a step refuses.
         /// </summary>
         public bool Connect()
@@ -245,7 +246,7 @@ namespace RENLAVO.SysDev.Architecture
                     return false;
             SetConnexionStatus(ConnectedState.Connected);
             IsInSynchroMode = true;
-            foreach (string loop in new[] { "RefreshConfigurationSystem", "StatesSynchro" })
+            foreach (string loop in new[] { "RefreshConfigurationSystem", "StatesSynchro", "Monitoring" })
                 if (AsynchronousServiceExists(loop))
                     ExecuteAsynchronousDeviceService(loop, null, new object[0]);
             if (AsynchronousServiceExists("ParametersSynchro") && SubDevices.Values.Any(d => d.SynchronousServiceExists("ParametersSynchro")))
@@ -256,7 +257,7 @@ namespace RENLAVO.SysDev.Architecture
         /// <summary>Goes offline: stops the loops and the refresh, lets the drives end their connected mode, marks the environment OFFLINE.</summary>
         public void Disconnect()
         {
-            foreach (string loop in new[] { "ParametersSynchro", "StatesSynchro", "RefreshConfigurationSystem" })
+            foreach (string loop in new[] { "Monitoring", "ParametersSynchro", "StatesSynchro", "RefreshConfigurationSystem" })
                 if (AsynchronousServiceExists(loop))
                     StopAsynchronousDeviceService(loop);
             IsInSynchroMode = false;
