@@ -41,10 +41,12 @@ namespace ATS48ProtectionUtilities
             return status != null && status.AsString() == "ONLINE";
         }
 
-        /// <summary>The COD register of the drive (1 while locked); 0 when it cannot be read.</summary>
+        /// <summary>The COD register of the drive (1 while locked), offline the COD of its model; 0 when it cannot be read.</summary>
         public UInt16 ReadPassword()
         {
             UInt16 value = 0;
+            if (!IsConnected())
+                return Convert.ToUInt16(parameterCOD.AsObject());
             ICommunicationService tool = ServiceToolsFactory.ServiceToolsFactory.GetCommonServiceToolsInstance(deviceBrick);
             if (tool != null)
             {
@@ -54,10 +56,15 @@ namespace ATS48ProtectionUtilities
             return value;
         }
 
-        /// <summary>Writes the code (decimal text) to the COD register of the drive; "0" removes the password.</summary>
+        /// <summary>
+        /// Writes the code (decimal text) to the COD register of the drive, offline to COD and KEY of its model;
+        /// "0" removes the password.
+        /// </summary>
         public bool WritePassword(string password)
         {
             bool result = false;
+            if (!IsConnected())
+                return parameterCOD.ChangeFrom(this, password) & parameterKEY.ChangeFrom(this, password);
             ICommunicationService tool = ServiceToolsFactory.ServiceToolsFactory.GetCommonServiceToolsInstance(deviceBrick);
             if (tool != null)
             {

@@ -129,13 +129,20 @@ namespace DtmTests
         }
 
         [Fact]
-        public void CreatingAPasswordOfflineSetsCodAndKeyOfTheProject()
+        public void APasswordCreatedOfflineInCodAndKeyOfTheProjectIsRemovedOffline()
         {
             attempts.Enqueue(new[] { "4321", "4321" });
             Assert.True(functions.InvokeFunction("CreatePasswordService"));
             Assert.Equal("4321", dtm.Attribute(Drive + "COD|ATB#Value").AsString());
             Assert.Equal("4321", dtm.Attribute(Drive + "KEY|ATB#Value").AsString());
-            Assert.Equal(0, Register(320));
+            // Offline the locked drive on the line is left alone.
+            drive.Write(320, 1);
+            attempts.Enqueue(new[] { "4321" });
+            Assert.True(functions.InvokeFunction("RemovePasswordService"));
+            Assert.Empty(errors);
+            Assert.Equal("0", dtm.Attribute(Drive + "COD|ATB#Value").AsString());
+            Assert.Equal("0", dtm.Attribute(Drive + "KEY|ATB#Value").AsString());
+            Assert.Equal(1, Register(320));
         }
 
         [Fact]

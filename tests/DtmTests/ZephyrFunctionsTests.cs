@@ -31,6 +31,7 @@ namespace DtmTests
         private const string ConnexionStatus = "ApplicativeStates|PRM#ConnexionStatus|ATB#value";
         private const string DataSetState = "ApplicativeStates|PRM#DeviceConfigurationStatus|ATB#DataSetState.Value";
         private const string FactorySettings = "DialogBoxFunction_FactorySettingsPanelId";
+        private const string LockUnlock = "LockUnlockService";
 
         private readonly DtmWrapper dtm;
         private readonly FrameWindow frame;
@@ -212,18 +213,17 @@ namespace DtmTests
         }
 
         [Fact]
-        public void LockAndUnlockWriteCodAndMirrorTheLockState()
+        public void TheLockFunctionLocksAndUnlocksCodAndMirrorsTheLockState()
         {
             using (frame)
             {
                 ModbusDevice drive = Online();
-                ProtectionManager protection = new ProtectionManager(device);
-                Assert.True(protection.ExecuteLockUnlockFunction(true));
+                Assert.True(functions.InvokeFunction(LockUnlock));
                 Assert.Equal(1, Register(drive, 5));
                 Assert.Equal("On", Param("Conf|PRM#Cod").AsString());
                 Assert.Equal("READ_ONLY", Env("ApplicativeStates|PRM#DeviceConfigurationStatus|ATB#DataSourceDevice.Value").AsString());
                 Assert.Equal("READ_ONLY", Env("ApplicativeStates|PRM#DeviceConfigurationStatus|ATB#DataSourceDataSet.Value").AsString());
-                Assert.True(protection.ExecuteLockUnlockFunction(true));
+                Assert.True(functions.InvokeFunction(LockUnlock));
                 Assert.Equal(0, Register(drive, 5));
                 Assert.Equal("READ_WRITE", Env("ApplicativeStates|PRM#DeviceConfigurationStatus|ATB#DataSourceDevice.Value").AsString());
                 Assert.Equal("READ_WRITE", Env("ApplicativeStates|PRM#DeviceConfigurationStatus|ATB#DataSourceDataSet.Value").AsString());
@@ -236,8 +236,7 @@ namespace DtmTests
             using (frame)
             {
                 ModbusDevice drive = dtm.PutDriveOnLine("ATS22Drive.xml");
-                ProtectionManager protection = new ProtectionManager(device);
-                Assert.False(protection.ExecuteLockUnlockFunction(true));
+                Assert.False(functions.InvokeFunction(LockUnlock));
                 Assert.Equal(0, Register(drive, 5));
                 Param("Conf|PRM#Cod").ChangeFrom(this, 1);
                 Assert.Equal("READ_ONLY", Env("ApplicativeStates|PRM#DeviceConfigurationStatus|ATB#DataSourceDataSet.Value").AsString());
