@@ -50,13 +50,10 @@ namespace DtmTests
 
                 List<bool> changes = new List<bool>();
                 panel.TopologyDataChanged += changes.Add;
-                references.SelectedItem = "ATS-48D22Q-";
-                Assert.Equal("ATS-48D22Q-", Get(Topology + "Drive_Temp|PRM#Drive_Identification|ATB#Drive_Reference"));
+                references.SelectedItem = "ATS-48D22Y-";
+                Assert.Equal("ATS-48D22Y-", Get(Topology + "Drive_Temp|PRM#Drive_Identification|ATB#Drive_Reference"));
                 Assert.Equal(new[] { true }, changes);
-
-                frame.Execute("set " + Topology + "Drive_Temp|PRM#Drive_Identification|ATB#Drive_In 22");
-                Assert.Equal("22 A", Find<Label>(panel, "labelNominalPowerValue").Text);
-                Assert.Equal("22 A", Find<Label>(panel, "labelMaxTransientCurrentValue").Text);
+                Assert.Equal(new[] { "208-690 V", "22 A", "22 A", "22 A" }, new[] { "labelVoltageValue", "labelNominalPowerValue", "labelNominalCurrentValue", "labelMaxTransientCurrentValue" }.Select(n => Find<Label>(panel, n).Text));
             }
         }
 

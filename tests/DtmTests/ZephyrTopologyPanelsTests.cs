@@ -89,12 +89,10 @@ namespace DtmTests
 
                 List<bool> changes = new List<bool>();
                 panel.TopologyDataChanged += changes.Add;
-                references.SelectedItem = "ATS-22D32Q";
-                Assert.Equal("ATS-22D32Q", Get(Temp + "Drive_Reference"));
+                references.SelectedItem = "ATS-22D47Q";
+                Assert.Equal("ATS-22D47Q", Get(Temp + "Drive_Reference"));
                 Assert.Equal(new[] { true }, changes);
-
-                frame.Execute("set " + Temp + "Drive_In 22");
-                Assert.Equal(new[] { "22 A", "22 A" }, new[] { Find<Label>(panel, "labelNominalPowerValue").Text, Find<Label>(panel, "labelMaxTransientCurrentValue").Text });
+                Assert.Equal(new[] { "47 A", "47 A", "47 A" }, new[] { "labelNominalPowerValue", "labelNominalCurrentValue", "labelMaxTransientCurrentValue" }.Select(n => Find<Label>(panel, n).Text));
             }
         }
 

@@ -213,6 +213,7 @@ namespace RENLAVO.SysDev.Architecture
         protected override void Initializing()
         {
             base.Initializing();
+            AddDependencyGroups();
             foreach (DriveServiceLauncher launcher in new[]
             {
                 new DriveServiceLauncher(this, "RefreshConfigurationSystem", "RefreshConfigurationDevice", true),
@@ -221,6 +222,17 @@ namespace RENLAVO.SysDev.Architecture
             })
                 if (GetService<object>(launcher.ServiceId) == null)
                     RegisterService(launcher);
+        }
+
+        /// <summary>Adds the dependency groups of the rules files its entry names, &lt;Dependencies file="..."/&gt;, over its models.</summary>
+        private void AddDependencyGroups()
+        {
+            foreach (XmlElement dependencies in configuration.SelectNodes("Dependencies"))
+            {
+                XmlDocument rules = new XmlDocument();
+                rules.Load(kernel.GetFullAbsoluteDataPath(this, dependencies.GetAttribute("file")));
+                dependenciesEngine.AddGroup(rules.DocumentElement, parametersManager);
+            }
         }
 
         /// <summary>
