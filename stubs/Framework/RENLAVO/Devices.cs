@@ -216,6 +216,7 @@ namespace RENLAVO.SysDev.Architecture
         protected override void Initializing()
         {
             base.Initializing();
+            AddDependencyGroups();
             if (GetService<object>(global::ParametersManager.Services.ParametersManagerServices.ServiceIdentifier) == null)
                 RegisterService(new global::ParametersManager.Services.ParametersManagerServices(this));
             foreach (DriveServiceLauncher launcher in new[]
@@ -227,6 +228,17 @@ namespace RENLAVO.SysDev.Architecture
             })
                 if (GetService<object>(launcher.ServiceId) == null)
                     RegisterService(launcher);
+        }
+
+        /// <summary>Adds the dependency groups of the rules files its entry names, &lt;Dependencies file="..."/&gt;, over its models.</summary>
+        private void AddDependencyGroups()
+        {
+            foreach (XmlElement dependencies in configuration.SelectNodes("Dependencies"))
+            {
+                XmlDocument rules = new XmlDocument();
+                rules.Load(kernel.GetFullAbsoluteDataPath(this, dependencies.GetAttribute("file")));
+                dependenciesEngine.AddGroup(rules.DocumentElement, parametersManager);
+            }
         }
 
         /// <summary>
