@@ -383,6 +383,10 @@ namespace DtmTests
             Assert.Equal("In", Printed("GRP#ParametersListDataSources", "Code"));
             Assert.Equal("170", Printed("GRP#ParametersListDataSources", "Value"));
             Assert.Equal("", Printed("GRP#ParametersListDataSources", "Unit"));
+            Assert.Equal("False", Printed("GRP#ParametersListDataSources", "Modified"));
+            Param("In").ChangeFromString(this, "200");
+            Assert.Equal("200", Printed("GRP#ParametersListDataSources", "Value"));
+            Assert.Equal("True", Printed("GRP#ParametersListDataSources", "Modified"));
             Assert.Equal("NOF", Printed("GRP#FaultDataSources", "Value"));
             Assert.Equal("", Printed("GRP#FaultDataSources", "MinValue"));
             Assert.Equal("", Printed("GRP#FaultDataSources|GRP#FaultDataSources.TVFault.Board", "Value"));

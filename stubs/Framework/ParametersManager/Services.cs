@@ -16,8 +16,9 @@ namespace ParametersManager.Services
     /// <summary>
     /// A service of the system device. The grid shows a parameter by the text GetDisplayModeValue gives for its
     /// DisplayedValue and writes an edited text by WriteEditModeValue; a step goes up or down by one. Once the
-    /// kernel has loaded its modules, a parameter's DisplayedValue follows its Value, and every change of an
-    /// attribute of the drives' parameters goes to OnAttributeValueChanged.
+    /// kernel has loaded its modules, a parameter's DisplayedValue and CurrentValue follow its Value, Modified
+    /// tells whether it differs from FactoryValue, and every change of an attribute of the drives' parameters goes
+    /// to OnAttributeValueChanged.
     /// </summary>
     public class ParametersManagerServices : Service
     {
@@ -49,8 +50,20 @@ namespace ParametersManager.Services
                     attribute.ValueChanged += OnAttributeValueChanged;
                 IAttribute value = parameter.GetAttribute("Value");
                 IAttribute displayed = parameter.GetAttribute("DisplayedValue");
-                if (value != null && displayed != null)
-                    value.ValueChanged += (sender, attribute) => displayed.ChangeFrom(sender, attribute.AsDisplayedValue());
+                IAttribute current = parameter.GetAttribute("CurrentValue");
+                IAttribute modified = parameter.GetAttribute("Modified");
+                IAttribute factory = parameter.GetAttribute("FactoryValue");
+                if (value == null)
+                    continue;
+                value.ValueChanged += (sender, attribute) =>
+                {
+                    if (displayed != null)
+                        displayed.ChangeFrom(sender, attribute.AsDisplayedValue());
+                    if (current != null)
+                        current.ChangeFrom(sender, attribute.AsObject());
+                    if (modified != null && factory != null)
+                        modified.ChangeFrom(sender, attribute.AsString() != factory.AsString());
+                };
             }
         }
 
