@@ -82,6 +82,16 @@ namespace DtmTests
         }
 
         [Fact]
+        public void ConnectChoosesTheModuleOfTheDriveFound()
+        {
+            dtm.PutDriveOnLine("ATS48Drive.xml");
+            dtm.Attribute(Topology + "Drive_Temp|PRM#Drive_Identification|ATB#Drive_IsStandardMode").ChangeFrom(this, "YES");
+            Assert.True(system.Connect());
+            system.Disconnect();
+            Assert.Equal("Drive.V1.Standard", dtm.Attribute(Topology + "Drive_Temp|ATB#DeviceModuleToLoad").AsString());
+        }
+
+        [Fact]
         public void AReferenceOutOfTheListChoosesNoModule()
         {
             dtm.Attribute(Topology + "Drive_Temp|PRM#Drive_Identification|ATB#Drive_Reference").ChangeFrom(this, "ATS-48X99Q-");

@@ -225,10 +225,11 @@ namespace RENLAVO.SysDev.Architecture
 
         /// <summary>
         /// Goes online: checks the drive on the line against the project (any drive matches when there is no
-        /// check), writes its identification into the topology, checks the project data and whether the drive
-        /// allows operations, prepares the drives, marks the environment ONLINE, then starts the refresh of the
-        /// configuration and the synchronisation loops (each service when present). False when the drive does
-        /// not match or a step refuses.
+        /// check), writes its identification into the topology, chooses the drive's module (GetDevicesModulesToLoad,
+        /// when present), checks the project data and whether the drive allows operations, prepares the drives,
+        /// marks the environment ONLINE, then starts the refresh of the configuration and the synchronisation
+        /// loops (each service when present). False when the drive does not match, no module fits it or a step
+        /// refuses.
         /// </summary>
         public bool Connect()
         {
@@ -237,6 +238,12 @@ namespace RENLAVO.SysDev.Architecture
             RunSynchronousService("UpdateTopologyFromPhysical", matched);
             if (!matched)
                 return false;
+            object[] module = RunSynchronousService("GetDevicesModulesToLoad");
+            if (module != null && module.Length == 0)
+            {
+                kernel.ServicesManager.NotifyError(ErrorLevel.Failed, "No device module fits the drive found.");
+                return false;
+            }
             RunSynchronousService("CheckCompatibilityData");
             if (Refused(RunSynchronousService("CheckOperationAllowed")))
                 return false;
