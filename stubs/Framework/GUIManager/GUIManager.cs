@@ -81,9 +81,15 @@ namespace GUIManager.Architecture
             IConfiguration statusBar = kernel.ElementsProvider.GetElements<ParametersManagerBrick>().Select(b => b.GetElement("MDL#Environment|CFG#DTMStatusBar")).OfType<IConfiguration>().FirstOrDefault();
             if (statusBar != null)
                 StatusBar = new DeviceView.DTMStatusBar(kernel, statusBar);
-            IAttribute isConnected = kernel.ElementsProvider.GetElements<ParametersManagerBrick>().Select(b => b.GetElement(DeviceView.DTMCommandBar.IsConnectedPath)).OfType<IAttribute>().FirstOrDefault();
+            IAttribute isConnected = FindAttribute(DeviceView.DTMCommandBar.IsConnectedPath);
             if (isConnected != null)
-                CommandBar = new DeviceView.DTMCommandBar(kernel, isConnected);
+                CommandBar = new DeviceView.DTMCommandBar(kernel, isConnected, FindAttribute(DeviceView.DTMCommandBar.ConnexionStatusPath));
+        }
+
+        /// <summary>The attribute at that path in the first parameters manager that has it, or null.</summary>
+        private IAttribute FindAttribute(string path)
+        {
+            return kernel.ElementsProvider.GetElements<ParametersManagerBrick>().Select(b => b.GetElement(path)).OfType<IAttribute>().FirstOrDefault();
         }
 
         public DeviceView.DTMCommandBar CommandBar { get; private set; }
@@ -330,25 +336,30 @@ namespace DeviceView
     /// <summary>
     /// The DTM's command buttons: each runs the command service of that id on the device that offers it, on a
     /// worker thread. Taking and releasing control set State_IsConnected from their result, and the buttons
-    /// are enabled by it.
+    /// are enabled by it, and only while the system device is ONLINE (its ConnexionStatus).
     /// </summary>
     public class DTMCommandBar : ToolStrip
     {
         public const string IsConnectedPath = "MDL#Environment|CFG#ATVCommandState|PRM#State_IsConnected|ATB#command.state";
+        public const string ConnexionStatusPath = "MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#ConnexionStatus|ATB#value";
 
         private readonly IKernel kernel;
         private readonly IAttribute isConnected;
+        private readonly IAttribute connexionStatus;
 
-        public DTMCommandBar(IKernel kernel, IAttribute isConnected)
+        public DTMCommandBar(IKernel kernel, IAttribute isConnected, IAttribute connexionStatus)
         {
             this.kernel = kernel;
             this.isConnected = isConnected;
+            this.connexionStatus = connexionStatus;
             Dock = DockStyle.Top;
             Add("ConnectCommandService", "Take control", false);
             Add("DisconnectCommandService", "Release control", true);
             Add("StopCommandService", "Stop", true);
             Add("ResetCommandService", "Reset", true);
             isConnected.ValueChanged += (sender, attribute) => UiThread.Run(this, Follow);
+            if (connexionStatus != null)
+                connexionStatus.ValueChanged += (sender, attribute) => UiThread.Run(this, Follow);
             Follow();
         }
 
@@ -361,8 +372,9 @@ namespace DeviceView
 
         private void Follow()
         {
+            bool online = connexionStatus != null && connexionStatus.AsString() == "ONLINE";
             foreach (ToolStripItem button in Items)
-                button.Enabled = (bool)button.Tag == isConnected.AsBoolean();
+                button.Enabled = online && (bool)button.Tag == isConnected.AsBoolean();
         }
 
         /// <summary>Runs the command service; taking or releasing control that succeeds sets State_IsConnected.</summary>
