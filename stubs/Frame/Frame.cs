@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using ArchitectureLayer.Services;
 using ProtocolsManager.Architecture;
 using ProtocolsManager.Protocols;
 using GUIManager.Architecture;
@@ -17,7 +18,7 @@ using TechnologicalKernel.DtmCore;
 
 namespace Frame
 {
-    public class FrameWindow : Form
+    public class FrameWindow : Form, IAsynchronousServiceLauncher
     {
         public DtmWrapper Dtm { get; private set; }
 
@@ -114,20 +115,30 @@ namespace Frame
             get { return Dtm.Kernel.ElementsProvider.GetElements<SystemDeviceBrick>().First(); }
         }
 
-        /// <summary>Runs a service on the first device that offers it: the system device, then the others.</summary>
+        /// <summary>
+        /// Runs a service on the first device that offers it: the system device, then the others. An asynchronous
+        /// one gives "started", and its result is printed when it ends.
+        /// </summary>
         private string Run(string serviceId, object[] arguments)
         {
             foreach (DeviceBrick device in Dtm.Kernel.ElementsProvider.GetElements<DeviceBrick>())
             {
                 if (device.SynchronousServiceExists(serviceId))
-                {
-                    object[] result = device.RunSynchronousService(serviceId, arguments);
-                    return result == null ? "refused" : string.Join(" ", result.Select(Format));
-                }
+                    return Answer(device.RunSynchronousService(serviceId, arguments));
                 if (device.AsynchronousServiceExists(serviceId))
-                    return device.ExecuteAsynchronousDeviceService(serviceId, null, arguments) ? "started" : "refused";
+                    return device.ExecuteAsynchronousDeviceService(serviceId, this, arguments) ? "started" : "refused";
             }
             return "not found";
+        }
+
+        public void NotifyAsynchronousServiceExecutionFinished(string serviceId, IServiceOwner owner, object[] result)
+        {
+            Console.WriteLine(serviceId + ": " + Answer(result));
+        }
+
+        private static string Answer(object[] result)
+        {
+            return result == null ? "refused" : string.Join(" ", result.Select(Format));
         }
 
         /// <summary>A typed argument: a whole number, true/false, the element of that id|path, or the text.</summary>

@@ -308,6 +308,19 @@ namespace DtmTests
         }
 
         [Fact]
+        public void UploadSystemBeforeAConnectionAnswersFalseAndTheProgramGoesOn()
+        {
+            using (frame)
+            {
+                dtm.PutDriveOnLine("ATS22Drive.xml");
+                Assert.True(system.ExecuteAsynchronousDeviceService("UploadSystem", this, new object[0]));
+                Assert.True(finished.WaitOne(5000));
+                Assert.Equal(new object[] { false }, asyncResult);
+                Assert.StartsWith("UploadSystem: ", dtm.Kernel.ServicesManager.Errors.Last());
+            }
+        }
+
+        [Fact]
         public void TheDataIsCompatible()
         {
             using (frame)

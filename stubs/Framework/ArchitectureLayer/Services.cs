@@ -51,7 +51,10 @@ namespace ArchitectureLayer.Services
         }
     }
 
-    /// <summary>Run on a worker thread: BeforeRun, the run, AfterRun, then the launcher is told the result.</summary>
+    /// <summary>
+    /// Run on a worker thread: BeforeRun, the run, AfterRun, then the launcher is told the result. A run that
+    /// fails is notified as an error and gives { false }; the program goes on.
+    /// </summary>
     public abstract class AsynchronousWork : Service
     {
         private Thread thread;
@@ -72,8 +75,17 @@ namespace ArchitectureLayer.Services
             interrupted = false;
             thread = new Thread(() =>
             {
-                Run(arguments);
-                object[] result = AfterRun(interrupted, arguments);
+                object[] result;
+                try
+                {
+                    Run(arguments);
+                    result = AfterRun(interrupted, arguments);
+                }
+                catch (Exception e) when (!(e is ThreadAbortException))
+                {
+                    kernel.ServicesManager.NotifyError(ErrorLevel.Failed, ServiceId + ": " + e.GetBaseException().Message);
+                    result = new object[] { false };
+                }
                 if (launcher != null)
                     launcher.NotifyAsynchronousServiceExecutionFinished(ServiceId, serviceOwner, result);
             });
