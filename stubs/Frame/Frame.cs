@@ -1,5 +1,6 @@
 // Stand-in for the frame application (outside the project): creates a DTM by its ProgId as COM would,
-// starts it, docks its user interface in the main window and reads typed commands from standard input.
+// starts it, docks its user interface in the main window and reads typed commands from standard input. It
+// asks the DTM's close service, when it has one, before it closes the window.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -53,7 +54,9 @@ namespace Frame
             switch (words[0])
             {
                 case "quit":
-                    return false;
+                    // As the window's close box: the DTM may refuse, and the commands then go on.
+                    Invoke(new MethodInvoker(Close));
+                    return !IsDisposed;
                 case "get":
                     Console.WriteLine(Describe(ElementPath.GetElement(line.Trim().Substring(4).Trim(), Dtm.Kernel)));
                     return true;
@@ -185,9 +188,10 @@ namespace Frame
             return page.Name + " " + page.Text;
         }
 
-        /// <summary>Commands run on their own thread, never on the UI thread.</summary>
+        /// <summary>Commands run on their own thread, never on the UI thread; the end of the input closes as quit does.</summary>
         private void ReadCommands()
         {
+            Console.WriteLine("ready: " + Text);
             string line;
             while ((line = Console.ReadLine()) != null)
             {
@@ -196,18 +200,22 @@ namespace Frame
                 catch (Exception e) { Console.WriteLine("error: " + e.Message); goOn = true; }
                 Console.Out.Flush();
                 if (!goOn)
-                    break;
+                    return;
             }
-            BeginInvoke(new MethodInvoker(Close));
+            Execute("quit");
         }
 
-        protected override void OnShown(EventArgs e)
+        /// <summary>The host asks the DTM's close service before it closes the window; its "False" keeps the window.</summary>
+        protected override void OnFormClosing(FormClosingEventArgs e)
         {
-            base.OnShown(e);
-            Console.WriteLine("ready: " + Text);
-            Thread reader = new Thread(ReadCommands);
-            reader.IsBackground = true;
-            reader.Start();
+            base.OnFormClosing(e);
+            SystemDeviceBrick system = Dtm.Kernel.ElementsProvider.GetElements<SystemDeviceBrick>().FirstOrDefault();
+            object[] answer = system == null ? null : system.RunSynchronousService("CloseDTMWindowService");
+            if (answer != null && (string)answer[0] != "True")
+            {
+                e.Cancel = true;
+                Console.WriteLine("close refused");
+            }
         }
 
         [STAThread]
@@ -221,7 +229,10 @@ namespace Frame
             Dictionary<string, string> settings = new Dictionary<string, string>();
             for (int i = 1; i + 1 < args.Length; i += 2)
                 settings[args[i].TrimStart('-')] = args[i + 1];
-            Application.Run(new FrameWindow(args[0], settings));
+            FrameWindow window = new FrameWindow(args[0], settings);
+            // The frame application alone reads the commands, once its window shows.
+            window.Shown += (sender, e) => new Thread(window.ReadCommands) { IsBackground = true }.Start();
+            Application.Run(window);
             return 0;
         }
     }

@@ -6,6 +6,8 @@ using ArchitectureLayer.Services;
 using ATS48SystemServices.Common;
 using DD.FM;
 using DD.FM.Architecture;
+using Frame;
+using ParametersManager.Valorizations.Attributes;
 using ProtocolsManager.Protocols;
 using RENLAVO.SysDev.Architecture;
 using RENLAVO.SysDev.System;
@@ -164,6 +166,23 @@ namespace DtmTests
             Assert.Equal(new object[] { "False", "" }, system.RunSynchronousService("CloseDTMWindowService"));
             Type service = typeof(CloseDTMWindowService);
             Assert.Equal(new[] { Text(service, "RENLAVO.SysDev", "Close_Window_Title") + ": " + Text(service, "RENLAVO.SysDev", message) }, dialogs);
+        }
+
+        [Fact]
+        public void TheFrameKeepsItsWindowWhileTheCloseServiceRefuses()
+        {
+            using (FrameWindow frame = new FrameWindow("ATS48", new Dictionary<string, string>()))
+            {
+                frame.Dtm.Element<FunctionsManagerBrick>("ATS48#FunctionModule#FunctionModule.DD.UserFunctions").DialogAnswer = (id, data) => MsgBt.OK;
+                IAttribute control = frame.Dtm.Attribute(Environment + "ATVCommandState|PRM#State_IsConnected|ATB#command.state");
+                frame.Show();
+                control.ChangeFrom(this, true);
+                frame.Close();
+                Assert.False(frame.IsDisposed);
+                control.ChangeFrom(this, false);
+                frame.Close();
+                Assert.True(frame.IsDisposed);
+            }
         }
 
         [Fact]
