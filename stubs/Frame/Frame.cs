@@ -1,11 +1,13 @@
 // Stand-in for the frame application (outside the project): creates a DTM by its ProgId as COM would,
-// starts it, docks its user interface in the main window and reads typed commands from standard input.
+// starts it, docks its user interface in the main window and reads typed commands from standard input. It
+// asks the DTM's close service, when it has one, before it closes the window.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using ArchitectureLayer.Services;
 using ProtocolsManager.Architecture;
 using ProtocolsManager.Protocols;
 using GUIManager.Architecture;
@@ -17,7 +19,7 @@ using TechnologicalKernel.DtmCore;
 
 namespace Frame
 {
-    public class FrameWindow : Form
+    public class FrameWindow : Form, IAsynchronousServiceLauncher
     {
         public DtmWrapper Dtm { get; private set; }
 
@@ -52,7 +54,9 @@ namespace Frame
             switch (words[0])
             {
                 case "quit":
-                    return false;
+                    // As the window's close box: the DTM may refuse, and the commands then go on.
+                    Invoke(new MethodInvoker(Close));
+                    return !IsDisposed;
                 case "get":
                     Console.WriteLine(Describe(ElementPath.GetElement(line.Trim().Substring(4).Trim(), Dtm.Kernel)));
                     return true;
@@ -114,20 +118,30 @@ namespace Frame
             get { return Dtm.Kernel.ElementsProvider.GetElements<SystemDeviceBrick>().First(); }
         }
 
-        /// <summary>Runs a service on the first device that offers it: the system device, then the others.</summary>
+        /// <summary>
+        /// Runs a service on the first device that offers it: the system device, then the others. An asynchronous
+        /// one gives "started", and its result is printed when it ends.
+        /// </summary>
         private string Run(string serviceId, object[] arguments)
         {
             foreach (DeviceBrick device in Dtm.Kernel.ElementsProvider.GetElements<DeviceBrick>())
             {
                 if (device.SynchronousServiceExists(serviceId))
-                {
-                    object[] result = device.RunSynchronousService(serviceId, arguments);
-                    return result == null ? "refused" : string.Join(" ", result.Select(Format));
-                }
+                    return Answer(device.RunSynchronousService(serviceId, arguments));
                 if (device.AsynchronousServiceExists(serviceId))
-                    return device.ExecuteAsynchronousDeviceService(serviceId, null, arguments) ? "started" : "refused";
+                    return device.ExecuteAsynchronousDeviceService(serviceId, this, arguments) ? "started" : "refused";
             }
             return "not found";
+        }
+
+        public void NotifyAsynchronousServiceExecutionFinished(string serviceId, IServiceOwner owner, object[] result)
+        {
+            Console.WriteLine(serviceId + ": " + Answer(result));
+        }
+
+        private static string Answer(object[] result)
+        {
+            return result == null ? "refused" : string.Join(" ", result.Select(Format));
         }
 
         /// <summary>A typed argument: a whole number, true/false, the element of that id|path, or the text.</summary>
@@ -174,9 +188,10 @@ namespace Frame
             return page.Name + " " + page.Text;
         }
 
-        /// <summary>Commands run on their own thread, never on the UI thread.</summary>
+        /// <summary>Commands run on their own thread, never on the UI thread; the end of the input closes as quit does.</summary>
         private void ReadCommands()
         {
+            Console.WriteLine("ready: " + Text);
             string line;
             while ((line = Console.ReadLine()) != null)
             {
@@ -185,18 +200,22 @@ namespace Frame
                 catch (Exception e) { Console.WriteLine("error: " + e.Message); goOn = true; }
                 Console.Out.Flush();
                 if (!goOn)
-                    break;
+                    return;
             }
-            BeginInvoke(new MethodInvoker(Close));
+            Execute("quit");
         }
 
-        protected override void OnShown(EventArgs e)
+        /// <summary>The host asks the DTM's close service before it closes the window; its "False" keeps the window.</summary>
+        protected override void OnFormClosing(FormClosingEventArgs e)
         {
-            base.OnShown(e);
-            Console.WriteLine("ready: " + Text);
-            Thread reader = new Thread(ReadCommands);
-            reader.IsBackground = true;
-            reader.Start();
+            base.OnFormClosing(e);
+            SystemDeviceBrick system = Dtm.Kernel.ElementsProvider.GetElements<SystemDeviceBrick>().FirstOrDefault();
+            object[] answer = system == null ? null : system.RunSynchronousService("CloseDTMWindowService");
+            if (answer != null && (string)answer[0] != "True")
+            {
+                e.Cancel = true;
+                Console.WriteLine("close refused");
+            }
         }
 
         [STAThread]
@@ -210,7 +229,10 @@ namespace Frame
             Dictionary<string, string> settings = new Dictionary<string, string>();
             for (int i = 1; i + 1 < args.Length; i += 2)
                 settings[args[i].TrimStart('-')] = args[i + 1];
-            Application.Run(new FrameWindow(args[0], settings));
+            FrameWindow window = new FrameWindow(args[0], settings);
+            // The frame application alone reads the commands, once its window shows.
+            window.Shown += (sender, e) => new Thread(window.ReadCommands) { IsBackground = true }.Start();
+            Application.Run(window);
             return 0;
         }
     }
