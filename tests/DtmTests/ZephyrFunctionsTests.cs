@@ -110,11 +110,6 @@ namespace DtmTests
             return grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == code).Cells[1];
         }
 
-        private static void Edit(DataGridView grid, string code, string text)
-        {
-            grid.Edit(code, text);
-        }
-
         [Fact]
         public void FactorySettingsOnlineWriteFcsAndCopyTheFactoryValues()
         {
@@ -331,7 +326,7 @@ namespace DtmTests
                 DataGridView grid = ShowGrid();
                 Assert.Equal("15", Cell(grid, "ttO").Value);
                 Assert.Equal("17 A", Cell(grid, "In").Value);
-                Edit(grid, "ttO", "12.5");
+                grid.Edit("ttO", "12.5");
                 Assert.Equal("125", Param("Set|PRM#ttO").AsString());
                 Assert.Equal("12.5", Cell(grid, "ttO").Value);
                 Assert.Equal("true", ((FunctionsManagerBrick)system.FunctionManager).GetFunctionState("SystemFunctions", "SelectPrintableData", "Status.hidden"));
@@ -344,7 +339,7 @@ namespace DtmTests
             using (frame)
             {
                 ModbusDevice drive = Online();
-                Edit(ShowGrid(), "EdC", "30");
+                ShowGrid().Edit("EdC", "30");
                 Assert.Equal(30, Register(drive, 10));
             }
         }
@@ -355,11 +350,11 @@ namespace DtmTests
             using (frame)
             {
                 DataGridView grid = ShowGrid();
-                Edit(grid, "t90", "12");
+                grid.Edit("t90", "12");
                 Assert.Equal("10", Param("Set|PRM#t90").AsString());
-                Edit(grid, "ILt", "200");
+                grid.Edit("ILt", "200");
                 Assert.Equal("200", Param("Set|PRM#ILt").AsString());
-                Edit(grid, "ILt", "400");
+                grid.Edit("ILt", "400");
                 Assert.Equal("200", Param("Set|PRM#ILt").AsString());
                 Assert.Equal("210", Services.GetEditModeValueUp(Param("Set|PRM#ILt"), "200"));
                 Assert.Equal("190", Services.GetEditModeValueDown(Param("Set|PRM#ILt"), "200"));

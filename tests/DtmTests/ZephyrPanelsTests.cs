@@ -42,11 +42,6 @@ namespace DtmTests
             frame.Dtm.Attribute(path).ChangeFrom(this, value);
         }
 
-        private static void Edit(DataGridView grid, string code, string text)
-        {
-            grid.Edit(code, text);
-        }
-
         [Fact]
         public void TheZephyrDtmOpensOnItsParametersTab()
         {
@@ -94,11 +89,11 @@ namespace DtmTests
             {
                 DataGridView grid = ShowGrid();
                 Set(Drive + "CFG#Conf|PRM#dLtA|ATB#Value", 1);
-                Edit(grid, "bSt", "none");
+                grid.Edit("bSt", "none");
                 Assert.Equal(Get(Drive + "GRP#StatusBarMessage|GRP#StatusBarMessage.bSt|ATB#StatementOfAvoidance"), Get(Environment + "DTMStatusBar|PRM#WarningMessage_Area|ATB#label.Text"));
                 Assert.Equal(@"Bitmaps\Zephyr\Warning.png", Get(Environment + "DTMStatusBar|PRM#WarningMessage_Area|ATB#icon.Path"));
                 Assert.NotNull(Gui.StatusBar.Items["WarningMessage_Area"].Image);
-                Edit(grid, "IcL", "none");
+                grid.Edit("IcL", "none");
                 Assert.Equal("", Get(Environment + "DTMStatusBar|PRM#WarningMessage_Area|ATB#label.Text"));
             }
         }
@@ -111,10 +106,10 @@ namespace DtmTests
                 DataGridView grid = ShowGrid();
                 frame.Show();
                 string inProgress = Environment + "States|CFG#AdditionnalStates|CFG#FCSStates|PRM#FCSInProgress|ATB#value";
-                Edit(grid, "CtrL", "0");
+                grid.Edit("CtrL", "0");
                 Assert.Equal("False", Get(inProgress));
                 Set(Environment + "ATVCommandState|PRM#State_IsConnected|ATB#command.state", true);
-                Edit(grid, "CtrL", "0");
+                grid.Edit("CtrL", "0");
                 Assert.Equal("True", Get(inProgress));
             }
         }

@@ -240,7 +240,7 @@ namespace ExtGUILibrary.Panels
         private bool WrittenToDrive(IParameter parameter)
         {
             DeviceBrick drive = kernel.ElementsProvider.GetElements<DeviceBrick>().FirstOrDefault(d => d.ParentDevice != null && d.ParametersManager == port);
-            IAttribute status = drive == null ? null : drive.GetRootDevice().ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#ConnexionStatus|ATB#value");
+            IAttribute status = drive == null ? null : drive.GetRootDevice().ExtraDataParametersManager.GetAttribute(SystemDeviceBrick.ConnexionStatusPath);
             if (status == null || status.AsString() != "ONLINE" || !drive.SynchronousServiceExists("WriteSynchronizedParameter"))
                 return true;
             object[] result = drive.RunSynchronousService("WriteSynchronizedParameter", parameter);

@@ -83,7 +83,7 @@ namespace GUIManager.Architecture
                 StatusBar = new DeviceView.DTMStatusBar(kernel, statusBar);
             IAttribute isConnected = FindAttribute(DeviceView.DTMCommandBar.IsConnectedPath);
             if (isConnected != null)
-                CommandBar = new DeviceView.DTMCommandBar(kernel, isConnected, FindAttribute(DeviceView.DTMCommandBar.ConnexionStatusPath));
+                CommandBar = new DeviceView.DTMCommandBar(kernel, isConnected, FindAttribute(RENLAVO.SysDev.Architecture.SystemDeviceBrick.ConnexionStatusPath));
         }
 
         /// <summary>The attribute at that path in the first parameters manager that has it, or null.</summary>
@@ -341,7 +341,6 @@ namespace DeviceView
     public class DTMCommandBar : ToolStrip
     {
         public const string IsConnectedPath = "MDL#Environment|CFG#ATVCommandState|PRM#State_IsConnected|ATB#command.state";
-        public const string ConnexionStatusPath = "MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#ConnexionStatus|ATB#value";
 
         private readonly IKernel kernel;
         private readonly IAttribute isConnected;

@@ -292,9 +292,12 @@ namespace RENLAVO.SysDev.Architecture
 
         public const int ParametersSynchroWaitTime = 500;
 
+        /// <summary>The environment's connection status (ONLINE, OFFLINE, DISTURBED), in its extra-data parameters manager.</summary>
+        public const string ConnexionStatusPath = "MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#ConnexionStatus|ATB#value";
+
         private void SetConnexionStatus(ConnectedState state)
         {
-            IAttribute status = extraDataParametersManager == null ? null : extraDataParametersManager.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#ConnexionStatus|ATB#value");
+            IAttribute status = extraDataParametersManager == null ? null : extraDataParametersManager.GetAttribute(ConnexionStatusPath);
             if (status != null)
                 status.ChangeFrom(this, (uint)state);
         }
