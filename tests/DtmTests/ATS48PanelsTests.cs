@@ -122,11 +122,6 @@ namespace DtmTests
             return Tab<FunctionalPanel>("ATS48DriveV1GridPanel").Controls.OfType<DataGridView>().Single();
         }
 
-        private static DataGridViewCell Value(DataGridView grid, string code)
-        {
-            return grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == code).Cells[1];
-        }
-
         [Fact]
         public void ParametersTabEditsAfterTheSafetyConfirmation()
         {
@@ -135,7 +130,7 @@ namespace DtmTests
                 DataGridView grid = ShowGrid();
                 try
                 {
-                    grid.CurrentCell = Value(grid, "PHr");
+                    grid.CurrentCell = grid.Cell("PHr");
                     SafetyPopupWindow.TestAnswer = DialogResult.Cancel;
                     Assert.False(grid.BeginEdit(true));
                     SafetyPopupWindow.TestAnswer = DialogResult.OK;
@@ -144,7 +139,7 @@ namespace DtmTests
                     grid.EndEdit();
                     Assert.Equal("1", Get(Drive + "PHr|ATB#Value"));
 
-                    grid.CurrentCell = Value(grid, "Add");
+                    grid.CurrentCell = grid.Cell("Add");
                     Assert.False(grid.BeginEdit(true));
                 }
                 finally
@@ -160,7 +155,7 @@ namespace DtmTests
             using (frame)
             {
                 DataGridView grid = ShowGrid();
-                grid.CurrentCell = Value(grid, "bSt");
+                grid.CurrentCell = grid.Cell("bSt");
                 grid.BeginEdit(true);
                 Assert.Equal(Get(Drive.Replace("CFG#ActualData|PRM#", "GRP#StatusBarMessage|GRP#StatusBarMessage.bSt|ATB#StatementOfAvoidance")), Get(StatusBar + "label.Text"));
                 Assert.Equal(@"Bitmaps\ATS48\Warning.png", Get(StatusBar + "icon.Path"));
@@ -215,7 +210,7 @@ namespace DtmTests
                 DataGridView grid = ShowGrid();
                 grid.Edit("ACC", "99");
                 Assert.Equal("15", Get(Drive + "ACC|ATB#Value"));
-                Assert.Equal("15", Value(grid, "ACC").Value);
+                Assert.Equal("15", grid.Cell("ACC").Value);
             }
         }
 

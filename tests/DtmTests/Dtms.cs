@@ -42,10 +42,16 @@ namespace DtmTests
             return dtm.Kernel.ElementsProvider.GetElement<T>(elementId);
         }
 
+        /// <summary>The value cell of the grid's row of that code.</summary>
+        public static DataGridViewCell Cell(this DataGridView grid, string code)
+        {
+            return grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == code).Cells[1];
+        }
+
         /// <summary>Edits the value of the grid's row of that code as a user does.</summary>
         public static void Edit(this DataGridView grid, string code, string text)
         {
-            grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == code).Cells[1];
+            grid.CurrentCell = grid.Cell(code);
             Xunit.Assert.True(grid.BeginEdit(true));
             grid.EditingControl.Text = text;
             grid.EndEdit();

@@ -105,11 +105,6 @@ namespace DtmTests
             return dtm.Kernel.ElementsProvider.GetElements<GUIManagerBrick>().Single().GetPanel("DeviceView.TabsPanel.ZephyrDriveV1GridPanel").Controls.OfType<DataGridView>().Single();
         }
 
-        private static DataGridViewCell Cell(DataGridView grid, string code)
-        {
-            return grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == code).Cells[1];
-        }
-
         [Fact]
         public void FactorySettingsOnlineWriteFcsAndCopyTheFactoryValues()
         {
@@ -324,11 +319,11 @@ namespace DtmTests
             using (frame)
             {
                 DataGridView grid = ShowGrid();
-                Assert.Equal("15", Cell(grid, "ttO").Value);
-                Assert.Equal("17 A", Cell(grid, "In").Value);
+                Assert.Equal("15", grid.Cell("ttO").Value);
+                Assert.Equal("17 A", grid.Cell("In").Value);
                 grid.Edit("ttO", "12.5");
                 Assert.Equal("125", Param("Set|PRM#ttO").AsString());
-                Assert.Equal("12.5", Cell(grid, "ttO").Value);
+                Assert.Equal("12.5", grid.Cell("ttO").Value);
                 Assert.Equal("true", ((FunctionsManagerBrick)system.FunctionManager).GetFunctionState("SystemFunctions", "SelectPrintableData", "Status.hidden"));
             }
         }

@@ -27,11 +27,6 @@ namespace DtmTests
             return Gui.GetPanel("DeviceView.TabsPanel.ZephyrDriveV1GridPanel").Controls.OfType<DataGridView>().Single();
         }
 
-        private static DataGridViewCell Value(DataGridView grid, string code)
-        {
-            return grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == code).Cells[1];
-        }
-
         private string Get(string path)
         {
             return frame.Dtm.Attribute(path).AsString();
@@ -50,7 +45,7 @@ namespace DtmTests
                 DataGridView grid = ShowGrid();
                 Assert.Equal("ATS22", frame.Dtm.AppId);
                 Assert.Equal(25, grid.Rows.Count);
-                Assert.Equal("17 A", Value(grid, "In").Value);
+                Assert.Equal("17 A", grid.Cell("In").Value);
                 Assert.Equal(true, ((GridPanel)grid.Parent).GetPropertyValue("EXPAND_SUPPORTED"));
             }
         }
@@ -64,9 +59,9 @@ namespace DtmTests
                 try
                 {
                     SafetyPopupWindow.TestAnswer = DialogResult.Cancel;
-                    grid.CurrentCell = Value(grid, "tHP");
+                    grid.CurrentCell = grid.Cell("tHP");
                     Assert.False(grid.BeginEdit(true));
-                    grid.CurrentCell = Value(grid, "PHr");
+                    grid.CurrentCell = grid.Cell("PHr");
                     Assert.True(grid.BeginEdit(true));
                     grid.CancelEdit();
                     grid.EndEdit();
