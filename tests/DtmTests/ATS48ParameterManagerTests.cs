@@ -6,7 +6,6 @@ using DD.FM.Architecture;
 using Frame;
 using ParametersManager.Architecture;
 using ParametersManager.Valorizations.Attributes;
-using RENLAVO.SysDev.Architecture;
 using TechnologicalKernel.DtmCore;
 using Xunit;
 
@@ -120,9 +119,8 @@ namespace DtmTests
         }
 
         [Fact]
-        public void AppliedTopologyHidesThePrintableDataSelection()
+        public void StartingTheDtmAppliesItsTopologyAndHidesThePrintableDataSelection()
         {
-            dtm.Element<SystemDeviceBrick>("ATS48#SystemDeviceModule#SystemDeviceModule.DD.SystemDevice").ApplyTopology();
             FunctionsManagerBrick functions = dtm.Element<FunctionsManagerBrick>("ATS48#FunctionModule#FunctionModule.DD.UserFunctions");
             Assert.Equal("true", functions.GetFunctionState("SystemFunctions", "SelectPrintableData", "Status.hidden"));
         }

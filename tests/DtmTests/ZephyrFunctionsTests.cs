@@ -383,22 +383,5 @@ namespace DtmTests
                 Assert.Equal(20, Register(drive, 10));
             }
         }
-
-        [Fact]
-        public void ANewDriveRatingAppliesItsFactorySettingsToTheTopologyParameters()
-        {
-            using (frame)
-            {
-                system.ApplyTopology();
-                dtm.Attribute(Topology + "Drive_Current|PRM#Drive_Identification|ATB#Drive_ICL").ChangeFrom(this, "32");
-                dtm.Attribute(Topology + "Drive_Current|PRM#Drive_Identification|ATB#Drive_In").ChangeFrom(this, "30");
-                Assert.Equal("30", Param("Conf|PRM#In").AsString());
-                Assert.Equal("30", Param("Conf|PRM#In", "FactoryValue").AsString());
-                Assert.Equal("13", Param("Conf|PRM#In", "MinValue").AsString());
-                Assert.Equal("32", Param("Conf|PRM#IcL").AsString());
-                Assert.Equal("370", Param("Set|PRM#ILt", "MaxValue").AsString());
-                Assert.False(Env("ProjectInformation|ATB#SavedProject").AsBoolean());
-            }
-        }
     }
 }

@@ -24,7 +24,10 @@ namespace GUIDeviceLibrary.TopologyPanel
 {
     public delegate void TopologyDataChangedDelegate(bool linksCanBeModified);
 
-    /// <summary>A panel that edits the topology, above its OK, Cancel and Help buttons. It edits the project's topology unless told New.</summary>
+    /// <summary>
+    /// A panel that edits the project's temporary topology, above its OK (apply), Cancel (drop) and Help buttons. It
+    /// edits the project's topology unless told New.
+    /// </summary>
     public class TopologyPanel : GUILibraryInterfaces.FunctionalPanel.FunctionalPanel
     {
         protected Panel panelTopologyActions = new Panel { Name = "panelTopologyActions" };
@@ -49,8 +52,23 @@ namespace GUIDeviceLibrary.TopologyPanel
             psButtonCancel.Click += (sender, e) => ClickingButtonCancel();
         }
 
-        protected virtual void ClickingButtonOK() { }
-        protected virtual void ClickingButtonCancel() { }
+        /// <summary>Applies the edit to the project: the temporary topology's values go into the current one, then the system device tells the bricks.</summary>
+        protected virtual void ClickingButtonOK()
+        {
+            SystemDevice.CopyTopology(true);
+            SystemDevice.ApplyTopology();
+        }
+
+        /// <summary>Drops the edit: the current topology's values go back into the temporary one.</summary>
+        protected virtual void ClickingButtonCancel()
+        {
+            SystemDevice.CopyTopology(false);
+        }
+
+        private RENLAVO.SysDev.Architecture.SystemDeviceBrick SystemDevice
+        {
+            get { return kernel.ElementsProvider.GetElements<RENLAVO.SysDev.Architecture.SystemDeviceBrick>().First(); }
+        }
 
         /// <summary>Shows the help topic of that key.</summary>
         protected void ShowHelp(string helpKey)

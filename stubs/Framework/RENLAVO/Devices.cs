@@ -9,6 +9,9 @@ using DD.FM.Architecture;
 using DD.ProtMgr.Architecture;
 using ParametersManager.Architecture;
 using ParametersManager.Valorizations.Attributes;
+using ParametersManager.Valorizations.Configurations;
+using ParametersManager.Valorizations.Model;
+using ParametersManager.Valorizations.Parameters;
 using ProtocolsManager.Architecture;
 
 namespace RENLAVO.SysDev.Architecture
@@ -312,6 +315,33 @@ namespace RENLAVO.SysDev.Architecture
         {
             if (TopologyApplied != null)
                 TopologyApplied();
+        }
+
+        /// <summary>
+        /// Copies the edited (temporary) topology into the project's current one, or back. In its Topology model
+        /// a configuration X_Temp holds the edit of X_Current: each attribute of its parameters goes to the
+        /// attribute of the same id in the parameter of the same id there.
+        /// </summary>
+        public void CopyTopology(bool toCurrent)
+        {
+            IModel topology = parametersManager.GetModel("Topology");
+            foreach (IConfiguration temp in Configurations(topology.GetConfigurations()).Where(c => c.Id.EndsWith("_Temp")))
+            {
+                IConfiguration current = topology.GetConfiguration(temp.Id.Substring(0, temp.Id.Length - "_Temp".Length) + "_Current");
+                foreach (IParameter parameter in temp.GetParameters())
+                    foreach (IAttribute attribute in parameter.GetAttributes().Values)
+                    {
+                        IParameter twinParameter = current == null ? null : current.GetParameter(parameter.Id);
+                        IAttribute twin = twinParameter == null ? null : twinParameter.GetAttribute(attribute.Id);
+                        if (twin != null)
+                            (toCurrent ? twin : attribute).ChangeFrom(this, (toCurrent ? attribute : twin).AsObject());
+                    }
+            }
+        }
+
+        private static IEnumerable<IConfiguration> Configurations(IList<IConfiguration> configurations)
+        {
+            return configurations.Concat(configurations.SelectMany(c => Configurations(c.GetSubConfigurations())));
         }
     }
 

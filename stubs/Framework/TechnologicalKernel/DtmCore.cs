@@ -45,8 +45,8 @@ namespace TechnologicalKernel.DtmCore
         private static readonly object starting = new object();
 
         /// <summary>
-        /// Unpacks the archive of bin/&lt;AppId&gt;/ beside it and boots the kernel from its files; one DTM at a
-        /// time, as they share the unpacked files.
+        /// Unpacks the archive of bin/&lt;AppId&gt;/ beside it and boots the kernel from its files, then applies the
+        /// project's topology; one DTM at a time, as they share the unpacked files.
         /// </summary>
         public void Start()
         {
@@ -73,6 +73,9 @@ namespace TechnologicalKernel.DtmCore
             ArchitectureLayer.Architecture.Kernel kernel = new ArchitectureLayer.Architecture.Kernel(GetAppId(), dataDir);
             Kernel = kernel;
             kernel.Boot();
+            // The project opened is a new one, whose topology counts as applied once the bricks have started.
+            foreach (RENLAVO.SysDev.Architecture.SystemDeviceBrick system in kernel.GetElements<RENLAVO.SysDev.Architecture.SystemDeviceBrick>())
+                system.ApplyTopology();
         }
 
         /// <summary>The user interface, created by its ProgId (GetActiveXGuid is never asked).</summary>
