@@ -359,6 +359,16 @@ namespace DtmTests
         }
 
         [Fact]
+        public void UpInTheGridsEditorStepsTheValueByTheZephyrRules()
+        {
+            using (frame)
+            {
+                ShowGrid().Edit("ILt", "200", Keys.Up);
+                Assert.Equal("210", Param("Set|PRM#ILt").AsString());
+            }
+        }
+
+        [Fact]
         public void AValueOffItsFactoryValueIsMarkedAndModifiesTheDataSet()
         {
             using (frame)

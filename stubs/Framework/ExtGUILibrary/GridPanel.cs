@@ -204,6 +204,20 @@ namespace ExtGUILibrary.Panels
             return rowIndex < 0 || rowIndex >= grid.Rows.Count ? null : grid.Rows[rowIndex].Tag as IAttribute;
         }
 
+        /// <summary>
+        /// While a value is edited, Up and Down replace its text by the next value up or down that the system device's
+        /// parameters-manager services give, as the framework editor's spin buttons do; Return then writes it.
+        /// </summary>
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        {
+            if (services == null || !grid.IsCurrentCellInEditMode || (keyData != Keys.Up && keyData != Keys.Down))
+                return base.ProcessCmdKey(ref msg, keyData);
+            IAttribute attribute = AttributeOf(grid.CurrentCell.RowIndex);
+            string text = grid.EditingControl.Text;
+            grid.EditingControl.Text = keyData == Keys.Up ? services.GetEditModeValueUp(attribute, text) : services.GetEditModeValueDown(attribute, text);
+            return true;
+        }
+
         private void OnCellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
         {
             IAttribute attribute = AttributeOf(e.RowIndex);
