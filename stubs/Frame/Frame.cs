@@ -10,6 +10,7 @@ using System.Windows.Forms;
 using ArchitectureLayer.Services;
 using ProtocolsManager.Architecture;
 using ProtocolsManager.Protocols;
+using ExtGUILibrary.Panels;
 using GUIManager.Architecture;
 using ParametersManager.Valorizations;
 using ParametersManager.Valorizations.Attributes;
@@ -86,6 +87,9 @@ namespace Frame
                     return true;
                 case "tab":
                     Console.WriteLine(InvokeRequired ? (string)Invoke(new Func<string, string>(Tab), words.Length > 1 ? words[1] : "") : Tab(words.Length > 1 ? words[1] : ""));
+                    return true;
+                case "search":
+                    Console.WriteLine(InvokeRequired ? (string)Invoke(new Func<string, string>(Search), words.Length > 1 ? words[1] : "") : Search(words.Length > 1 ? words[1] : ""));
                     return true;
                 default:
                     Console.WriteLine("unknown command: " + words[0]);
@@ -186,6 +190,22 @@ namespace Frame
                 return "not found";
             gui.TabsPanel.Activate(page);
             return page.Name + " " + page.Text;
+        }
+
+        /// <summary>
+        /// Searches the grid panel of the shown tab page, when it answers SEARCH_SUPPORTED: gives the code of the row
+        /// it selects, or "not found" when its LAST_SEARCH_SUCCESSFULL is false.
+        /// </summary>
+        private string Search(string text)
+        {
+            GUIManagerBrick gui = Dtm.Kernel.ElementsProvider.GetElements<GUIManagerBrick>().FirstOrDefault();
+            GridPanel panel = gui == null || gui.TabsPanel.SelectedTab == null ? null : gui.TabsPanel.SelectedTab.Controls.OfType<GridPanel>().FirstOrDefault();
+            if (panel == null || !true.Equals(panel.GetPropertyValue("SEARCH_SUPPORTED")))
+                return "search not supported";
+            panel.Search(text);
+            if (!true.Equals(panel.GetPropertyValue("LAST_SEARCH_SUCCESSFULL")))
+                return "not found";
+            return (string)panel.Controls.OfType<DataGridView>().Single().CurrentRow.Cells[0].Value;
         }
 
         /// <summary>Commands run on their own thread, never on the UI thread; the end of the input closes as quit does.</summary>
