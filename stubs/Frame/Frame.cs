@@ -86,10 +86,11 @@ namespace Frame
                     Console.WriteLine(Register(int.Parse(words[1]), words.Length > 2 ? words[2] : null));
                     return true;
                 case "tab":
-                    Console.WriteLine(InvokeRequired ? (string)Invoke(new Func<string, string>(Tab), words.Length > 1 ? words[1] : "") : Tab(words.Length > 1 ? words[1] : ""));
-                    return true;
                 case "search":
-                    Console.WriteLine(InvokeRequired ? (string)Invoke(new Func<string, string>(Search), words.Length > 1 ? words[1] : "") : Search(words.Length > 1 ? words[1] : ""));
+                    // Both work on the window's controls, so on the UI thread.
+                    Func<string, string> onWindow = words[0] == "tab" ? (Func<string, string>)Tab : Search;
+                    string argument = words.Length > 1 ? words[1] : "";
+                    Console.WriteLine(InvokeRequired ? (string)Invoke(onWindow, argument) : onWindow(argument));
                     return true;
                 default:
                     Console.WriteLine("unknown command: " + words[0]);

@@ -26,7 +26,7 @@ namespace DependenciesEngine
             Dictionary<string, string[]> rules = group.SelectNodes("Rule").OfType<XmlElement>()
                 .ToDictionary(rule => rule.GetAttribute("value"), rule => rule.GetAttribute("set").Split(';'));
             groups[groupId] = true;
-            foreach (IAttribute source in parametersManager.GetModels().OfType<Element>().SelectMany(Below).OfType<IAttribute>().Where(a => a.Id == group.GetAttribute("source")))
+            foreach (IAttribute source in parametersManager.GetModels().OfType<Element>().SelectMany(m => m.SelfAndBelow()).OfType<IAttribute>().Where(a => a.Id == group.GetAttribute("source")))
                 source.ValueChanged += (sender, changed) =>
                 {
                     string[] values;
@@ -38,11 +38,6 @@ namespace DependenciesEngine
                                 target.ChangeFrom(this, values[i]);
                         }
                 };
-        }
-
-        private static IEnumerable<Element> Below(Element element)
-        {
-            return new[] { element }.Concat(element.GetChildren().SelectMany(Below));
         }
 
         public bool GroupExists(string groupId)

@@ -50,6 +50,12 @@ namespace ParametersManager.Valorizations
             return children.ToList();
         }
 
+        /// <summary>This element and every element below it, in file order.</summary>
+        public IEnumerable<Element> SelfAndBelow()
+        {
+            return new[] { this }.Concat(children.SelectMany(c => c.SelfAndBelow()));
+        }
+
         public void AddChild(Element child)
         {
             child.Parent = this;

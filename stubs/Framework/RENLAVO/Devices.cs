@@ -8,6 +8,7 @@ using ArchitectureLayer.Services;
 using DD.FM.Architecture;
 using DD.ProtMgr.Architecture;
 using ParametersManager.Architecture;
+using ParametersManager.Valorizations;
 using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Valorizations.Configurations;
 using ParametersManager.Valorizations.Model;
@@ -325,23 +326,20 @@ namespace RENLAVO.SysDev.Architecture
         public void CopyTopology(bool toCurrent)
         {
             IModel topology = parametersManager.GetModel("Topology");
-            foreach (IConfiguration temp in Configurations(topology.GetConfigurations()).Where(c => c.Id.EndsWith("_Temp")))
+            foreach (IConfiguration temp in ((Element)topology).SelfAndBelow().OfType<IConfiguration>().Where(c => c.Id.EndsWith("_Temp")))
             {
                 IConfiguration current = topology.GetConfiguration(temp.Id.Substring(0, temp.Id.Length - "_Temp".Length) + "_Current");
                 foreach (IParameter parameter in temp.GetParameters())
+                {
+                    IParameter twinParameter = current == null ? null : current.GetParameter(parameter.Id);
                     foreach (IAttribute attribute in parameter.GetAttributes().Values)
                     {
-                        IParameter twinParameter = current == null ? null : current.GetParameter(parameter.Id);
                         IAttribute twin = twinParameter == null ? null : twinParameter.GetAttribute(attribute.Id);
                         if (twin != null)
                             (toCurrent ? twin : attribute).ChangeFrom(this, (toCurrent ? attribute : twin).AsObject());
                     }
+                }
             }
-        }
-
-        private static IEnumerable<IConfiguration> Configurations(IList<IConfiguration> configurations)
-        {
-            return configurations.Concat(configurations.SelectMany(c => Configurations(c.GetSubConfigurations())));
         }
     }
 
