@@ -19,7 +19,7 @@ namespace DtmTests
     {
         private const string Temp = "ATS22#SystemDeviceModule#SystemDeviceModule.CD.ParameterModel|MDL#Topology|CFG#Drive_Temp|PRM#Drive_Identification|ATB#";
         private const string Current = "ATS22#SystemDeviceModule#SystemDeviceModule.CD.ParameterModel|MDL#Topology|CFG#Drive_Current|PRM#Drive_Identification|ATB#";
-        private const string ConfIn = "ATS22#DEV#Drive#DeviceModule.CD.ParameterModel|MDL#DeviceParameters|CFG#Conf|PRM#In|ATB#";
+        private const string Drive = "ATS22#DEV#Drive#DeviceModule.CD.ParameterModel|MDL#DeviceParameters|CFG#";
         private const string Project = "ATS22#SystemDeviceModule#SystemDeviceModule.CD.ExtraData.ParameterModel|MDL#Environment|CFG#ProjectInformation|ATB#";
 
         private readonly FrameWindow frame = new FrameWindow("ATS22", new Dictionary<string, string>());
@@ -147,7 +147,9 @@ namespace DtmTests
                 Find<ComboBox>(panel, "comboReference").SelectedItem = "ATS-22D47Q";
                 Find<Button>(panel, "psButtonOK").PerformClick();
                 Assert.Equal(new[] { "ATS-22D47Q", "47" }, new[] { Get(Current + "Drive_Reference"), Get(Current + "Drive_In") });
-                Assert.Equal(new[] { "47", "47" }, new[] { "Value", "FactoryValue" }.Select(a => Get(ConfIn + a)));
+                // The new rating's partial factory settings (025): In with its limits, IcL, and ILt's maximum.
+                Assert.Equal(new[] { "47", "47", "19" }, new[] { "Value", "FactoryValue", "MinValue" }.Select(a => Get(Drive + "Conf|PRM#In|ATB#" + a)));
+                Assert.Equal(new[] { "47", "350" }, new[] { Get(Drive + "Conf|PRM#IcL|ATB#Value"), Get(Drive + "Set|PRM#ILt|ATB#MaxValue") });
             }
         }
 
