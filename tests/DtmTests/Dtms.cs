@@ -48,12 +48,13 @@ namespace DtmTests
             return grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == code).Cells[1];
         }
 
-        /// <summary>Edits the value of the grid's row of that code as a user does: types the text, presses the keys, ends the edit.</summary>
+        /// <summary>Edits the value of the grid's row of that code as a user does: types the text (none when null), presses the keys, ends the edit.</summary>
         public static void Edit(this DataGridView grid, string code, string text, params Keys[] keys)
         {
             grid.CurrentCell = grid.Cell(code);
             Xunit.Assert.True(grid.BeginEdit(true));
-            grid.EditingControl.Text = text;
+            if (text != null)
+                grid.EditingControl.Text = text;
             foreach (Keys key in keys)
             {
                 Message keyDown = Message.Create(System.IntPtr.Zero, 0x100, (System.IntPtr)key, System.IntPtr.Zero);

@@ -359,12 +359,12 @@ namespace DtmTests
         }
 
         [Fact]
-        public void UpInTheGridsEditorStepsTheValueByTheZephyrRules()
+        public void DownInTheGridsEditorStepsTheShownValueLessItsUnitByTheZephyrRules()
         {
             using (frame)
             {
-                ShowGrid().Edit("ILt", "200", Keys.Up);
-                Assert.Equal("210", Param("Set|PRM#ILt").AsString());
+                ShowGrid().Edit("ILt", null, Keys.Down);
+                Assert.Equal("340", Param("Set|PRM#ILt").AsString());
             }
         }
 

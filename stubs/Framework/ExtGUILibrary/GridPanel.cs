@@ -76,6 +76,7 @@ namespace ExtGUILibrary.Panels
             grid.CellEnter += (s, e) => OnAfterStateTransition(this, new StateTransitionEventArgs(CellStates.CellSelected, true, AttributeOf(e.RowIndex)));
             grid.CellBeginEdit += OnCellBeginEdit;
             grid.CellEndEdit += OnCellEndEdit;
+            grid.EditingControlShowing += (s, e) => e.Control.Text = EditText(AttributeOf(grid.CurrentCell.RowIndex), e.Control.Text);
             Controls.Add(grid);
         }
 
@@ -197,6 +198,14 @@ namespace ExtGUILibrary.Panels
         private string ShownText(IAttribute value)
         {
             return services == null ? value.AsString() : services.GetDisplayModeValue(((IParameter)value.Parent).GetAttribute("DisplayedValue") ?? value);
+        }
+
+        /// <summary>The shown text as the editor starts from it: less the trailing " " and unit label of its parameter, when it ends with them.</summary>
+        private static string EditText(IAttribute value, string shownText)
+        {
+            IAttribute unitLabel = ((IParameter)value.Parent).GetAttribute("UnitLabel");
+            string unit = unitLabel == null || unitLabel.AsDisplayedValue() == "" ? null : " " + unitLabel.AsDisplayedValue();
+            return unit != null && shownText.EndsWith(unit) ? shownText.Substring(0, shownText.Length - unit.Length) : shownText;
         }
 
         private IAttribute AttributeOf(int rowIndex)
