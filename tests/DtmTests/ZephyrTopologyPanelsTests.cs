@@ -150,6 +150,10 @@ namespace DtmTests
                 // The new rating's partial factory settings (025): In with its limits, IcL, and ILt's maximum.
                 Assert.Equal(new[] { "47", "47", "19" }, new[] { "Value", "FactoryValue", "MinValue" }.Select(a => Get(Drive + "Conf|PRM#In|ATB#" + a)));
                 Assert.Equal(new[] { "47", "350" }, new[] { Get(Drive + "Conf|PRM#IcL|ATB#Value"), Get(Drive + "Set|PRM#ILt|ATB#MaxValue") });
+                // After an edit of In, another reference still brings its own ratings.
+                frame.Execute("set " + Drive + "Conf|PRM#In|ATB#Value 40");
+                Find<ComboBox>(panel, "comboReference").SelectedItem = "ATS-22D62Q";
+                Assert.Equal(new[] { "62", "62" }, new[] { Get(Temp + "Drive_In"), Get(Temp + "Drive_ICL") });
             }
         }
 
