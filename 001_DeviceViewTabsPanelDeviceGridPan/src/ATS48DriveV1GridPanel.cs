@@ -210,7 +210,7 @@ namespace DeviceView.TabsPanel.DeviceGridPanel
         /// <param name="e"></param>
         protected override void OnLoad(EventArgs e)
         {
-            // base.OnLoad is not called here.
+            base.OnLoad(e);
             InitializeDeviceParametersBrick();
         }
 
@@ -273,6 +273,7 @@ namespace DeviceView.TabsPanel.DeviceGridPanel
                         //Show the Popup
                         DialogResult result = DialogResult.None;
                         result = safeDialog.ShowDialog(this);
+                        safeDialog.Dispose();
 
                         //if user click on cancel button then cancel the process
                         if (result != DialogResult.OK)

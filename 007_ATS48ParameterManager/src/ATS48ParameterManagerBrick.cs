@@ -333,7 +333,8 @@ namespace ATS48ParameterManager
             }
 
             // The print option can only be hidden after a topology exists, so the hiding is
-            // deferred to this event.
+            // deferred to this event. A reload subscribes once, as Releasing unsubscribes once.
+            systemDevice.TopologyApplied -= systemDevice_TopologyApplied;
             systemDevice.TopologyApplied += systemDevice_TopologyApplied;
         }
 

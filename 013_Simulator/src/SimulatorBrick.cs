@@ -117,8 +117,8 @@ namespace Simulator
         {		
             UnLoadSimPanelData();
 			((ArchitectureLayer.Architecture.Kernel)kernel).ArchitectureUpdated -= new ArchitectureUpdatedHandler(OnArchitectureUpdated);
-			// This reads guiManagerFunctionalPort without a null check, so it must still be set
-			// here; it is cleared only below.
+			// This reads guiManagerFunctionalPort, so it must still be set here; it is cleared
+			// only below.
 			UnLoadSimPanel();
 			parametersManagerPorts.Clear();
 			parametersManagerPorts = null;
@@ -280,6 +280,7 @@ namespace Simulator
         }
         private void UnLoadSimPanel()
         {
+			if (guiManagerFunctionalPort == null) return;
 			object[] tabPageArguments = new object[] { "Simulator", pageId };
 			guiManagerFunctionalPort.SetFunctionalProperty(new OwnerUI(this, "System"), "DeviceView.TabsPanel", "REMOVE_DEBUG_TAB_PAGE", (object)tabPageArguments);
 			guiManagerFunctionalPort.UnLoadGraphicalViews(ownerUI);
@@ -368,7 +369,8 @@ namespace Simulator
 			UpdateParametersManagerPorts();
 			// The list was already refilled in place; this flag only tells the panel to rebuild
 			// its view.
-			guiManagerFunctionalPort.SetFunctionalProperty(panelId, "ParametersManagerPortsHasChanged", true);
+			if (guiManagerFunctionalPort != null)
+				guiManagerFunctionalPort.SetFunctionalProperty(panelId, "ParametersManagerPortsHasChanged", true);
 			// The architecture event has already refreshed the list, so a first Start that comes
 			// after it does not scan again.
 			bUpdateParametersManagerPorts = false;

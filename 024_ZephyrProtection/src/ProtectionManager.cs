@@ -166,9 +166,9 @@ namespace ZephyrProtection
  				    } else if ( value == 1 ) {
  					    result = true ;
  				    }
+                     // Only a code read from the device reaches the local code.
+                     attributeCoD.ChangeFrom(this, value);
  			    }
-                 // If the read failed, value is still 0 here, so the local code is set to 0.
-                 attributeCoD.ChangeFrom(this, value);
  			    communicationService?.Disconnect () ;
  		    }
  		    return result ;
@@ -187,9 +187,8 @@ namespace ZephyrProtection
                     } else {
                         result = true;
  				    }
+                    attributeCoD.ChangeFrom(this, value);
  			    }
-                // If the read failed, value is still 0 here, so the local code is set to 0.
-                attributeCoD.ChangeFrom(this, value);
  			    communicationService?.Disconnect ();
  		    }
  		    return result;
