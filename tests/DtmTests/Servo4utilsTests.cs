@@ -31,7 +31,7 @@ namespace DtmTests
   <Brick id='System' assembly='Framework' class='RENLAVO.SysDev.Architecture.DeviceBrick'/>
   <Brick id='Drive' assembly='Framework' class='RENLAVO.SysDev.Architecture.DeviceBrick' device='DEV#Drive'>
     <ParametersManager element='DEV#Drive#DeviceModule.CD.ParameterModel'/><ParentDevice element='DEV#System'/>
-    <Service assembly='DtmTests' class='DtmTests.Servo4utilsTests+Concat'/><Service assembly='DtmTests' class='DtmTests.Servo4utilsTests+Wait'/>
+    <Service assembly='DtmTests' class='DtmTests.Servo4utilsTests+Concat'/><Service assembly='DtmTests' class='DtmTests.Servo4utilsTests+Wait'/><Service assembly='DtmTests' class='DtmTests.Servo4utilsTests+Fail'/>
   </Brick>
   <Brick id='Languages' assembly='DtmTests' class='DtmTests.Servo4utilsTests+French'/>
 </Module></Modules>";
@@ -99,6 +99,12 @@ namespace DtmTests
             protected override object[] DoExecute(params object[] arguments) { return new object[] { arguments.Length > 0, string.Concat(arguments) }; }
         }
 
+        public class Fail : SynchronousService
+        {
+            public Fail(IServiceOwner owner) : base("Fail", owner) { }
+            protected override object[] DoExecute(params object[] arguments) { throw new InvalidOperationException(); }
+        }
+
         public class Wait : AsynchronousService
         {
             public Wait(IServiceOwner owner) : base("Wait", owner) { }
@@ -149,6 +155,8 @@ namespace DtmTests
             ExecutionResult late = ServiceStarter.Execute(drive, "Wait", 50, 2000);
             Assert.True(late.Started && late.TimeoutOccured && !late.Successfull);
             Assert.False(ServiceStarter.Start(drive, "Wait", 10).Started);
+            ExecutionResult broken = ServiceStarter.StartAndWait(drive, "Fail", 5000);
+            Assert.True(broken.Started && !broken.Successfull && !broken.TimeoutOccured);
             ExecutionResult thrown = MethodStarter.StartAndWait(new Action(() => { throw new InvalidOperationException(); }));
             Assert.IsType<InvalidOperationException>(thrown.Exception.InnerException);
             ExecutionResult slow = MethodStarter.StartAndWait(new Action(() => Thread.Sleep(2000)), 50);

@@ -189,10 +189,17 @@ namespace Servo4utils.Services
 
     private void StartTheService()
     {
-      // Blocks this worker thread until the device service returns. Exceptions are not caught
-      // here.
-      object[] serviceInformation =
-        deviceToExecuteServiceOn.ExecuteSynchronousDeviceService(serviceId, arguments);
+      // Blocks this worker thread until the device service returns. A service that throws counts
+      // as unsuccessful, with its exception kept, and is still notified.
+      object[] serviceInformation = null;
+      try
+      {
+        serviceInformation = deviceToExecuteServiceOn.ExecuteSynchronousDeviceService(serviceId, arguments);
+      }
+      catch (Exception ex)
+      {
+        executionResult.Exception = ex;
+      }
 
       // Element 0 of the returned array must be a bool success flag.
       executionResult.Successfull = ServoUtils.CheckArgumentAs(serviceInformation, false, 0);
