@@ -76,11 +76,11 @@ namespace Servo4utils
 			string str=rawStringValue;
 			if(valueAttribute.Parent.Id=="ID_ERRMEM_ERRTIME" || valueAttribute.Parent.Id=="ID_P0_08")
 			{
-				uint errTime=Convert.ToUInt32(valueAttribute.AsObject());
-				// The raw value is a count of minutes: TimeSpan(0, minutes, seconds) is built from
-				// errTime/60 as minutes and errTime%60 as seconds, so 1500 becomes 0:00:25:00 with
+				uint errTime=Convert.ToUInt32(rawValue??rawStringValue);
+				// The raw value is a count of minutes: TimeSpan(hours, minutes, 0) is built from
+				// errTime/60 as hours and errTime%60 as minutes, so 1500 becomes 1:01:00:00 with
 				// the parts shown as days, hours, minutes and seconds.
-				System.TimeSpan span=new TimeSpan(0,(int)(errTime/60),(int)(errTime%60));
+				System.TimeSpan span=new TimeSpan((int)(errTime/60),(int)(errTime%60),0);
 				return string.Format("{0}:{1:00}:{2:00}:{3:00} (dd:hh:mm:ss)",span.Days, span.Hours, span.Minutes, span.Seconds);
 			}
 			IElement parent=valueAttribute.Parent;
@@ -598,10 +598,9 @@ namespace Servo4utils
 						catch(Exception)
 						{
 							outputRawString=null;
-							// A value that cannot be read as a long still returns true with a null
-							// string, so callers skip their own multiplier formatting for every
-							// raw format.
-							return true;
+							// A value that cannot be read as a long returns false, so callers fall
+							// back to their own multiplier formatting.
+							return false;
 						}
 					}
 					default:

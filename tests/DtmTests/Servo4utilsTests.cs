@@ -186,7 +186,9 @@ namespace DtmTests
             Assert.Equal(new[] { "-1" }, ParametersUtils.GetDisplayedValues(Value("Speed"), new[] { 65535.0 }, false, Inv, Format.DECIMAL));
             Assert.Equal(new[] { "1.0 rpm", "2.5 rpm" }, ParametersUtils.GetDisplayedValues(Value("Speed"), new[] { 10.0, 25 }, true, Inv, Format.USER));
             Assert.Equal("On", ParametersUtils.GetDisplayModeValue(Value("Mode"), Inv));
-            Assert.Equal("1:01:01:01 (dd:hh:mm:ss)", ParametersUtils.GetDisplayModeValue(Value("ID_ERRMEM_ERRTIME"), Inv));
+            Assert.Equal("62:13:01:00 (dd:hh:mm:ss)", ParametersUtils.GetDisplayModeValue(Value("ID_ERRMEM_ERRTIME"), Inv));
+            Assert.Equal(new[] { "1:01:01:00 (dd:hh:mm:ss)" }, ParametersUtils.GetDisplayedValues(Value("ID_ERRMEM_ERRTIME"), new[] { 1501.0 }, false, Inv, Format.USER));
+            Assert.Equal("1.5", ParametersUtils.GetDisplayedValue(Value("Speed"), false, "15.2", "15.2", Inv, null, Format.HEXADECIMAL));
         }
 
         [Fact]
