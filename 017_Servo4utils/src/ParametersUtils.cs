@@ -401,11 +401,12 @@ namespace Servo4utils
 								{
 									// Each named bit field is written into the cloned register by
 									// the path built from its type and id; fields with no match
-									// are ignored.
+									// are ignored, and a value that its field refuses makes the
+									// whole text invalid.
 									IAttribute valueAttribute=tempRegister.GetChild(value.Type+"#"+value.Id) as IAttribute;
-									if(valueAttribute!=null)
+									if(valueAttribute!=null && !valueAttribute.ChangeFromString(null,value.Value))
 									{
-										valueAttribute.ChangeFromString(null,value.Value);
+										return str;
 									}
 								}
 								str=tempRegister.AsString();
@@ -415,8 +416,10 @@ namespace Servo4utils
 							// The raw hex digits replace the edit text so that the register is set
 							// from the hex form in one step.
 							editModeValue=outputHexString;
-							tempRegister.ChangeFromHexString(null,editModeValue);
-							str=tempRegister.AsString();
+							if(tempRegister.ChangeFromHexString(null,editModeValue))
+							{
+								str=tempRegister.AsString();
+							}
 							break;
 						case RawConversionTools.InputType.invalidInput :
 							Servo4Debug.DebugOutput.WriteError(String.Format("FormatSupportString doesn't support the input : {0} for {1}",editModeValue, attribute.Path));

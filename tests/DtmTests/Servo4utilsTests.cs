@@ -230,6 +230,9 @@ namespace DtmTests
             Assert.True(ParametersUtils.WriteEditModeValue(this, Value("Status"), null, "0x4", Inv, Format.USER));
             Assert.Equal("Mode(1)", ParametersUtils.GetDisplayModeValue(Value("Status"), Inv));
             Assert.False(ParametersUtils.WriteEditModeValue(this, Value("Status"), null, "BIT#Ready", Inv, Format.USER));
+            Assert.False(ParametersUtils.WriteEditModeValue(this, Value("Status"), null, "0x12345", Inv, Format.USER));
+            Assert.False(ParametersUtils.WriteEditModeValue(this, Value("Status"), null, "BIT#Ready#True;FIELD#Mode#9", Inv, Format.USER));
+            Assert.Equal("4", Value("Status").AsString());
         }
 
         // S3: slow monitoring sets in the active monitoring list.
