@@ -133,9 +133,16 @@ namespace Servo4utils
             {
                 if (value != null)
                 {
-                    // Convert.ToInt64 only handles plain numeric text and convertible types in the
-                    // given culture; a failure returns Success false with Value 0.
-                    resulttemp = Convert.ToInt64(value, culture);
+                    // Text after an "h" is read as hex and text after a "b" as binary; other
+                    // values go to Convert.ToInt64 in the given culture. A failure returns Success
+                    // false with Value 0.
+                    string text = (value is string) ? ((string)value).Trim() : string.Empty;
+                    if (text.StartsWith("h", StringComparison.Ordinal))
+                        resulttemp = Convert.ToInt64(text.Substring(1), 16);
+                    else if (text.StartsWith("b", StringComparison.Ordinal))
+                        resulttemp = Convert.ToInt64(text.Substring(1), 2);
+                    else
+                        resulttemp = Convert.ToInt64(value, culture);
                     success = true;
                 }
             }

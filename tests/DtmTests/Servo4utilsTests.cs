@@ -301,7 +301,9 @@ namespace DtmTests
             Assert.False(ServoUtils.OnlyHexInString("12g") || ServoUtils.OnlyHexInString(""));
             Assert.Throws<ArgumentNullException>(() => ServoUtils.OnlyHexInString(null));
             Assert.Equal(12, ServoUtils.GetInt64ValueInvariant(" 12").Value);
-            Assert.False(ServoUtils.GetInt64Value("h12", Inv).Success);
+            Assert.Equal(18, ServoUtils.GetInt64Value("h12", Inv).Value);
+            Assert.Equal(47, ServoUtils.GetInt64ValueInvariant(" b00101111").Value);
+            Assert.False(ServoUtils.GetInt64Value("h1g", Inv).Success);
             Assert.Equal("b", ServoUtils.CheckArgumentAs(new object[] { 1, "b" }, "", 1));
             Assert.Equal("", ServoUtils.CheckArgumentAs(new object[] { 1, "b" }, "", 0) + ServoUtils.CheckArgumentAs(null, "", 0) + ServoUtils.CheckArgumentAs(new object[0], "", -1));
             Assert.Equal("V1.2.xx", ServoUtils.GetFirmwareVersionFormatted("ABC V1.2", true));
