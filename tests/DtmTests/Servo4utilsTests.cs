@@ -145,6 +145,20 @@ namespace DtmTests
         }
 
         [Fact]
+        public void ListenersKeepTheResultTheyAreHanded()
+        {
+            for (int i = 0; i < 50; i++)
+            {
+                Listener listener = new Listener(), methods = new Listener();
+                ServiceStarter.Start(drive, "Concat", listener, "a");
+                MethodStarter.Start(new Func<int>(Answer), methods);
+                Assert.True(listener.Done.WaitOne(5000) && methods.Done.WaitOne(5000));
+                Assert.Equal("a", ((object[])listener.Result.Result)[1]);
+                Assert.Equal(42, methods.Result.Result);
+            }
+        }
+
+        [Fact]
         public void ServicesReportRefusalsFailuresAndTimeouts()
         {
             Assert.False(ServiceStarter.Execute(drive, "NoSuchService").Started);

@@ -232,8 +232,12 @@ namespace Servo4utils.Services
       result.Result = serviceLauncher.ExecutionResult.Result;
       result.Exception = serviceLauncher.ExecutionResult.Exception;
 
-      // The result already copied into the returned object is unaffected.
-      serviceLauncher.ExecutionResult.Result = null;
+      // The result already copied into the returned object is unaffected. The launcher's result is
+      // the one the listener is handed, so it is cleared only when there is no listener.
+      if (launcher == null)
+      {
+        serviceLauncher.ExecutionResult.Result = null;
+      }
       return result;
     }
 

@@ -146,7 +146,9 @@ namespace Servo4utils.Services {
 				executionResult.Started = serviceLauncher.ExecutionResult.Started;
 				executionResult.Successfull = serviceLauncher.ExecutionResult.Successfull;
 				executionResult.Result = serviceLauncher.ExecutionResult.Result;
-				serviceLauncher.ExecutionResult.Result = null;
+				// The launcher's result is the one the listener is handed, so it is cleared only
+				// when there is no listener.
+				if (launcher == null) serviceLauncher.ExecutionResult.Result = null;
 				return executionResult;
 			}
 			
@@ -165,7 +167,7 @@ namespace Servo4utils.Services {
 					return executionResult;
 				}
 				
-				serviceLauncher.ExecutionResult.Result = null;
+				if (launcher == null) serviceLauncher.ExecutionResult.Result = null;
 				
 				return new ExecutionResult { Started = true, Successfull = true };
 			}
