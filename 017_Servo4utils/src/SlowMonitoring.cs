@@ -105,11 +105,14 @@ namespace Servo4utils
         }
         public void Destroy()
         {
-            // Unmonitoring after this clear is fine because it only touches groups and the id map.
-            fastMoniteredParameters.Clear();
-            UnmonitorParameters();
-            monitoringGroup = null;
-            device = null;
+            lock (slowMonitoringLocker)
+            {
+                // Unmonitoring after this clear is fine because it only touches groups and the id map.
+                fastMoniteredParameters.Clear();
+                UnmonitorParameters();
+                monitoringGroup = null;
+                device = null;
+            }
         }
         public KeyValuePair<string, IParameter> MonitorParameter(string setId, string parameterPath)
         {
@@ -150,6 +153,10 @@ namespace Servo4utils
         {
             lock (slowMonitoringLocker)
             {
+                if (monitoringGroup == null)
+                {
+                    return;
+                }
                 IGroup monitoringGroupFromSetId = GetMonitoringGroupFromSetId(setId);
                 // The group is changed only when this instance recorded the id, so parameters
                 // added by others stay in place.
