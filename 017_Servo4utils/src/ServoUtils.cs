@@ -251,9 +251,10 @@ namespace Servo4utils
                         success = ushort.TryParse(myMatch.Groups[ADDRESS].Value, out Address) &&
                                   ushort.TryParse(myMatch.Groups[SUBADDRESS].Value, out Subaddress);
 
-                        // Parts above 255 make the output string stay empty even though success is
-                        // still true, so callers should check modbusAddress as well.
-                        if (success && Address <= 0xFF && Subaddress <= 0xFF)
+                        // An index above 254 or a subindex above 127 does not fit the address, so the
+                        // output string stays empty even though success is still true, and callers
+                        // should check modbusAddress as well.
+                        if (success && Address < 0xFF && Subaddress <= 0x7F)
                         {
                             // Inverse of ModbusToIdxSid: "2.2" gives ((2+1)<<8)+4 = 772, which is
                             // 0x0304.

@@ -239,15 +239,15 @@ namespace Servo4utils.Register
     public override bool ChangeFrom(string newValue)
     {
       ConvertToInt64Result result = ServoUtils.GetInt64ValueInvariant(newValue);
-      if (result.Success)
+      // Only a number that fits 32 unsigned bits is taken; a negative or larger one is refused.
+      bool success = result.Success && result.Value >= 0 && result.Value <= uint.MaxValue;
+      if (success)
       {
-        // The cast keeps the low 32 bits. For example, 4294967297 becomes 1, and -1 becomes
-        // 4294967295.
         fieldValue = (uint) result.Value;
         // Value is updated only when parsing succeeds, so on failure the previous text is kept.
         Value = newValue;
       }
-      return result.Success;
+      return success;
     }
   }
 }

@@ -271,6 +271,8 @@ namespace Servo4utils.Services
         result.Successfull = launcher.ExecutionResult.Successfull;
         result.Result = launcher.ExecutionResult.Result;
         result.Exception = launcher.ExecutionResult.Exception;
+        // The worker has set the handle and no longer uses it.
+        handle.Close();
       }
 
       // Runs even after a timeout. The worker may still write a result to the launcher later.
