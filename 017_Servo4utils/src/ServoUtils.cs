@@ -133,9 +133,16 @@ namespace Servo4utils
             {
                 if (value != null)
                 {
-                    // Convert.ToInt64 only handles plain numeric text and convertible types in the
-                    // given culture; a failure returns Success false with Value 0.
-                    resulttemp = Convert.ToInt64(value, culture);
+                    // Text after an "h" is read as hex and text after a "b" as binary; other
+                    // values go to Convert.ToInt64 in the given culture. A failure returns Success
+                    // false with Value 0.
+                    string text = (value is string) ? ((string)value).Trim() : string.Empty;
+                    if (text.StartsWith("h", StringComparison.Ordinal))
+                        resulttemp = Convert.ToInt64(text.Substring(1), 16);
+                    else if (text.StartsWith("b", StringComparison.Ordinal))
+                        resulttemp = Convert.ToInt64(text.Substring(1), 2);
+                    else
+                        resulttemp = Convert.ToInt64(value, culture);
                     success = true;
                 }
             }
@@ -244,9 +251,10 @@ namespace Servo4utils
                         success = ushort.TryParse(myMatch.Groups[ADDRESS].Value, out Address) &&
                                   ushort.TryParse(myMatch.Groups[SUBADDRESS].Value, out Subaddress);
 
-                        // Parts above 255 make the output string stay empty even though success is
-                        // still true, so callers should check modbusAddress as well.
-                        if (success && Address <= 0xFF && Subaddress <= 0xFF)
+                        // An index above 254 or a subindex above 127 does not fit the address, so the
+                        // output string stays empty even though success is still true, and callers
+                        // should check modbusAddress as well.
+                        if (success && Address < 0xFF && Subaddress <= 0x7F)
                         {
                             // Inverse of ModbusToIdxSid: "2.2" gives ((2+1)<<8)+4 = 772, which is
                             // 0x0304.

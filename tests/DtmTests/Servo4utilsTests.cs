@@ -31,7 +31,7 @@ namespace DtmTests
   <Brick id='System' assembly='Framework' class='RENLAVO.SysDev.Architecture.DeviceBrick'/>
   <Brick id='Drive' assembly='Framework' class='RENLAVO.SysDev.Architecture.DeviceBrick' device='DEV#Drive'>
     <ParametersManager element='DEV#Drive#DeviceModule.CD.ParameterModel'/><ParentDevice element='DEV#System'/>
-    <Service assembly='DtmTests' class='DtmTests.Servo4utilsTests+Concat'/><Service assembly='DtmTests' class='DtmTests.Servo4utilsTests+Wait'/>
+    <Service assembly='DtmTests' class='DtmTests.Servo4utilsTests+Concat'/><Service assembly='DtmTests' class='DtmTests.Servo4utilsTests+Wait'/><Service assembly='DtmTests' class='DtmTests.Servo4utilsTests+Fail'/>
   </Brick>
   <Brick id='Languages' assembly='DtmTests' class='DtmTests.Servo4utilsTests+French'/>
 </Module></Modules>";
@@ -99,6 +99,12 @@ namespace DtmTests
             protected override object[] DoExecute(params object[] arguments) { return new object[] { arguments.Length > 0, string.Concat(arguments) }; }
         }
 
+        public class Fail : SynchronousService
+        {
+            public Fail(IServiceOwner owner) : base("Fail", owner) { }
+            protected override object[] DoExecute(params object[] arguments) { throw new InvalidOperationException(); }
+        }
+
         public class Wait : AsynchronousService
         {
             public Wait(IServiceOwner owner) : base("Wait", owner) { }
@@ -139,6 +145,20 @@ namespace DtmTests
         }
 
         [Fact]
+        public void ListenersKeepTheResultTheyAreHanded()
+        {
+            for (int i = 0; i < 50; i++)
+            {
+                Listener listener = new Listener(), methods = new Listener();
+                ServiceStarter.Start(drive, "Concat", listener, "a");
+                MethodStarter.Start(new Func<int>(Answer), methods);
+                Assert.True(listener.Done.WaitOne(5000) && methods.Done.WaitOne(5000));
+                Assert.Equal("a", ((object[])listener.Result.Result)[1]);
+                Assert.Equal(42, methods.Result.Result);
+            }
+        }
+
+        [Fact]
         public void ServicesReportRefusalsFailuresAndTimeouts()
         {
             Assert.False(ServiceStarter.Execute(drive, "NoSuchService").Started);
@@ -149,6 +169,8 @@ namespace DtmTests
             ExecutionResult late = ServiceStarter.Execute(drive, "Wait", 50, 2000);
             Assert.True(late.Started && late.TimeoutOccured && !late.Successfull);
             Assert.False(ServiceStarter.Start(drive, "Wait", 10).Started);
+            ExecutionResult broken = ServiceStarter.StartAndWait(drive, "Fail", 5000);
+            Assert.True(broken.Started && !broken.Successfull && !broken.TimeoutOccured);
             ExecutionResult thrown = MethodStarter.StartAndWait(new Action(() => { throw new InvalidOperationException(); }));
             Assert.IsType<InvalidOperationException>(thrown.Exception.InnerException);
             ExecutionResult slow = MethodStarter.StartAndWait(new Action(() => Thread.Sleep(2000)), 50);
@@ -178,7 +200,9 @@ namespace DtmTests
             Assert.Equal(new[] { "-1" }, ParametersUtils.GetDisplayedValues(Value("Speed"), new[] { 65535.0 }, false, Inv, Format.DECIMAL));
             Assert.Equal(new[] { "1.0 rpm", "2.5 rpm" }, ParametersUtils.GetDisplayedValues(Value("Speed"), new[] { 10.0, 25 }, true, Inv, Format.USER));
             Assert.Equal("On", ParametersUtils.GetDisplayModeValue(Value("Mode"), Inv));
-            Assert.Equal("1:01:01:01 (dd:hh:mm:ss)", ParametersUtils.GetDisplayModeValue(Value("ID_ERRMEM_ERRTIME"), Inv));
+            Assert.Equal("62:13:01:00 (dd:hh:mm:ss)", ParametersUtils.GetDisplayModeValue(Value("ID_ERRMEM_ERRTIME"), Inv));
+            Assert.Equal(new[] { "1:01:01:00 (dd:hh:mm:ss)" }, ParametersUtils.GetDisplayedValues(Value("ID_ERRMEM_ERRTIME"), new[] { 1501.0 }, false, Inv, Format.USER));
+            Assert.Equal("1.5", ParametersUtils.GetDisplayedValue(Value("Speed"), false, "15.2", "15.2", Inv, null, Format.HEXADECIMAL));
         }
 
         [Fact]
@@ -220,6 +244,9 @@ namespace DtmTests
             Assert.True(ParametersUtils.WriteEditModeValue(this, Value("Status"), null, "0x4", Inv, Format.USER));
             Assert.Equal("Mode(1)", ParametersUtils.GetDisplayModeValue(Value("Status"), Inv));
             Assert.False(ParametersUtils.WriteEditModeValue(this, Value("Status"), null, "BIT#Ready", Inv, Format.USER));
+            Assert.False(ParametersUtils.WriteEditModeValue(this, Value("Status"), null, "0x12345", Inv, Format.USER));
+            Assert.False(ParametersUtils.WriteEditModeValue(this, Value("Status"), null, "BIT#Ready#True;FIELD#Mode#9", Inv, Format.USER));
+            Assert.Equal("4", Value("Status").AsString());
         }
 
         // S3: slow monitoring sets in the active monitoring list.
@@ -288,7 +315,9 @@ namespace DtmTests
             Assert.False(ServoUtils.OnlyHexInString("12g") || ServoUtils.OnlyHexInString(""));
             Assert.Throws<ArgumentNullException>(() => ServoUtils.OnlyHexInString(null));
             Assert.Equal(12, ServoUtils.GetInt64ValueInvariant(" 12").Value);
-            Assert.False(ServoUtils.GetInt64Value("h12", Inv).Success);
+            Assert.Equal(18, ServoUtils.GetInt64Value("h12", Inv).Value);
+            Assert.Equal(47, ServoUtils.GetInt64ValueInvariant(" b00101111").Value);
+            Assert.False(ServoUtils.GetInt64Value("h1g", Inv).Success);
             Assert.Equal("b", ServoUtils.CheckArgumentAs(new object[] { 1, "b" }, "", 1));
             Assert.Equal("", ServoUtils.CheckArgumentAs(new object[] { 1, "b" }, "", 0) + ServoUtils.CheckArgumentAs(null, "", 0) + ServoUtils.CheckArgumentAs(new object[0], "", -1));
             Assert.Equal("V1.2.xx", ServoUtils.GetFirmwareVersionFormatted("ABC V1.2", true));

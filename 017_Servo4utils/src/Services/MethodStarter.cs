@@ -232,8 +232,12 @@ namespace Servo4utils.Services
       result.Result = serviceLauncher.ExecutionResult.Result;
       result.Exception = serviceLauncher.ExecutionResult.Exception;
 
-      // The result already copied into the returned object is unaffected.
-      serviceLauncher.ExecutionResult.Result = null;
+      // The result already copied into the returned object is unaffected. The launcher's result is
+      // the one the listener is handed, so it is cleared only when there is no listener.
+      if (launcher == null)
+      {
+        serviceLauncher.ExecutionResult.Result = null;
+      }
       return result;
     }
 
@@ -267,6 +271,8 @@ namespace Servo4utils.Services
         result.Successfull = launcher.ExecutionResult.Successfull;
         result.Result = launcher.ExecutionResult.Result;
         result.Exception = launcher.ExecutionResult.Exception;
+        // The worker has set the handle and no longer uses it.
+        handle.Close();
       }
 
       // Runs even after a timeout. The worker may still write a result to the launcher later.
