@@ -133,7 +133,6 @@ namespace DtmTests
         [Fact]
         public void ReleasingControlAsksForSafetyOnceUntilControlIsTakenAgain()
         {
-            Set(CommunicationLost, true);
             answer = new object[] { "0" };
             Assert.Equal(new object[] { ServiceResult.Refused }, Authorize("DisconnectCommandService"));
             answer = new object[] { "1" };
@@ -149,6 +148,7 @@ namespace DtmTests
         [Fact]
         public void ReleasingControlWithTheLinkLostSkipsTheSafetyDialogAndLeavesCommandMode()
         {
+            Set(CommunicationLost, true);
             Set("FCSStates|PRM#CTRLState|ATB#value", true);
             Assert.Equal(new object[] { ServiceResult.Accepted }, Authorize("DisconnectCommandService"));
             Assert.Equal(new[] { "CommandModeScreenId: False" }, dialogs);
@@ -221,8 +221,9 @@ namespace DtmTests
             DriveService parameters = new DriveService("ParametersSynchro", drive);
             drive.RegisterService(states);
             drive.RegisterService(parameters);
+            Set(CommunicationLost, true);
             Assert.True(system.Connect());
-            Assert.True(SpinWait.SpinUntil(() => Get(CommunicationLost) && parameters.Runs > 0, 5000));
+            Assert.True(SpinWait.SpinUntil(() => !Get(CommunicationLost) && parameters.Runs > 0, 5000));
             system.Disconnect();
             Assert.True(states.Ended && parameters.Ended);
             int runs = states.Runs;

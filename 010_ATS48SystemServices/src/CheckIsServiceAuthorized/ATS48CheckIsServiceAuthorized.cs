@@ -95,8 +95,8 @@ namespace ATS48SystemServices.CheckIsServiceAuthorized
             
             RENLAVO.SysDev.System.ServiceResult status = RENLAVO.SysDev.System.ServiceResult.Accepted;
             // The dialog is skipped when an FCS is in progress, the protocol is in timeout, or the
-            // communication attribute reads false; in those cases disconnect is always accepted.
-            if (parameterFCSdone.AsBoolean() || systemDevice.ProtocolsManager.IsInTimeout() || !attribConnectionLost.AsBoolean())
+            // communication is lost; in those cases disconnect is always accepted.
+            if (parameterFCSdone.AsBoolean() || systemDevice.ProtocolsManager.IsInTimeout() || attribConnectionLost.AsBoolean())
             { 
                 parameterFCSdone.ChangeFrom(this, false);
                 // If control mode was active, it is switched off and the command mode screen is

@@ -118,9 +118,9 @@ namespace ATS48SystemServices.StatesSynchro
             {
                 // The attribute is written only when its value changes, so listeners are not
                 // notified on every 200 ms step.
-                if (!commStatusAttribute.AsBoolean().Equals(success))
+                if (!commStatusAttribute.AsBoolean().Equals(!success))
                 {
-                    commStatusAttribute.ChangeFrom(this, success);
+                    commStatusAttribute.ChangeFrom(this, !success);
                 }
             }
         }
