@@ -230,5 +230,19 @@ namespace DtmTests
             Thread.Sleep(300);
             Assert.Equal(runs, states.Runs);
         }
+
+        [Fact]
+        public void OfflineTheParametersLoopEndsItsServiceOnADriveBesideAnother()
+        {
+            dtm.PutDriveOnLine("ATS48Drive.xml");
+            DeviceBrick drive = dtm.Element<DeviceBrick>("ATS48#DEV#Drive#DeviceModule.DD.Device");
+            DriveService parameters = new DriveService("ParametersSynchro", drive);
+            drive.RegisterService(parameters);
+            system.SubDevices["Other"] = new DeviceBrick();
+            Assert.True(system.Connect());
+            Assert.True(SpinWait.SpinUntil(() => parameters.Runs > 0, 5000));
+            system.Disconnect();
+            Assert.True(parameters.Ended);
+        }
     }
 }

@@ -39,9 +39,15 @@ namespace ATS48SystemServices.ParametersSynchro
 
         public override object[] AfterRun(bool interupted, params object[] arguments)
         {
-            // currentDevice is set only in DoOneStep, so this ends the service on the last
-            // sub-device that DoOneStep visited.
-            this.currentDevice.EndSynchronousDeviceService(PARAMETERS_SYNCHRO_SERVICE_ID, new object[0]);
+            // The service is ended on every sub-device that offers it, as DoOneStep runs it there.
+            foreach (IDeviceBrick device in this.systemDevice.SubDevices.Values)
+            {
+                this.currentDevice = device;
+                if (this.currentDevice.SynchronousServiceExists(PARAMETERS_SYNCHRO_SERVICE_ID))
+                {
+                    this.currentDevice.EndSynchronousDeviceService(PARAMETERS_SYNCHRO_SERVICE_ID, new object[0]);
+                }
+            }
             return new object[0];
         }
 
