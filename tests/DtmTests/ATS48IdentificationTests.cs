@@ -4,6 +4,7 @@ using System.Linq;
 using System.Resources;
 using ATS48SystemServices.Common;
 using Frame;
+using ProtocolsManager.Architecture;
 using ProtocolsManager.Protocols;
 using RENLAVO.SysDev.Architecture;
 using TechnologicalKernel.DtmCore;
@@ -69,6 +70,15 @@ namespace DtmTests
         {
             Assert.Equal(new object[] { false, true }, system.RunSynchronousService("CheckPhysicalTopology"));
             Assert.Equal(new[] { Text("Message_ConnectionError"), Text("Message_DeviceMismatch") }, system.Kernel.ServicesManager.Errors);
+        }
+
+        [Fact]
+        public void ADriveGoneSinceTheLastCheckIsNotMatchedAnyMore()
+        {
+            dtm.PutDriveOnLine("ATS48Drive.xml");
+            Assert.Equal(new object[] { true, true }, system.RunSynchronousService("CheckPhysicalTopology"));
+            dtm.Kernel.ElementsProvider.GetElements<ProtocolsManagerBrick>().Single().Device = null;
+            Assert.Equal(new object[] { false, true }, system.RunSynchronousService("CheckPhysicalTopology"));
         }
 
         [Theory]

@@ -77,6 +77,7 @@ namespace ATS48SystemServices.Identification
         {
             bool result = false;
 
+            driveReference = null;
             connectionId = Connect();
             if (connectionId != null)
             {
@@ -104,8 +105,7 @@ namespace ATS48SystemServices.Identification
             {
                 kernel.ServicesManager.NotifyError(ErrorLevel.Failed, Properties.Resources.Message_ConnectionError);
             }
-            // driveReference keeps its last value if this read fails, so an earlier successful
-            // read can still match.
+            // driveReference stays null if this read fails, so an earlier read cannot match.
             projectReference = GetProjectReference(); //get the project reference from the software
             
             // String.Compare treats two nulls as equal, so a null drive reference matches a null
