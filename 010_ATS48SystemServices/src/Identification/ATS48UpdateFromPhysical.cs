@@ -257,7 +257,7 @@ namespace ATS48SystemServices.Identification
             if (firmwareVersion != null && firmwareVersion.Length > 1)
             {
                 string firmvers = firmwareVersion[1].ToString();
-                if (!string.IsNullOrEmpty(firmvers))
+                if (firmvers.Length >= 4)
                 {
                     firmvers = string.Format("V{0}.{1}IE{2}", firmvers.Substring(0, 1), firmvers.Substring(1, 1), firmvers.Substring(2, 2));
                     // The fixed text "V1.1IEXX" is written, which is the value the topology
@@ -270,8 +270,8 @@ namespace ATS48SystemServices.Identification
                 }
             }
             else return false;
-            // An empty reply value still returns true. Only a missing or too short reply returns
-            // false.
+            // A reply value of fewer than four characters writes nothing and still returns true.
+            // Only a missing or too short reply returns false.
             return true;
         }
 
