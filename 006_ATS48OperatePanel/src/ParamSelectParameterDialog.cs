@@ -54,9 +54,9 @@ namespace ATS48OperatePanel
 
         private void tVParameter_AfterSelect(object sender, EventArgs e)
         {
-            // Gray text marks a parameter already in use, so Add is enabled only when the selected
-            // node is not gray. This color check must match the one applied in SetUserData.
-            if (tVParameter.SelectedNodes.Count > 0 && tVParameter.SelectedNode.TextColor != _selectedNodeColor)
+            // Gray text marks a parameter already in use, so Add is enabled only when no selected
+            // node is gray. This color check must match the one applied in SetUserData.
+            if (tVParameter.SelectedNodes.Count > 0 && !tVParameter.SelectedNodes.Cast<TreeNodeAdv>().Any(n => n.TextColor == _selectedNodeColor))
             {
                 btnAddOrSelect.Enabled = true;
             }

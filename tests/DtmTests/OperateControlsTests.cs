@@ -95,6 +95,21 @@ namespace DtmTests
         }
 
         [Fact]
+        public void AUsedParameterAmongSeveralChosenKeepsAddDisabled()
+        {
+            using (form)
+            {
+                ShowDialog("ACC : Acceleration");
+                TreeViewAdv tree = Find<TreeViewAdv>("tVParameter");
+                tree.SelectedNode = Node("ACC");
+                // As a Ctrl+click adds a node to the selection.
+                typeof(TreeViewAdv).GetMethod("ChangeSelection", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tree, new object[] { Node("LUL"), true });
+                Assert.Equal(2, tree.SelectedNodes.Count);
+                Assert.False(Find<Button>("btnAddOrSelect").Enabled);
+            }
+        }
+
+        [Fact]
         public void SpinEditAsksToStepItsTextShownWithoutUnitAndCountsItValidatedOnceLeft()
         {
             using (form)
