@@ -194,6 +194,7 @@ namespace DeviceView.TabsPanel.DeviceGridPanel
         /// </summary>
         protected override void OnLoad(EventArgs e)
         {
+            base.OnLoad(e);
             InitializeDeviceParametersBrick();
             InitializeExtraDataParameters();
         }

@@ -110,6 +110,19 @@ namespace DtmTests
         }
 
         [Fact]
+        public void TheParametersPanelRaisesItsLoadEventWhenShown()
+        {
+            using (frame)
+            {
+                bool loaded = false;
+                Gui.GetPanel("DeviceView.TabsPanel.ZephyrDriveV1GridPanel").Load += (s, e) => loaded = true;
+                frame.Show();
+                ShowGrid();
+                Assert.True(loaded);
+            }
+        }
+
+        [Fact]
         public void WithoutADataSetExpandIsNotSupported()
         {
             using (GridPanel panel = (GridPanel)ArchitectureLayer.Architecture.Kernel.CreateInstance("ZephyrDriveV1GridPanel", "DeviceView.TabsPanel.DeviceGridPanel.ZephyrDriveV1GridPanel"))
