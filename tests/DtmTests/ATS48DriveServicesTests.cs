@@ -336,6 +336,7 @@ namespace DtmTests
             Assert.True(taken.AsBoolean());
             answer = DD.FM.MsgBt.OK;
             Assert.Equal("False", system.RunSynchronousService("CloseDTMWindowService")[0]);
+            answer = new object[] { 1 };
             bar.Run("DisconnectCommandService");
             Assert.False(taken.AsBoolean());
             Assert.Equal("True", system.RunSynchronousService("CloseDTMWindowService")[0]);
