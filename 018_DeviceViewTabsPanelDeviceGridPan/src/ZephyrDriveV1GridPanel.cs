@@ -277,6 +277,7 @@ namespace DeviceView.TabsPanel.DeviceGridPanel
                             {
                                 result = popUp.ShowDialog(this);
                             }
+                            popUp.Dispose();
 
                             // Closing the popup in any way other than OK, including the window
                             // close box, cancels the state transition.
