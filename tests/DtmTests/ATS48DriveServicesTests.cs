@@ -118,6 +118,7 @@ namespace DtmTests
             Env("CommunicationMode|PRM#DowngradedMode|ATB#value").ChangeFrom(this, "DOWNLOAD_ONLY");
             Env("ApplicativeStates|PRM#Synchronized|ATB#value").ChangeFrom(this, "YES");
             Assert.False(system.Connect());
+            Assert.Equal("OFFLINE", Env(ConnexionStatus).AsString());
             Assert.Equal("", Env("DeviceConnexionId|PRM#connexionId|ATB#value").AsString());
             Assert.Equal("NO", Env("ApplicativeStates|PRM#Synchronized|ATB#value").AsString());
             Assert.Equal(new[] { Text("ERROR_CONNECT_ABORTED_FIRMWARE_VERSION") }, dtm.Kernel.ServicesManager.Errors);
@@ -192,6 +193,21 @@ namespace DtmTests
             drive.Write(250, 0x8001);
             Assert.True(SpinWait.SpinUntil(() => Env(StatusLabel).AsString() == "FLT", 5000));
             Assert.True(Env("DeviceStates|PRM#InFault|ATB#value").AsBoolean());
+            system.Disconnect();
+        }
+
+        [Fact]
+        public void AReadyIdleDriveWithAPreheatInputAllowsPreheat()
+        {
+            ModbusDevice drive = dtm.PutDriveOnLine("ATS48Drive.xml");
+            drive.Write(38, 3);
+            Param("LI3").ChangeFrom(this, 3);
+            drive.Write(250, 0x0201);
+            Env("ATVCommandState|PRM#State_IsConnected|ATB#command.state").ChangeFrom(this, true);
+            Connect();
+            Assert.True(SpinWait.SpinUntil(() => Env(StatusLabel).AsString() == "rdY", 5000));
+            Assert.True(Env("ATVCommandState|PRM#State_PreheatingAllowed|ATB#command.state").AsBoolean());
+            Assert.False(Env("DeviceStates|PRM#NotReadyForGatingRequest_PowerRemoval|ATB#value").AsBoolean());
             system.Disconnect();
         }
 
@@ -352,6 +368,13 @@ namespace DtmTests
             Assert.Equal(new object[] { true }, Run("StopCommandService"));
             Assert.Equal(0x1000, Register(drive, 150));
             Assert.Equal(0, Register(drive, 151));
+        }
+
+        [Fact]
+        public void TheServiceToolAnswersTrueOnceConnected()
+        {
+            dtm.PutDriveOnLine("ATS48Drive.xml");
+            Assert.True(new ATS48DriveV1Services.Command.ServiceTool(device).Connect());
         }
 
         [Fact]

@@ -60,6 +60,7 @@ namespace ATS48DriveV1Services.Command
             if (connectionInfo != null && connectionInfo.Length > 0)
             {
                 m_ConnectionId = (String)connectionInfo[0];
+                bReturn = true;
             }
             else
             {

@@ -128,10 +128,11 @@ namespace ATS48DriveV1Services.Connect
                     }
                 }
             }
-            // Every failing path, including the download-only abort, resets the Synchronized state
-            // to Unsynchronized.
+            // Every failing path, including the download-only abort, leaves the status Disconnected
+            // and resets the Synchronized state to Unsynchronized.
             if (result == false)
             {
+                ChangeState(connectedAtt, (uint)ConnectedState.Disconnected);
                 // Reset the synchronized state
                 ChangeState(synchronizedAtt, (uint)SynchronizationState.Unsynchronized);
             }

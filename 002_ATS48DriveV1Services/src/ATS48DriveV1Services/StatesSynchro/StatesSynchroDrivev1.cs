@@ -276,8 +276,8 @@ namespace ATS48DriveV1Services.StatesSynchro
 
             ChangeState(resetAllowed, readyForGatingRequest);
             // Preheat is allowed only when connected, idle, preheat mapped to LI3 or LI4, and
-            // either ready, running, injecting, fault-free and powered, or already preheating.
-            ChangeState(preheatingAllowed, (isConnected && !isStopFromMaintainMirror && preheatingConfigured && (((readyForGatingRequest && isMotorRunning) && isCurrentInjection && !inFault && IsPowerOn) ? true : isPreheating)));
+            // either ready, stopped, not injecting, fault-free and powered, or already preheating.
+            ChangeState(preheatingAllowed, (isConnected && !isStopFromMaintainMirror && preheatingConfigured && (((readyForGatingRequest && !isMotorRunning) && !isCurrentInjection && !inFault && IsPowerOn) ? true : isPreheating)));
             ChangeState(preheatingState, isPreheating);
             ChangeState(coastStopAllowed, isConnected);
             ChangeState(inhibitAllowed, isConnected && inhibitionConfigured);
@@ -295,7 +295,7 @@ namespace ATS48DriveV1Services.StatesSynchro
             ChangeAttributeValue(LOCAL_STOP, commandLocalStop);
             ChangeAttributeValue(IN_FAULT, inFault);
             ChangeAttributeValue(HIGH_POWER_SUPPLY, IsPowerOn);
-            ChangeAttributeValue(POWER_REMOVAL, IsPowerOn);
+            ChangeAttributeValue(POWER_REMOVAL, notReadyForGatingRequestPowerRemoval);
             ChangeAttributeValue(RUNNING_FORWARD, !crcError);
             ChangeAttributeValue(LOCAL_MODE_FORCED, commandLocalForced);
             ChangeAttributeValue(READY_FOR_GATING_REQUEST, readyForGatingRequest);
