@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Resources;
 using System.Threading;
@@ -6,6 +7,7 @@ using System.Xml;
 using DD.FM.Architecture;
 using GUIManager.Architecture;
 using ParametersManager.Valorizations.Attributes;
+using ATS48DriveV1Services.Common;
 using ProtocolsManager.Protocols;
 using RENLAVO.SysDev.Architecture;
 using TechnologicalKernel.DtmCore;
@@ -73,6 +75,16 @@ namespace DtmTests
         {
             ModbusDevice drive = dtm.PutDriveOnLine("ATS48Drive.xml");
             Assert.Equal(new object[] { true }, Run("BeforeConnectedMode"));
+            return drive;
+        }
+
+        /// <summary>Puts on the line a drive that has only these registers, each at 0.</summary>
+        private ModbusDevice DriveWith(params int[] addresses)
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "<Device address=\"1\">" + string.Concat(addresses.Select(a => "<Register address=\"" + a + "\" value=\"0\"/>")) + "</Device>");
+            ModbusDevice drive = dtm.PutDriveOnLine(file);
+            File.Delete(file);
             return drive;
         }
 
@@ -308,7 +320,36 @@ namespace DtmTests
         }
 
         [Fact]
-        public void TheSpecialWriteSendsTheLowByteOnlyOnline()
+        public void AParameterTheDriveRefusesIsReportedUnwrittenAndKeepsItsValue()
+        {
+            DriveWith(151);
+            Param("ACC").ChangeFrom(this, 33);
+            Assert.Equal(new object[] { false }, Run("WriteSynchronizedParameter", Param("ACC").Parent));
+            Assert.Equal("33", Param("ACC").AsString());
+        }
+
+        private TransfertTool Tool()
+        {
+            TransfertTool tool = new TransfertTool(device, system, (ATS48ParameterManager.IATS48ParameterManagerPort)device.ParametersManager, null);
+            Assert.True(tool.GetCommunicationServiceInstance());
+            return tool;
+        }
+
+        [Fact]
+        public void AFailedTransferUnlocksTheDriveAndAnUnlockedDriveGetsNoFactorySetting()
+        {
+            ModbusDevice drive = DriveWith(151);
+            Assert.False(Tool().LaunchDownloadFromGroup(device.ParametersManager.GetModel("DeviceParameters").GetGroup("ModbusSL_DownloadDevice"), ""));
+            Assert.Equal(0, Register(drive, 151));
+            Assert.False(Tool().SendFactorySetting());
+            Assert.Equal(0, Register(drive, 151));
+            drive = DriveWith(130);
+            Assert.False(Tool().SendFactorySetting());
+            Assert.Equal(0, Register(drive, 130));
+        }
+
+        [Fact]
+        public void TheSpecialWriteSendsTheValueOnlyOnline()
         {
             ModbusDevice drive = dtm.PutDriveOnLine("ATS48Drive.xml");
             Param("In").ChangeFrom(this, 300);
@@ -316,7 +357,7 @@ namespace DtmTests
             Assert.Equal(170, Register(drive, 3));
             Assert.Equal(new object[] { true }, Run("BeforeConnectedMode"));
             Assert.Equal(new object[] { true }, Run("ATS48SpecialWriteParameters", Param("In").Parent));
-            Assert.Equal(300 & 0xFF, Register(drive, 3));
+            Assert.Equal(300, Register(drive, 3));
         }
 
         [Fact]

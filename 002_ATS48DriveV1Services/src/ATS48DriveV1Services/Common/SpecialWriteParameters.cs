@@ -65,9 +65,7 @@ namespace ATS48DriveV1Services.Common
 
                     //Forcing change on attribute
                     IAttribute attribute = param.GetAttribute("Value");
-                    // Only the first byte of the value is sent, widened to ushort; value bytes {5,
-                    // 1} are written as 5.
-                    result[0] = transfertTool.WriteParameter(param, (ushort)attribute.AsBytes()[0], true);
+                    result[0] = transfertTool.WriteParameter(param, ATS48ParameterManager.ATS48ParameterManagerBrick.ConvertToUInt16(attribute), true);
 
                     // The connection is dropped only after a successful write; after a failure it
                     // stays open.

@@ -234,7 +234,8 @@ namespace ATS48DriveV1Services.Common
                 return false;
 
             int count = parameters.Count;
-            // Locks before any write. If locking fails, nothing is written.
+            // Locks before any write. If locking fails, nothing is written; once locked, a failed
+            // write still unlocks.
             result = Lock();
             if (!result)
                 return false;
@@ -295,7 +296,10 @@ namespace ATS48DriveV1Services.Common
                         // count.
                         result = communicationService.WriteMultipleParameters((ushort)blockStart, values, blockSize);
                         if (!result)
+                        {
+                            Unlock();
                             return false;
+                        }
 
                         // Progress counts registers, e.g. 29 of 58 gives 50 percent. The final
                         // flush sends no progress.
@@ -311,15 +315,18 @@ namespace ATS48DriveV1Services.Common
             {
                 result = communicationService.WriteMultipleParameters((ushort)blockStart, values, blockSize);
                 if (!result)
+                {
+                    Unlock();
                     return false;
+                }
             }
 
             // ILt is written on its own after the blocks, taking the parameter manager's current
             // value.
             result = communicationService.WriteParameter("ILt", ATS48ParamMng.GetValueAsInt("ILt"));
-            // Unlock comes before SaveToEEPROM, and each runs only if the previous step succeeded.
-            if (result)
-                result = Unlock();
+            // Unlock runs even after a failed ILt write and comes before SaveToEEPROM, which runs
+            // only if both succeeded.
+            result = Unlock() && result;
             if (result)
                 result = SaveToEEPROM();
 
@@ -367,18 +374,18 @@ namespace ATS48DriveV1Services.Common
         }
 
         /// <summary>
-        /// Writes 1 to FCS after locking. Saving and unlocking each run only if the previous step
-        /// succeeded.
+        /// Writes 1 to FCS after locking. Writing and saving each run only if the previous step
+        /// succeeded; unlocking always runs.
         /// </summary>
         public bool SendFactorySetting()
         {
             bool result = false;
             result = Lock();
-            result = communicationService.WriteParameter("FCS", (ushort)1);
+            if (result)
+                result = communicationService.WriteParameter("FCS", (ushort)1);
             if (result)
                 result = SaveToEEPROM();
-            if (result)
-                result = Unlock();
+            result = Unlock() && result;
             return result;
         }
 
@@ -409,9 +416,9 @@ namespace ATS48DriveV1Services.Common
                     result = SaveToEEPROM();
             }
 
-            // When locking, the value returned is Unlock's result.
+            // When locking, Unlock always runs, and a failure before it is kept.
             if (withLock)
-                result = Unlock();
+                result = Unlock() && result;
 
             return result;
         }

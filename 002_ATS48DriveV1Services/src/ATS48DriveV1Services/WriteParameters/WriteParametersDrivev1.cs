@@ -94,13 +94,11 @@ namespace ATS48DriveV1Services.WriteParameters
 
                 // This overload always locks, writes, saves to EEPROM when asked and unlocks.
                 result = transfertTool.WriteParameter(param, ATS48ParameterManager.ATS48ParameterManagerBrick.ConvertToUInt16(att), true);
-                if (result)
+                // The read-back word is stored only when the write succeeded and the word was read.
+                if (result && transfertTool.ReadParameter(param, ref value))
                 {
-                    transfertTool.ReadParameter(param, ref value);
+                    this.ATS48ParamMng.SetValue(param.Id, this, value);
                 }
-                // value holds the read-back word, or stays 0 when the write failed and no read was
-                // made.
-                this.ATS48ParamMng.SetValue(param.Id, this, value);
 
                 // Closes the connection after every call, so the next call needs a new
                 // communication service.
