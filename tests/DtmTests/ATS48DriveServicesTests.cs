@@ -88,6 +88,11 @@ namespace DtmTests
             return drive;
         }
 
+        private void RemoveGroup(string id)
+        {
+            ((ParametersManager.Valorizations.Element)device.ParametersManager.GetModel("DeviceParameters")).RemoveChild("GRP", id);
+        }
+
         /// <summary>Online with the loops, once the refresh of the configuration is done.</summary>
         private void Connect()
         {
@@ -184,6 +189,14 @@ namespace DtmTests
         }
 
         [Fact]
+        public void ParametersSynchroOfADriveWithoutItsGroupReadsNothing()
+        {
+            dtm.PutDriveOnLine("ATS48Drive.xml");
+            RemoveGroup("ModbusSL_ParametersSynchro");
+            Assert.Equal(new object[] { false }, new ATS48DriveV1Services.ParametersSynchro.ParametersSynchroDrivev1(device).Execute());
+        }
+
+        [Fact]
         public void ParametersSynchroReadsNothingDuringAFactorySetting()
         {
             ModbusDevice drive = dtm.PutDriveOnLine("ATS48Drive.xml");
@@ -254,6 +267,16 @@ namespace DtmTests
             system.Disconnect();
             Assert.False(Param("In").GetProperty("ReadOnly").AsBoolean());
             Assert.True(Param("Add").GetProperty("ReadOnly").AsBoolean());
+        }
+
+        [Fact]
+        public void WithoutItsGroupTheMotorRunningServiceLetsTheDriveGoOffline()
+        {
+            Online();
+            RemoveGroup("MotorRunning_State");
+            Run("MotorRunningService");
+            system.Disconnect();
+            Assert.Equal("OFFLINE", Env(ConnexionStatus).AsString());
         }
 
         [Fact]

@@ -81,7 +81,7 @@ namespace ATS48DriveV1Services.ParametersSynchro
             }
 
             // launch read request of service
-            if (communicationService != null)
+            if (communicationService != null && synchroGroup != null)
             {
 
                 // @Mantis 19412
@@ -107,7 +107,7 @@ namespace ATS48DriveV1Services.ParametersSynchro
                 launchServiceRes = transfertTool.LaunchUploadFromList(targetParameters);
             }
 
-            // False when no communication service could be obtained.
+            // False when no communication service could be obtained or there is no synchro group.
             result[0] = launchServiceRes;
             return result;
         }

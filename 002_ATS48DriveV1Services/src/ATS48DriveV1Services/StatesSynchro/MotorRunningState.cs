@@ -101,9 +101,9 @@ namespace ATS48DriveV1Services.StatesSynchro
         void connexionStatus_ValueChanged(object sender, IAttribute attribute)
         {
             // && binds tighter than ||, so each side checks null on its own. Any other status,
-            // such as ONLINE, leaves the lock unchanged.
-            if (attribute != null && attribute.AsString().Equals("DISTURBED") ||
-                attribute != null && attribute.AsString().Equals("OFFLINE"))
+            // such as ONLINE, leaves the lock unchanged, as does a model without the group.
+            if (motorRunningGroup != null && (attribute != null && attribute.AsString().Equals("DISTURBED") ||
+                attribute != null && attribute.AsString().Equals("OFFLINE")))
             {
                 // Motor state change to false. Because communication status become DESTURBED !
                 UpdateReadWriteState(false);
