@@ -30,12 +30,15 @@ namespace ATS48DriveV1Services.Command
                     // Read the register to know the default command
                     ushort defaultCommand = 0;
                     result = transfertTool.ReadParameter("CMI", ref defaultCommand);
-                    // A failed read returns { false } at once and skips the send.
+                    // A failed read releases the communication and returns { false } at once, skipping
+                    // the send.
                     if (!result) {
+                        ReleaseCommunication();
                         return new object[] { false };
                     }
                     result = SendCommandActiveReq(defaultCommand);
                     if (!result) {
+                        ReleaseCommunication();
                         return new object[] { false };
                     }
 

@@ -32,10 +32,12 @@ namespace ATS48DriveV1Services.Command
                 if (this.communicationService != null)
                 {
                     result = this.SendCommandInactiveReq();
-                    // A failed request returns before ReleaseCommunication, so neither
-                    // transfertTool.Disconnect nor EndExecute runs on that path.
+                    // A failed request releases the communication and returns { false } at once.
                     if (!result)
+                    {
+                        ReleaseCommunication();
                         return new Object[] { false };
+                    }
                 }
 
                 ReleaseCommunication();
