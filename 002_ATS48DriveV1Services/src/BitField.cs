@@ -51,7 +51,7 @@ using System;
         {
             if (byIndex >= 32) return false;
 
-            Int32 iBit = (Int32)(Math.Pow(2, byIndex));
+            UInt32 iBit = (UInt32)(Math.Pow(2, byIndex));
 
             if ((iValue & iBit) == iBit)
                 return true;
