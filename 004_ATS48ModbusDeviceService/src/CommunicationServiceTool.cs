@@ -114,8 +114,10 @@ namespace ATS48ModbusDeviceService
 
         public void RecheckConnection()
         {
-            // Reconnects only while there is no connection id; a set id with a disabled service is
-            // not retried here.
+            // A service disabled by a failed request drops its connection first, so that it
+            // reconnects below.
+            if (!m_ServiceAvailable)
+                Disconnect();
             if (string.IsNullOrEmpty(this.m_ConnectionId))
                 m_ServiceAvailable = InitConnection();
         }
@@ -196,18 +198,19 @@ namespace ATS48ModbusDeviceService
                         new object[] {m_ConnectionId , BitConverter.ToUInt16(((IAttribute)param.GetAttribute(ATTRIBUTE_MB_ADDRESS)).AsBytes(), 0), registers, TIME_OUT });
                     if (data != null && data.Length > 1 && data[1] is string)
                     {
-                        // convert the hex value into a number using the parameter valorization
-                        value = UInt16.Parse((string)data[1], System.Globalization.NumberStyles.HexNumber);
+                        // convert the hex value into a number using the parameter valorization; two
+                        // registers give a 32-bit number, of which value keeps the low word
+                        UInt32 number = UInt32.Parse((string)data[1], System.Globalization.NumberStyles.HexNumber);
+                        value = (UInt16)number;
                         // update the parameter
-                        att.ChangeFrom(this, value);
+                        att.ChangeFrom(this, number);
                         result = true;
                     }
                 }
                 catch (Exception)
                 {
-                    // Any failure disables the service until RecheckConnection reconnects, which
-                    // happens only when the connection id is empty, so later calls keep returning
-                    // false while the id stays set.
+                    // Any failure disables the service until the next call's RecheckConnection
+                    // reconnects.
                     m_ServiceAvailable = false;
                     result = false;
                 }

@@ -1,6 +1,7 @@
 extern alias ATS48Tools;
 using System.Collections.Generic;
 using CommunicationService;
+using ParametersManager.Valorizations.Model;
 using ParametersManager.Valorizations.Parameters;
 using ProtocolsManager.Protocols;
 using RENLAVO.SysDev.Architecture;
@@ -57,6 +58,16 @@ namespace DtmTests
         }
 
         [Fact]
+        public void ATwoRegisterParameterIsReadWhole()
+        {
+            dtm.PutDriveOnLine("ATS48Drive.xml");
+            IParameter word = (IParameter)Model.Read("<Model id=\"M\"><Configuration id=\"C\"><Parameter id=\"P\"><Attribute id=\"Value\" type=\"UInt32\" value=\"0\"/><Attribute id=\"mbAddress\" type=\"UInt16\" value=\"4\"/></Parameter></Configuration></Model>").GetChild("CFG#C|PRM#P");
+            ushort value = 0;
+            Assert.True(Tool().ReadParameter(word, ref value));
+            Assert.Equal((400u << 16) + 15, word.GetAttribute("Value").AsObject());
+        }
+
+        [Fact]
         public void AnUnknownNameIsNeitherReadNorWritten()
         {
             dtm.PutDriveOnLine("ATS48Drive.xml");
@@ -77,6 +88,16 @@ namespace DtmTests
             Assert.True(tool.ReadParameter("ACC", ref value));
             tool.Disconnect();
             Assert.True(tool.WriteParameter("ACC", 20));
+        }
+
+        [Fact]
+        public void AfterAFailedRequestTheToolReconnects()
+        {
+            dtm.PutDriveOnLine("ATS48Drive.xml");
+            ICommunicationService tool = Tool();
+            Assert.False(tool.WriteParameter((ushort)5, "10000"));
+            ushort value = 0;
+            Assert.True(tool.ReadParameter("ACC", ref value));
         }
     }
 }
