@@ -9,8 +9,8 @@ namespace ATS48OperateCommonUtilities
         // Parameters Monitoring
         public const string UNREGISTER_MONITORING_EVT = "UnRegisterMonitoringParametersEvents";
         public const string MONITORING_ADD_EVT = "MonitoringAddButtonClick";
-        public const string MONITORING_SHOW_EVT = "MonitoringAddButtonClick";
-        public const string MONITORING_VALIDATED_EVT = "MonitoringAddButtonClick";
+        public const string MONITORING_SHOW_EVT = "monitoringParamControl_ShowSafety";
+        public const string MONITORING_VALIDATED_EVT = "monitoringParamControl_Validated";
 
         // Parameters Settings
         public const string UNREGISTER_SETTING_EVT = "UnRegisterSettingParametersEvents";
