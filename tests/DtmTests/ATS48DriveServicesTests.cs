@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Resources;
 using System.Threading;
@@ -6,6 +7,7 @@ using System.Xml;
 using DD.FM.Architecture;
 using GUIManager.Architecture;
 using ParametersManager.Valorizations.Attributes;
+using ATS48DriveV1Services.Common;
 using ProtocolsManager.Protocols;
 using RENLAVO.SysDev.Architecture;
 using TechnologicalKernel.DtmCore;
@@ -76,6 +78,21 @@ namespace DtmTests
             return drive;
         }
 
+        /// <summary>Puts on the line a drive that has only these registers, each at 0.</summary>
+        private ModbusDevice DriveWith(params int[] addresses)
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "<Device address=\"1\">" + string.Concat(addresses.Select(a => "<Register address=\"" + a + "\" value=\"0\"/>")) + "</Device>");
+            ModbusDevice drive = dtm.PutDriveOnLine(file);
+            File.Delete(file);
+            return drive;
+        }
+
+        private void RemoveGroup(string id)
+        {
+            ((ParametersManager.Valorizations.Element)device.ParametersManager.GetModel("DeviceParameters")).RemoveChild("GRP", id);
+        }
+
         /// <summary>Online with the loops, once the refresh of the configuration is done.</summary>
         private void Connect()
         {
@@ -118,6 +135,7 @@ namespace DtmTests
             Env("CommunicationMode|PRM#DowngradedMode|ATB#value").ChangeFrom(this, "DOWNLOAD_ONLY");
             Env("ApplicativeStates|PRM#Synchronized|ATB#value").ChangeFrom(this, "YES");
             Assert.False(system.Connect());
+            Assert.Equal("OFFLINE", Env(ConnexionStatus).AsString());
             Assert.Equal("", Env("DeviceConnexionId|PRM#connexionId|ATB#value").AsString());
             Assert.Equal("NO", Env("ApplicativeStates|PRM#Synchronized|ATB#value").AsString());
             Assert.Equal(new[] { Text("ERROR_CONNECT_ABORTED_FIRMWARE_VERSION") }, dtm.Kernel.ServicesManager.Errors);
@@ -171,6 +189,14 @@ namespace DtmTests
         }
 
         [Fact]
+        public void ParametersSynchroOfADriveWithoutItsGroupReadsNothing()
+        {
+            dtm.PutDriveOnLine("ATS48Drive.xml");
+            RemoveGroup("ModbusSL_ParametersSynchro");
+            Assert.Equal(new object[] { false }, new ATS48DriveV1Services.ParametersSynchro.ParametersSynchroDrivev1(device).Execute());
+        }
+
+        [Fact]
         public void ParametersSynchroReadsNothingDuringAFactorySetting()
         {
             ModbusDevice drive = dtm.PutDriveOnLine("ATS48Drive.xml");
@@ -192,6 +218,21 @@ namespace DtmTests
             drive.Write(250, 0x8001);
             Assert.True(SpinWait.SpinUntil(() => Env(StatusLabel).AsString() == "FLT", 5000));
             Assert.True(Env("DeviceStates|PRM#InFault|ATB#value").AsBoolean());
+            system.Disconnect();
+        }
+
+        [Fact]
+        public void AReadyIdleDriveWithAPreheatInputAllowsPreheat()
+        {
+            ModbusDevice drive = dtm.PutDriveOnLine("ATS48Drive.xml");
+            drive.Write(38, 3);
+            Param("LI3").ChangeFrom(this, 3);
+            drive.Write(250, 0x0201);
+            Env("ATVCommandState|PRM#State_IsConnected|ATB#command.state").ChangeFrom(this, true);
+            Connect();
+            Assert.True(SpinWait.SpinUntil(() => Env(StatusLabel).AsString() == "rdY", 5000));
+            Assert.True(Env("ATVCommandState|PRM#State_PreheatingAllowed|ATB#command.state").AsBoolean());
+            Assert.False(Env("DeviceStates|PRM#NotReadyForGatingRequest_PowerRemoval|ATB#value").AsBoolean());
             system.Disconnect();
         }
 
@@ -226,6 +267,16 @@ namespace DtmTests
             system.Disconnect();
             Assert.False(Param("In").GetProperty("ReadOnly").AsBoolean());
             Assert.True(Param("Add").GetProperty("ReadOnly").AsBoolean());
+        }
+
+        [Fact]
+        public void WithoutItsGroupTheMotorRunningServiceLetsTheDriveGoOffline()
+        {
+            Online();
+            RemoveGroup("MotorRunning_State");
+            Run("MotorRunningService");
+            system.Disconnect();
+            Assert.Equal("OFFLINE", Env(ConnexionStatus).AsString());
         }
 
         [Fact]
@@ -292,7 +343,36 @@ namespace DtmTests
         }
 
         [Fact]
-        public void TheSpecialWriteSendsTheLowByteOnlyOnline()
+        public void AParameterTheDriveRefusesIsReportedUnwrittenAndKeepsItsValue()
+        {
+            DriveWith(151);
+            Param("ACC").ChangeFrom(this, 33);
+            Assert.Equal(new object[] { false }, Run("WriteSynchronizedParameter", Param("ACC").Parent));
+            Assert.Equal("33", Param("ACC").AsString());
+        }
+
+        private TransfertTool Tool()
+        {
+            TransfertTool tool = new TransfertTool(device, system, (ATS48ParameterManager.IATS48ParameterManagerPort)device.ParametersManager, null);
+            Assert.True(tool.GetCommunicationServiceInstance());
+            return tool;
+        }
+
+        [Fact]
+        public void AFailedTransferUnlocksTheDriveAndAnUnlockedDriveGetsNoFactorySetting()
+        {
+            ModbusDevice drive = DriveWith(151);
+            Assert.False(Tool().LaunchDownloadFromGroup(device.ParametersManager.GetModel("DeviceParameters").GetGroup("ModbusSL_DownloadDevice"), ""));
+            Assert.Equal(0, Register(drive, 151));
+            Assert.False(Tool().SendFactorySetting());
+            Assert.Equal(0, Register(drive, 151));
+            drive = DriveWith(130);
+            Assert.False(Tool().SendFactorySetting());
+            Assert.Equal(0, Register(drive, 130));
+        }
+
+        [Fact]
+        public void TheSpecialWriteSendsTheValueOnlyOnline()
         {
             ModbusDevice drive = dtm.PutDriveOnLine("ATS48Drive.xml");
             Param("In").ChangeFrom(this, 300);
@@ -300,7 +380,7 @@ namespace DtmTests
             Assert.Equal(170, Register(drive, 3));
             Assert.Equal(new object[] { true }, Run("BeforeConnectedMode"));
             Assert.Equal(new object[] { true }, Run("ATS48SpecialWriteParameters", Param("In").Parent));
-            Assert.Equal(300 & 0xFF, Register(drive, 3));
+            Assert.Equal(300, Register(drive, 3));
         }
 
         [Fact]
@@ -353,6 +433,13 @@ namespace DtmTests
             Assert.Equal(new object[] { true }, Run("StopCommandService"));
             Assert.Equal(0x1000, Register(drive, 150));
             Assert.Equal(0, Register(drive, 151));
+        }
+
+        [Fact]
+        public void TheServiceToolAnswersTrueOnceConnected()
+        {
+            dtm.PutDriveOnLine("ATS48Drive.xml");
+            Assert.True(new ATS48DriveV1Services.Command.ServiceTool(device).Connect());
         }
 
         [Fact]
