@@ -93,7 +93,7 @@ namespace ZephyrDriveV1Services.Command
         protected bool SetControlCommand(ushort value)
         {
             // This is the same register that WriteCommand(string) writes.
-            bool flag = communicationService.WriteParameter(0x2F0, value.ToString());
+            bool flag = CommunicationService.WriteParameter(0x2F0, value.ToString());
             return flag;
         }
 

@@ -213,7 +213,8 @@ namespace ZephyrDriveV1Services.Connect
 
             }
 
-            rst[0] = true;
+            // False when there was no communication service or synchro group to upload with.
+            rst[0] = status;
             return rst;
         }
 

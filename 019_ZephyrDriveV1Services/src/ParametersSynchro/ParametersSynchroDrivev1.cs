@@ -127,18 +127,17 @@ namespace ZephyrDriveV1Services.ParametersSynchro
                         {
                             ushort value = 0;
 
-                            // result is overwritten by each read, so the value returned reflects
-                            // only the last parameter read, not the whole batch.
-                            result = communicationService.ReadParameter(parameterElem, ref value);
+                            // One failed read makes the whole batch report failure.
+                            bool read = communicationService.ReadParameter(parameterElem, ref value);
+                            result &= read;
 
-                            if (result)
+                            if (read)
                             {
                                 IAttribute attribute = parameterElem.GetAttribute("Value");
 
-                                // The string form of the attribute is compared with a boxed
-                                // ushort, so the two never compare equal and ChangeFrom runs after
-                                // every successful read.
-                                if ((attribute != null) && !Object.Equals(attribute.AsString(), value))
+                                // The string forms are compared, so ChangeFrom runs only when the
+                                // read value differs from the stored one.
+                                if ((attribute != null) && !Object.Equals(attribute.AsString(), value.ToString()))
                                 {
                                     attribute.ChangeFrom(this, value);
                                 }
