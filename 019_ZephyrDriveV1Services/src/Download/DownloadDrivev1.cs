@@ -163,14 +163,13 @@ namespace ZephyrDriveV1Services.Download
             ParametersManagerBrick brick = this.kernel.ElementsProvider.GetElement<ParametersManagerBrick>(BRICK_PATH);
 
             IAttribute connectedAtt = brick.parameterManagerPort.GetAttribute(CONNECTION_STATUS_ATTRIBUT_PATH);
-            // The connection state is reported only when no communication instance exists yet.
-            // Later runs reuse the instance and skip the CONNECTING and CONNECTED steps.
+            // The connection state is reported on every run; later runs reuse the instance.
+            ChangeState(connectedAtt, CONNECTING_STATE);
             if (this.communicationService == null)
             {
-                ChangeState(connectedAtt, CONNECTING_STATE);
                 GetCommunicationServiceInstance();
-                ChangeState(connectedAtt, CONNECTED_STATE);
             }
+            ChangeState(connectedAtt, CONNECTED_STATE);
 
 
             bool result = true;
@@ -196,10 +195,12 @@ namespace ZephyrDriveV1Services.Download
                         // Transfer protection brackets the whole group write. It is lifted again
                         // even when a parameter failed, before the interruption dialog opens.
                         communicationService.WriteParameter(iParameterTR, TRANSFER_PROTECTION);
-                        // Once false, result stays false for the rest of the run.
-                        result &= LaunchDownloadFromGroup(groupModbusSL_DownloadDevice);
+                        // Once false, result stays false for the rest of the run; the dialog is
+                        // shown for the group that failed.
+                        bool groupResult = LaunchDownloadFromGroup(groupModbusSL_DownloadDevice);
+                        result &= groupResult;
                         communicationService.WriteParameter(iParameterTR, NO_TRANSFER);
-                        if (!result)
+                        if (!groupResult)
                         {
                             DisplayModalDialogBox(_TransferInterruptionDangerScreenGuiId, false);
                         }

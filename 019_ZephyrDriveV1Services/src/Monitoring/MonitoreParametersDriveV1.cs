@@ -175,6 +175,7 @@ namespace ZephyrDriveV1Services.Monitoring
         {
             attributeLAC = (UInt32EnumAttribute)
                 devicePm.GetAttribute("MDL#DeviceParameters|CFG#Conf|PRM#LAC|ATB#Value");
+            attributeLAC.ValueChanged -= attributeLAC_ValueChanged;
             attributeLAC.ValueChanged += attributeLAC_ValueChanged;     
         }
 
@@ -453,11 +454,11 @@ namespace ZephyrDriveV1Services.Monitoring
                 }
                 else
                 {
-                    if (faultCMDAttrib != null && (!string.IsNullOrEmpty(faultCMDAttrib.AsDisplayedValue())))
+                    if (faultCMDAttrib != null && (!"NOF".Equals(faultCMDAttrib.AsDisplayedValue())))
                     {
                         faultCMDAttrib.ChangeFromString(this, "NOF");
                     }
-                    if (faultCodeCMDAttrib != null && (!string.IsNullOrEmpty(faultCodeCMDAttrib.AsDisplayedValue())))
+                    if (faultCodeCMDAttrib != null && (!"NOF".Equals(faultCodeCMDAttrib.AsDisplayedValue())))
                     {
                         faultCodeCMDAttrib.ChangeFromString(this, "NOF");
                     }

@@ -625,7 +625,7 @@ namespace ZephyrDriveV1Services.StatesSynchro
 
                 // A fault outranks every other state. Without a fault the branches are tried in
                 // order and the first match wins: bits 1 and 3 alone select Rtr, Dsb or ReF, and
-                // with both clear, bit 0 selects RdY or Ini.
+                // with both clear, bit 15 selects Ctrls, else bit 0 selects RdY or Ini.
                 if (bits.Get(2)) // InFault = 1
                 {
                     // Each state key is written only when it differs from the current value. The
@@ -637,7 +637,7 @@ namespace ZephyrDriveV1Services.StatesSynchro
                 }
                 else
                 {
-                    if ((bits.Get(0)) && (!bits.Get(1)) && (!bits.Get(2)) && (!bits.Get(3)))
+                    if ((bits.Get(0)) && (!bits.Get(1)) && (!bits.Get(2)) && (!bits.Get(3)) && (!bits.Get(15)))
                     // ReadyforGatingRequest = 1 | HighPowerSupply = 0 | InFault = 0  | NRFGR_DisableVolta  = 0
                     {
                         if ((uint)attributeStts.AsObject() != StatusStts.RdY.Key)
@@ -669,7 +669,7 @@ namespace ZephyrDriveV1Services.StatesSynchro
                             attributeStts.ChangeFrom(this, StatusStts.ReF.Key);
                         }
                     }
-                    else if ((!bits.Get(0)) && (!bits.Get(1)) && (!bits.Get(2)) && (!bits.Get(3)))
+                    else if ((!bits.Get(0)) && (!bits.Get(1)) && (!bits.Get(2)) && (!bits.Get(3)) && (!bits.Get(15)))
                     // ReadyforGatingRequest = 0 | HighPowerSupply = 0 | InFault = 0  | NRFGR_DisableVolta  = 0
                     {
                         if ((uint)attributeStts.AsObject() != StatusStts.Ini.Key)
