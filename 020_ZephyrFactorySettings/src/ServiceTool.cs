@@ -75,8 +75,8 @@ namespace ZephyrFactorySettings
             return isSuccessful;
         }
         /// <summary>
-        /// The reply is taken as groups of four hex digits with one separator character between
-        /// them. For "0001 00FF" the result is [1, 255]. The loop moves i forward by 4 each time (i
+        /// The reply is taken as groups of four hex digits, one a register, with nothing between
+        /// them. For "000100FF" the result is [1, 255]. The loop moves i forward by 4 each time (i
         /// += 3 followed by i++). A text of any other length throws in Substring, and non-hex text
         /// throws in Parse.
         /// </summary>
@@ -95,8 +95,8 @@ namespace ZephyrFactorySettings
             return values;
         }
         /// <summary>
-        /// The protocol is locked for the whole write and released before disconnecting. Only the
-        /// first value is sent. An empty list sends "1". Any non-empty reply counts as success.
+        /// The protocol is locked for the whole write and released before disconnecting. Every
+        /// value is sent. An empty list sends "1". Any non-empty reply counts as success.
         /// </summary>
         public bool WriteMultipleParameters(IParameter param, IList<UInt16> values)
         {
@@ -111,7 +111,8 @@ namespace ZephyrFactorySettings
                     object[] objectDispatcheMsg;
                     if (values.Count > 0)
                     {
-                        strValues.Add(values[0].ToString());
+                        foreach (UInt16 value in values)
+                            strValues.Add(value.ToString());
                     }
                     else
                     {

@@ -177,8 +177,8 @@ namespace ZephyrFactorySettings
 
         /// <summary>
         /// Copies FactoryValue into Value for every parameter of the factory-settings group whose
-        /// values differ as strings. The result reflects only the last change made. If every value
-        /// already matches, or the group is missing, the result is false.
+        /// values differ as strings. The result is false when a change is refused or the group is
+        /// missing; values that already match count as restored.
         /// </summary>
         private bool OfflineFactorySettings()
         {
@@ -188,6 +188,7 @@ namespace ZephyrFactorySettings
             var group = GetFactorySettingsGroup();
             if (group != null)
             {
+                done = true;
                 var parameters = group.GetParameters();
                 foreach (var parameter in parameters)
                 {
@@ -197,7 +198,7 @@ namespace ZephyrFactorySettings
                     // exists.
                     if (currentValue != null && !currentValue.AsString().Equals(factoryValue.AsString()))
                     {
-                        done = currentValue.ChangeFrom(this, factoryValue.AsObject());
+                        done &= currentValue.ChangeFrom(this, factoryValue.AsObject());
                     }
                 }
             }

@@ -153,13 +153,14 @@ namespace DtmTests
         }
 
         [Fact]
-        public void NothingToChangeOrADisturbedLinkIsUnsuccessful()
+        public void NothingLeftToChangeIsSuccessfulAndADisturbedLinkIsNot()
         {
             using (frame)
             {
                 ModbusDevice drive = Online();
-                Assert.False(functions.InvokeFunction(FactorySettings));
+                Assert.True(functions.InvokeFunction(FactorySettings));
                 Assert.Equal(1, Register(drive, 402));
+                Assert.Equal("FactorySettingsResultId: " + Text("MESSAGE_SUCCESSFUL"), dialogs.Last());
                 drive.Write(402, 0);
                 Env(ConnexionStatus).ChangeFrom(this, "DISTURBED");
                 Param("Set|PRM#ttO").ChangeFrom(this, 200);
