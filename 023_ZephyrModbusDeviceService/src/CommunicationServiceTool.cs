@@ -105,11 +105,8 @@ namespace ZephyrModbusDeviceService
                 IDeviceBrick parentDevice = m_DeviceBrick.ParentDevice;
                 if (parentDevice != null && m_ConnectionId != string.Empty)
                 {
-                    int count = connectionList.Count;
-                    // This closes the most recently added id in connectionList, not
-                    // m_ConnectionId. The two differ when the last attempt failed and string.Empty
-                    // was appended last.
-                    parentDevice.ProtocolsManager.Disconnect(new object[2] { connectionList[count -1], TIME_OUT });
+                    // The current connection is closed, as the finalizer does.
+                    parentDevice.ProtocolsManager.Disconnect(new object[2] { m_ConnectionId, TIME_OUT });
                     m_ConnectionId = string.Empty;
                 }
             }
@@ -163,10 +160,10 @@ namespace ZephyrModbusDeviceService
 
                     if (objects != null && objects.Length > 1 && objects[1] is string)
                     {
-                        // The reply is expected as a hex string. Only a reply of up to four hex
-                        // digits fits a ushort; a longer two-register reply makes Parse throw, and
-                        // the catch block then marks the service unavailable.
-                        value = ushort.Parse((string)objects[1], NumberStyles.HexNumber);
+                        // The reply is expected as a hex string, four digits a register. A
+                        // two-register value that does not fit a ushort throws, and the catch
+                        // block then marks the service unavailable.
+                        value = Convert.ToUInt16(uint.Parse((string)objects[1], NumberStyles.HexNumber));
                         result = true;
                     }
 
@@ -333,12 +330,13 @@ namespace ZephyrModbusDeviceService
                 try
                 {
                     IList<string> tmpValues = new List<string>();
-                    // Only the first element of values is sent; the rest of the list is ignored.
-                    // An empty list sends "1" instead. A null list throws and marks the service
+                    // Every element of values is sent, from the parameter's address on. An empty
+                    // list sends "1" instead. A null list throws and marks the service
                     // unavailable.
                     if (values.Count > 0)
                     {
-                        tmpValues.Add(values[0].ToString());
+                        foreach (ushort value in values)
+                            tmpValues.Add(value.ToString());
 
                     }
                     else

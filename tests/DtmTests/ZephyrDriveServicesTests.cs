@@ -117,6 +117,16 @@ namespace DtmTests
         }
 
         [Fact]
+        public void TheToolsMultipleWriteSendsEveryValue()
+        {
+            ModbusDevice drive = dtm.PutDriveOnLine("ATS22Drive.xml");
+            ZephyrModbusDeviceService.CommunicationServiceTool tool = (ZephyrModbusDeviceService.CommunicationServiceTool)ZephyrTools::ServiceToolsFactory.ServiceToolsFactory.GetCommonServiceToolsInstance(device);
+            Assert.True(tool.WriteMultipleParameters(Parameter("Set|PRM#ttO"), new ushort[] { 201, 202 }));
+            Assert.Equal(new ushort[] { 201, 202 }, new[] { Register(drive, 257), Register(drive, 258) });
+            tool.Disconnect();
+        }
+
+        [Fact]
         public void WithoutADriveTheToolReadsNothing()
         {
             ICommunicationService tool = ZephyrTools::ServiceToolsFactory.ServiceToolsFactory.GetCommonServiceToolsInstance(device);
