@@ -158,6 +158,20 @@ namespace DtmTests
         }
 
         [Fact]
+        public void AfterSeveralOksOneInChangeRunsThePartialFactorySettingsOnce()
+        {
+            using (frame)
+            {
+                frame.Show();
+                Button ok = Find<Button>(Topology(), "psButtonOK");
+                ok.PerformClick();
+                ok.PerformClick();
+                Delegate handlers = (Delegate)typeof(ParametersManager.Valorizations.Attributes.Attribute).GetField("ValueChanged", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(frame.Dtm.Attribute(Current + "Drive_In"));
+                Assert.Single(handlers.GetInvocationList(), h => h.Target is ZephyrSystemServices.Common.ZephyrParametersManagerServices);
+            }
+        }
+
+        [Fact]
         public void OperationModePreselectsTheFirstReference()
         {
             using (frame)

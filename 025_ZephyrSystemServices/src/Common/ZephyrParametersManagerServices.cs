@@ -117,8 +117,6 @@ namespace ZephyrSystemServices.Common
         void systemDevice_TopologyApplied()
         {
             SetFunctionState();
-            // A new handler is added on every TopologyApplied event with no removal first, so the
-            // In handler can run more than once per change.
             CheckForDriveIcLValueChange();
         }
 
@@ -134,7 +132,11 @@ namespace ZephyrSystemServices.Common
                 {
                     var attributeValue = modelPm.parameterManagerPort.GetAttribute(ATTRIBUTE_PATH_IN);
                     if (attributeValue != null)
+                    {
+                        // Removed before it is added, so each In change runs the handler once.
+                        attributeValue.ValueChanged -= new IAttributeValueChangedHandler(attributeIn_ValueChanged);
                         attributeValue.ValueChanged += new IAttributeValueChangedHandler(attributeIn_ValueChanged);
+                    }
                 }
             }
         }
@@ -143,15 +145,15 @@ namespace ZephyrSystemServices.Common
         {
             this.InitializeSaveProjectParam();
             // Factory defaults are reapplied only when the project is unsaved or the topology was
-            // changed. savedProject is then cleared. If savedProject is null while
-            // topologyModified is true, the ChangeFrom call on savedProject throws.
+            // changed. savedProject is then cleared, when it exists.
             if ((savedProject != null && savedProject.AsBoolean() == false) || (topologyModified != null && topologyModified.AsBoolean()))
             {
                 // ULn is synchronised first, so the loop in ApplyPartialFactorySettings reads the
                 // updated rating.
                 UpdateULnValue();
                 ApplyPartialFactorySettings();
-                savedProject.ChangeFrom(this, false);
+                if (savedProject != null)
+                    savedProject.ChangeFrom(this, false);
             }
         }
 

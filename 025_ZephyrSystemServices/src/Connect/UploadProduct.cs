@@ -18,6 +18,8 @@ namespace ZephyrSystemServices.Connect
         }
         public override bool BeforeRun(params object[] arguments)
         {
+            // A run interrupted before its upload finishes reports failure, not the last run's result.
+            uploadSuceeded = false;
             return true;
         }
 
