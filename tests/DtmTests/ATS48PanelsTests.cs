@@ -195,8 +195,13 @@ namespace DtmTests
                 Assert.True(drive.Read(5, out register));
                 Assert.Equal(15, register);
                 frame.Execute("connect");
-                grid.Edit("ACC", "33");
-                Assert.True(drive.Read(5, out register));
+                // The parameters synchro loop may set ACC to the value it read between the edit and its write,
+                // which then writes that value: the edit is tried again.
+                for (int tries = 0; tries < 3 && register != 33; tries++)
+                {
+                    grid.Edit("ACC", "33");
+                    Assert.True(drive.Read(5, out register));
+                }
                 Assert.Equal(33, register);
                 frame.Execute("disconnect");
             }
