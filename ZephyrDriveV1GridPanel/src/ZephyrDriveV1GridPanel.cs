@@ -86,7 +86,7 @@ namespace DeviceView.TabsPanel.DeviceGridPanel
 
         private string GetStatusBarWarningMessage(string parameterId)
         {
-            string statutoryBarWarningMessage = string.Empty;
+            string statusBarWarningMessage = string.Empty;
             // The brick may be requested before OnLoad has run, so it is loaded lazily here. If
             // the kernel is still unavailable, the method returns an empty string.
             if (deviceParameter == null)
@@ -136,10 +136,10 @@ namespace DeviceView.TabsPanel.DeviceGridPanel
                 // the warning then clears the message text but still sets the icon.
                 if (attr != null)
                 {
-                    statutoryBarWarningMessage = attr.AsString();
+                    statusBarWarningMessage = attr.AsString();
                 }
             }
-            return statutoryBarWarningMessage;
+            return statusBarWarningMessage;
         }
         /// <summary>
         /// Updates the shared status bar area. It does nothing when the extra data brick is not
