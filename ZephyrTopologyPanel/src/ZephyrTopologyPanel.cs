@@ -232,10 +232,8 @@ namespace ZephyrTopologyPanel
             if (currentTopologyMode == TopologyEditionMode.topologyEditionMode)
             {
                 ComboBox cb = sender as ComboBox;
-                object currentValue = string.Empty;
-                currentValue = currentReferenceValue;
 
-                if (null != cb.SelectedItem && cb.SelectedItem != currentValue)
+                if (null != cb.SelectedItem && cb.SelectedItem != currentReferenceValue)
                 {
                     if (false == isPartialFactoryMsgShown)
                     {
@@ -355,10 +353,8 @@ namespace ZephyrTopologyPanel
         /// <returns></returns>
         private string CustomizeComboItem(bool reset, PSComboBoxAdv comboBox, string item)
         {
-            string value = item;
-
             // The item is returned unchanged.
-            return value;
+            return item;
         }
         #endregion Function
 
