@@ -185,9 +185,8 @@ namespace Simulator
 			// Demande du brick du FctMgr
 			string functionManagerBrickId = kernel.DomainId + "#" + "FunctionModule" + "#" + "FunctionModule.DD.UserFunctions";
 			IArchitectureElement functionManagerBrickElement = kernel.ElementsProvider.GetElement(functionManagerBrickId);
-			Brick functionManagerBrick = functionManagerBrickElement as Brick;
 
-			return functionManagerBrick;
+			return functionManagerBrickElement as Brick;
 		}
 
 		private IGUIManagerPort GetGUIManagerFunctionalPort()
@@ -215,11 +214,10 @@ namespace Simulator
 
 				// Load PM file
 				string pmPath = kernel.GetFullAbsoluteDataPath(this, "UserFunctions.PM.xml");
-				IFunctionalPort functionPort = functionManagerFunctionalPort;
 				// The model file is registered under the name "DebugFunctions", which is the same
 				// name the title and bitmap paths use after "MDL#" and the name unloaded in
 				// UnLoadSimPanelData.
-				InvokeMethod(functionPort, "LoadFunctionsModelFile", "DebugFunctions", pmPath, null);
+				InvokeMethod(functionManagerFunctionalPort, "LoadFunctionsModelFile", "DebugFunctions", pmPath, null);
 			}
         }
 
@@ -268,12 +266,10 @@ namespace Simulator
         {
 			if (functionManagerFunctionalPort != null)
 			{
-				IFunctionalPort functionPort = functionManagerFunctionalPort;
-				
 				// This is called both from BeforeRelease and when the function port itself is
 				// releasing, so it can run twice; the second run goes through the same unload and
 				// handler removal again.
-				InvokeMethod(functionPort, "UnloadFunctionsModel", "DebugFunctions");
+				InvokeMethod(functionManagerFunctionalPort, "UnloadFunctionsModel", "DebugFunctions");
 
 				functionManagerFunctionalPort.Releasing -= new IReleasingHandler(functionsProvider_Releasing);
 			}
@@ -296,14 +292,12 @@ namespace Simulator
         }
 		private object InvokeMethod(object owner, string methodName, params object[] arguments)
 		{
-			object result = null;
 			Type ownerType = owner.GetType();
 			// GetMethod with only a name finds public members and throws AmbiguousMatchException
 			// if the name is overloaded; a missing method gives a null MethodInfo, and Invoke then
 			// throws.
 			MethodInfo minfo = ownerType.GetMethod(methodName);
-			result = minfo.Invoke(owner, arguments);
-			return result;
+			return minfo.Invoke(owner, arguments);
 		}
 		void UpdateParametersManagerPorts()
 		{
