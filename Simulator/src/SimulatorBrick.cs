@@ -231,8 +231,8 @@ namespace Simulator
 				guiManagerFunctionalPort.LoadGraphicalViews(ownerUI, panelDef);
 
 				// Add a PM to display in Simulator panel (DebugFunctions)
-				Dictionary<string, Dictionary<string, IParametersManagerPort>> parametersManagerPorts = new Dictionary<string,Dictionary<string,IParametersManagerPort>>();
-				parametersManagerPorts.Add("Simulator", new Dictionary<string, IParametersManagerPort>());
+				Dictionary<string, Dictionary<string, IParametersManagerPort>> parametersManagerPortsByOwner = new Dictionary<string,Dictionary<string,IParametersManagerPort>>();
+				parametersManagerPortsByOwner.Add("Simulator", new Dictionary<string, IParametersManagerPort>());
 
 				// The parameters manager is read from the non-public instance field
 				// "parametersManager" on the runtime type of the function port, so renaming that
@@ -243,12 +243,12 @@ namespace Simulator
 
 				// The dictionary was just created, so this key check only matters if more models
 				// are added under "Simulator" before the call below.
-				bool bIsAlreadyContained = parametersManagerPorts["Simulator"].ContainsKey(pm.PMId); 
+				bool bIsAlreadyContained = parametersManagerPortsByOwner["Simulator"].ContainsKey(pm.PMId); 
 				if (!bIsAlreadyContained)
-					parametersManagerPorts["Simulator"].Add(pm.PMId, pm);
+					parametersManagerPortsByOwner["Simulator"].Add(pm.PMId, pm);
 
 				// Add Tab Page "SimulatorTabPage" with its own panel to the kernel graphical representation
-				object[] tabPageArguments = new object[] { "Simulator", panelId, pageId, kernel.DomainId + titlePath, kernel.DomainId + bitmapPath, parametersManagerPorts };
+				object[] tabPageArguments = new object[] { "Simulator", panelId, pageId, kernel.DomainId + titlePath, kernel.DomainId + bitmapPath, parametersManagerPortsByOwner };
 				// The argument order (owner name, panel id, page id, title path, bitmap path,
 				// ports by owner) must match what the tab panel expects for "ADD_DEBUG_TAB_PAGE".
 				guiManagerFunctionalPort.SetFunctionalProperty(new OwnerUI(this, "System"), "DeviceView.TabsPanel", "ADD_DEBUG_TAB_PAGE", (object)tabPageArguments);
