@@ -226,8 +226,7 @@ namespace ATS48TopologyPanel
 
         private string CustomizeComboItem(bool reset, PSComboBoxAdv comboBox, string item)
         {
-            string customizedItem = item;
-            return customizedItem;
+            return item;
         }
 
         #region TOPOLOGY DATA CHANGED EVENT
