@@ -440,8 +440,8 @@ namespace ATS48InformationTopologyPanel
             ParametersManagerBrick parametersManagerBrick = kernel.ElementsProvider.GetElement<ParametersManagerBrick>("ATS48#SystemDeviceModule#SystemDeviceModule.CD.ParameterModel");
             this.attributeFirmVersion = parametersManagerBrick.parameterManagerPort.GetAttribute("MDL#Topology|CFG#Drive_Current|PRM#Drive_Identification|ATB#Drive_Firmware Version");
             // The attribute's parent is cast to IParameter; a parent of another type throws here.
-            IParameter devicePamameter = (IParameter)this.attributeFirmVersion.Parent;
-            IExtendedAttribute attribExtended = devicePamameter.GetAttribute("Drive_Firmware Version");
+            IParameter deviceParameter = (IParameter)this.attributeFirmVersion.Parent;
+            IExtendedAttribute attribExtended = deviceParameter.GetAttribute("Drive_Firmware Version");
             attribExtended.GetProperty("SupportedValues");
         }
 
@@ -452,8 +452,8 @@ namespace ATS48InformationTopologyPanel
         {
             ParametersManagerBrick parametersManagerBrick = kernel.ElementsProvider.GetElement<ParametersManagerBrick>("ATS48#SystemDeviceModule#SystemDeviceModule.CD.ParameterModel");
             this.attributeSoftware = parametersManagerBrick.parameterManagerPort.GetAttribute("MDL#Topology|CFG#Drive_Current|PRM#Drive_Identification|ATB#Drive_Software Version");
-            IParameter devicePamameter = (IParameter)this.attributeSoftware.Parent;
-            IExtendedAttribute attribExtended = devicePamameter.GetAttribute("Drive_Software Version");
+            IParameter deviceParameter = (IParameter)this.attributeSoftware.Parent;
+            IExtendedAttribute attribExtended = deviceParameter.GetAttribute("Drive_Software Version");
             // The supported values are read once at load to seed the label before any notification
             // arrives.
             ListOfStringsAttribute listValuesStringAttribute = attribExtended.GetProperty("SupportedValues") as ListOfStringsAttribute;
