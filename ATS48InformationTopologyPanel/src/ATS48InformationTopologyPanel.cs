@@ -459,12 +459,12 @@ namespace ATS48InformationTopologyPanel
             ListOfStringsAttribute listValuesStringAttribute = attribExtended.GetProperty("SupportedValues") as ListOfStringsAttribute;
             if (listValuesStringAttribute != null)
             {
-                IList ind = listValuesStringAttribute.AsList();
+                IList supportedValues = listValuesStringAttribute.AsList();
                 // The second entry is used, so at least two values are needed; with one or none
                 // the label keeps its designer text.
-                if (ind != null && ind.Count > 1)
+                if (supportedValues != null && supportedValues.Count > 1)
                 {
-                    this.lblSoftwareValue.Text = ind[1].ToString();
+                    this.lblSoftwareValue.Text = supportedValues[1].ToString();
                 }
             }
         }
