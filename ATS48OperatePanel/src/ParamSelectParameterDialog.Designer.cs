@@ -6,7 +6,7 @@ namespace ATS48OperatePanel
         /// Required designer variable.
         /// </summary>
         private System.ComponentModel.IContainer components = null;
-        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Label labelSearch;
         private System.Windows.Forms.TextBox tbSearch;
         private System.Windows.Forms.Button btnFindNext;
         private System.Windows.Forms.Button btnAddOrSelect;
@@ -35,7 +35,7 @@ namespace ATS48OperatePanel
         private void InitializeComponent()
         {
             Syncfusion.Windows.Forms.Tools.TreeNodeAdvStyleInfo treeNodeAdvStyleInfo1 = new Syncfusion.Windows.Forms.Tools.TreeNodeAdvStyleInfo();
-            this.label1 = new System.Windows.Forms.Label();
+            this.labelSearch = new System.Windows.Forms.Label();
             this.tbSearch = new System.Windows.Forms.TextBox();
             this.btnFindNext = new System.Windows.Forms.Button();
             this.btnAddOrSelect = new System.Windows.Forms.Button();
@@ -44,16 +44,16 @@ namespace ATS48OperatePanel
             ((System.ComponentModel.ISupportInitialize)(this.tVParameter)).BeginInit();
             this.SuspendLayout();
             // 
-            // label1
+            // labelSearch
             // 
-            this.label1.AutoSize = true;
-            this.label1.ImeMode = System.Windows.Forms.ImeMode.NoControl;
-            this.label1.Location = new System.Drawing.Point(32, 23);
-            this.label1.Margin = new System.Windows.Forms.Padding(4, 0, 4, 0);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(57, 17);
-            this.label1.TabIndex = 10;
-            this.label1.Text = "Search:";
+            this.labelSearch.AutoSize = true;
+            this.labelSearch.ImeMode = System.Windows.Forms.ImeMode.NoControl;
+            this.labelSearch.Location = new System.Drawing.Point(32, 23);
+            this.labelSearch.Margin = new System.Windows.Forms.Padding(4, 0, 4, 0);
+            this.labelSearch.Name = "labelSearch";
+            this.labelSearch.Size = new System.Drawing.Size(57, 17);
+            this.labelSearch.TabIndex = 10;
+            this.labelSearch.Text = "Search:";
             // 
             // tbSearch
             // 
@@ -139,7 +139,7 @@ namespace ATS48OperatePanel
             this.Controls.Add(this.btnAddOrSelect);
             this.Controls.Add(this.btnFindNext);
             this.Controls.Add(this.tbSearch);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.labelSearch);
             this.Margin = new System.Windows.Forms.Padding(7, 6, 7, 6);
             this.Name = "ParamSelectParameterDialog";
             this.PSBackColor.AttributeName = "";
