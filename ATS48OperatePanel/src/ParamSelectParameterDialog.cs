@@ -130,7 +130,6 @@ namespace ATS48OperatePanel
         /// </summary>
         private void FindByText()
         {
-            TreeNodeAdvCollection _treeNodes = tVParameter.Nodes; 
             //Clear[ Flush the search nodelist if the search text is changed
             if (searchTextChanged && searchNodeList.Count > 0)
             {
@@ -153,7 +152,7 @@ namespace ATS48OperatePanel
             {
                 if (searchNodeList.Count == 0)
                 {
-                    FindNodes(_treeNodes);
+                    FindNodes(tVParameter.Nodes);
                     //  Highlight the first node of the searched list
                     if (searchNodeList.Count > 0)
                     {

@@ -96,8 +96,7 @@ namespace ATS48OperatePanel
             {
                 // Forwards the text box text, which may still carry its unit. The null arguments
                 // from SpinEditExt are dropped.
-                EventArgs<string> arg = new EventArgs<string>(this.psTextBox.Text);
-                this.OnIncrement(this, arg);
+                this.OnIncrement(this, new EventArgs<string>(this.psTextBox.Text));
             }
         }
 
@@ -110,8 +109,7 @@ namespace ATS48OperatePanel
         {
             if (this.OnDecrement != null)
             {
-                EventArgs<string> arg = new EventArgs<string>(this.psTextBox.Text);
-                this.OnDecrement(this, arg);
+                this.OnDecrement(this, new EventArgs<string>(this.psTextBox.Text));
             }
         }
 
