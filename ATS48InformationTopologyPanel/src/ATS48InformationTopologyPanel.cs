@@ -439,10 +439,9 @@ namespace ATS48InformationTopologyPanel
             // remainder of the link strings used above.
             ParametersManagerBrick parametersManagerBrick = kernel.ElementsProvider.GetElement<ParametersManagerBrick>("ATS48#SystemDeviceModule#SystemDeviceModule.CD.ParameterModel");
             this.attributeFirmVersion = parametersManagerBrick.parameterManagerPort.GetAttribute("MDL#Topology|CFG#Drive_Current|PRM#Drive_Identification|ATB#Drive_Firmware Version");
-            IElement elementParent = this.attributeFirmVersion.Parent;
             // The attribute's parent is cast to IParameter; a parent of another type throws here.
-            IParameter devicePamameter = (IParameter)elementParent;
-            IExtendedAttribute attribExtended = devicePamameter.GetAttribute("Drive_Firmware Version");
+            IParameter deviceParameter = (IParameter)this.attributeFirmVersion.Parent;
+            IExtendedAttribute attribExtended = deviceParameter.GetAttribute("Drive_Firmware Version");
             attribExtended.GetProperty("SupportedValues");
         }
 
@@ -453,20 +452,19 @@ namespace ATS48InformationTopologyPanel
         {
             ParametersManagerBrick parametersManagerBrick = kernel.ElementsProvider.GetElement<ParametersManagerBrick>("ATS48#SystemDeviceModule#SystemDeviceModule.CD.ParameterModel");
             this.attributeSoftware = parametersManagerBrick.parameterManagerPort.GetAttribute("MDL#Topology|CFG#Drive_Current|PRM#Drive_Identification|ATB#Drive_Software Version");
-            IElement elementParent = this.attributeSoftware.Parent;
-            IParameter devicePamameter = (IParameter)elementParent;
-            IExtendedAttribute attribExtended = devicePamameter.GetAttribute("Drive_Software Version");
+            IParameter deviceParameter = (IParameter)this.attributeSoftware.Parent;
+            IExtendedAttribute attribExtended = deviceParameter.GetAttribute("Drive_Software Version");
             // The supported values are read once at load to seed the label before any notification
             // arrives.
             ListOfStringsAttribute listValuesStringAttribute = attribExtended.GetProperty("SupportedValues") as ListOfStringsAttribute;
             if (listValuesStringAttribute != null)
             {
-                IList ind = listValuesStringAttribute.AsList();
+                IList supportedValues = listValuesStringAttribute.AsList();
                 // The second entry is used, so at least two values are needed; with one or none
                 // the label keeps its designer text.
-                if (ind != null && ind.Count > 1)
+                if (supportedValues != null && supportedValues.Count > 1)
                 {
-                    this.lblSoftwareValue.Text = ind[1].ToString();
+                    this.lblSoftwareValue.Text = supportedValues[1].ToString();
                 }
             }
         }

@@ -185,9 +185,8 @@ namespace Simulator
 			// Demande du brick du FctMgr
 			string functionManagerBrickId = kernel.DomainId + "#" + "FunctionModule" + "#" + "FunctionModule.DD.UserFunctions";
 			IArchitectureElement functionManagerBrickElement = kernel.ElementsProvider.GetElement(functionManagerBrickId);
-			Brick functionManagerBrick = functionManagerBrickElement as Brick;
 
-			return functionManagerBrick;
+			return functionManagerBrickElement as Brick;
 		}
 
 		private IGUIManagerPort GetGUIManagerFunctionalPort()
@@ -215,11 +214,10 @@ namespace Simulator
 
 				// Load PM file
 				string pmPath = kernel.GetFullAbsoluteDataPath(this, "UserFunctions.PM.xml");
-				IFunctionalPort functionPort = functionManagerFunctionalPort;
 				// The model file is registered under the name "DebugFunctions", which is the same
 				// name the title and bitmap paths use after "MDL#" and the name unloaded in
 				// UnLoadSimPanelData.
-				InvokeMethod(functionPort, "LoadFunctionsModelFile", "DebugFunctions", pmPath, null);
+				InvokeMethod(functionManagerFunctionalPort, "LoadFunctionsModelFile", "DebugFunctions", pmPath, null);
 			}
         }
 
@@ -233,8 +231,8 @@ namespace Simulator
 				guiManagerFunctionalPort.LoadGraphicalViews(ownerUI, panelDef);
 
 				// Add a PM to display in Simulator panel (DebugFunctions)
-				Dictionary<string, Dictionary<string, IParametersManagerPort>> parametersManagerPorts = new Dictionary<string,Dictionary<string,IParametersManagerPort>>();
-				parametersManagerPorts.Add("Simulator", new Dictionary<string, IParametersManagerPort>());
+				Dictionary<string, Dictionary<string, IParametersManagerPort>> parametersManagerPortsByOwner = new Dictionary<string,Dictionary<string,IParametersManagerPort>>();
+				parametersManagerPortsByOwner.Add("Simulator", new Dictionary<string, IParametersManagerPort>());
 
 				// The parameters manager is read from the non-public instance field
 				// "parametersManager" on the runtime type of the function port, so renaming that
@@ -245,12 +243,12 @@ namespace Simulator
 
 				// The dictionary was just created, so this key check only matters if more models
 				// are added under "Simulator" before the call below.
-				bool bIsAlreadyContained = parametersManagerPorts["Simulator"].ContainsKey(pm.PMId); 
+				bool bIsAlreadyContained = parametersManagerPortsByOwner["Simulator"].ContainsKey(pm.PMId); 
 				if (!bIsAlreadyContained)
-					parametersManagerPorts["Simulator"].Add(pm.PMId, pm);
+					parametersManagerPortsByOwner["Simulator"].Add(pm.PMId, pm);
 
 				// Add Tab Page "SimulatorTabPage" with its own panel to the kernel graphical representation
-				object[] tabPageArguments = new object[] { "Simulator", panelId, pageId, kernel.DomainId + titlePath, kernel.DomainId + bitmapPath, parametersManagerPorts };
+				object[] tabPageArguments = new object[] { "Simulator", panelId, pageId, kernel.DomainId + titlePath, kernel.DomainId + bitmapPath, parametersManagerPortsByOwner };
 				// The argument order (owner name, panel id, page id, title path, bitmap path,
 				// ports by owner) must match what the tab panel expects for "ADD_DEBUG_TAB_PAGE".
 				guiManagerFunctionalPort.SetFunctionalProperty(new OwnerUI(this, "System"), "DeviceView.TabsPanel", "ADD_DEBUG_TAB_PAGE", (object)tabPageArguments);
@@ -268,12 +266,10 @@ namespace Simulator
         {
 			if (functionManagerFunctionalPort != null)
 			{
-				IFunctionalPort functionPort = functionManagerFunctionalPort;
-				
 				// This is called both from BeforeRelease and when the function port itself is
 				// releasing, so it can run twice; the second run goes through the same unload and
 				// handler removal again.
-				InvokeMethod(functionPort, "UnloadFunctionsModel", "DebugFunctions");
+				InvokeMethod(functionManagerFunctionalPort, "UnloadFunctionsModel", "DebugFunctions");
 
 				functionManagerFunctionalPort.Releasing -= new IReleasingHandler(functionsProvider_Releasing);
 			}
@@ -296,14 +292,12 @@ namespace Simulator
         }
 		private object InvokeMethod(object owner, string methodName, params object[] arguments)
 		{
-			object result = null;
 			Type ownerType = owner.GetType();
 			// GetMethod with only a name finds public members and throws AmbiguousMatchException
 			// if the name is overloaded; a missing method gives a null MethodInfo, and Invoke then
 			// throws.
 			MethodInfo minfo = ownerType.GetMethod(methodName);
-			result = minfo.Invoke(owner, arguments);
-			return result;
+			return minfo.Invoke(owner, arguments);
 		}
 		void UpdateParametersManagerPorts()
 		{
