@@ -178,8 +178,8 @@ namespace Servo4utils
       LaunchChangeAttribute();
       // WaitOne returns true when sent is signaled, so the error below is written only after 10 s
       // pass without a signal.
-      bool timeoutOccured = sent.WaitOne(10000);
-      if (!timeoutOccured)
+      bool signaled = sent.WaitOne(10000);
+      if (!signaled)
       {
         DebugOutput.WriteError("AttributeChanger : ChangeFrom leaded to a timeout for " + myAttributePath);
       }
@@ -262,8 +262,8 @@ namespace Servo4utils
       var thread = new Thread(threadDelegate);
       thread.Start();
       // Only logs a hang: the thread running ChangeFrom keeps running after 10 s.
-      bool timeoutOccured = executed.WaitOne(10000);
-      if (!timeoutOccured)
+      bool signaled = executed.WaitOne(10000);
+      if (!signaled)
       {
         DebugOutput.WriteError("AttributeChanger : ChangeFrom is frozen for more than 10s for attribute " + myAttributePath);
       }
