@@ -502,18 +502,18 @@ namespace Servo4utils
             // Fewer than two dotted parts gives an empty string.
             if (strArray.Length > 1)
             {
-                string strA = strArray[0];
+                string sMajVersion = strArray[0];
                 string sMinVersion = strArray[1];
                 // A missing revision is written as "xx", so "V1.2" with the revision required
                 // gives "V1.2.xx".
                 string sRevision = strArray.Length > 2 ? strArray[2] : "xx";
                 if (revisionNumberRequired)
                 {
-                    sFirmwareVersion = string.Format("V{0}.{1}.{2}", strA, sMinVersion, sRevision);
+                    sFirmwareVersion = string.Format("V{0}.{1}.{2}", sMajVersion, sMinVersion, sRevision);
                 }
                 else
                 {
-                    sFirmwareVersion = string.Format("V{0}.{1}", strA, sMinVersion);
+                    sFirmwareVersion = string.Format("V{0}.{1}", sMajVersion, sMinVersion);
                 }
             }
             return sFirmwareVersion;
