@@ -532,10 +532,10 @@ namespace Servo4utils
             {
                 // The tag file sits in a "data" folder next to the file at the given path; a
                 // missing file or a read error gives an empty string.
-                string strDir = Path.GetDirectoryName(dtmPath) + "\\data\\extra.tag";
-                if (File.Exists(strDir))
+                string strFile = Path.GetDirectoryName(dtmPath) + "\\data\\extra.tag";
+                if (File.Exists(strFile))
                 {
-                    VersionString = File.ReadAllText(strDir).Trim();
+                    VersionString = File.ReadAllText(strFile).Trim();
                 }
             }
             catch (Exception ex)
