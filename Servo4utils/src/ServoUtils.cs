@@ -322,9 +322,7 @@ namespace Servo4utils
 
             // Signedness comes only from the type id: any id not starting with "U" counts as
             // signed, including non-numeric ids.
-            bool bValue = ((!(DataTypeToTest.Id).StartsWith("U")) ? true : false);
-
-            return bValue;
+            return ((!(DataTypeToTest.Id).StartsWith("U")) ? true : false);
         }
 
 
