@@ -230,7 +230,7 @@ namespace Servo4utils
 			List<string> strings=new List<string>();
 			foreach(double rawValue in rawValues)
 			{
-				double val=(double)rawValue;
+				double val=rawValue;
 				string stringVal=Convert.ToString(val,cultureToUse);
 				string display=GetDisplayedValue(relatedAttribute,includingUnit,stringVal,val,cultureToUse,null,selectedFormat);
 				strings.Add(display);
