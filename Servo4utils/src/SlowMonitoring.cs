@@ -91,7 +91,7 @@ namespace Servo4utils
                                 IList<FileContentElement> monitoringElements = monitoringFile.GetContent();
                                 foreach (FileContentElement monitoringElement in monitoringElements)
                                 {
-                                    IParameter parameter = ((IElement)monitoringElement.GetAttribute()).Parent as IParameter;
+                                    IParameter parameter = monitoringElement.GetAttribute().Parent as IParameter;
                                     if (parameter != null && !listOfFastMonitoredParameters.Contains(parameter))
                                     {
                                         listOfFastMonitoredParameters.Add(parameter);
@@ -344,7 +344,7 @@ namespace Servo4utils
                 }
                 // The local id may differ from the parameter id, and callers must use the returned
                 // key to unmonitor it.
-                string parameterId = GetNextId(monitoringGroupInheritingFromIdSet.GetParametersByLocalId(), parameters, ((IElement)parameter).Id);
+                string parameterId = GetNextId(monitoringGroupInheritingFromIdSet.GetParametersByLocalId(), parameters, parameter.Id);
                 monitoringGroupInheritingFromIdSet.AddParameter(parameter, parameterId);
                 parameters.Add(parameterId);
                 return new KeyValuePair<string, IParameter>(parameterId, parameter);
