@@ -292,28 +292,28 @@ namespace Servo4utils
         public static bool IsAttributeSigned(IAttribute Attribute)
         {
             // choix 1 : le data type est dans un enum ou un mixed
-            AbstractEnumType DataTypeEnumUseless = Attribute.DataType as AbstractEnumType;
-            AbstractMixedType DataTypeMixedUseless = Attribute.DataType as AbstractMixedType;
+            AbstractEnumType DataTypeEnum = Attribute.DataType as AbstractEnumType;
+            AbstractMixedType DataTypeMixed = Attribute.DataType as AbstractMixedType;
 
             // choix 2 : KeyNumMask attributes
-            RegisterBaseAttribute RegisterTypeUseless = Attribute as RegisterBaseAttribute;
+            RegisterBaseAttribute RegisterAttribute = Attribute as RegisterBaseAttribute;
 
             // choix 3 : The general data type
             IDataType DataTypeToTest;
 
-            if (DataTypeEnumUseless != null)
+            if (DataTypeEnum != null)
             {
-                DataTypeToTest = DataTypeEnumUseless.GetInternalType();
+                DataTypeToTest = DataTypeEnum.GetInternalType();
             }
             else
-                if (DataTypeMixedUseless != null)
+                if (DataTypeMixed != null)
                 {
-                    DataTypeToTest = DataTypeMixedUseless.GetInternalType();
+                    DataTypeToTest = DataTypeMixed.GetInternalType();
                 }
                 else
-                    if (RegisterTypeUseless != null)
+                    if (RegisterAttribute != null)
                     {
-                        DataTypeToTest = RegisterTypeUseless.Value.DataType;
+                        DataTypeToTest = RegisterAttribute.Value.DataType;
                     }
                     else
                     {
@@ -337,28 +337,28 @@ namespace Servo4utils
             UInt16 iNb = 0;
 
             // choix 1 : le data type est dans un enum ou un mixed
-            AbstractEnumType DataTypeEnumUseless = Attribute.DataType as AbstractEnumType;
-            AbstractMixedType DataTypeMixedUseless = Attribute.DataType as AbstractMixedType;
+            AbstractEnumType DataTypeEnum = Attribute.DataType as AbstractEnumType;
+            AbstractMixedType DataTypeMixed = Attribute.DataType as AbstractMixedType;
 
             // choix 2 : if attribute is a RegisterType
-            RegisterBaseAttribute RegisterTypeUseless = Attribute as RegisterBaseAttribute;
+            RegisterBaseAttribute RegisterAttribute = Attribute as RegisterBaseAttribute;
 
             // choix 3 : pas d'enum pas de mixed
             IDataType DataTypeToTest;
 
-            if (DataTypeEnumUseless != null)
+            if (DataTypeEnum != null)
             {
-                DataTypeToTest = DataTypeEnumUseless.GetInternalType();
+                DataTypeToTest = DataTypeEnum.GetInternalType();
             }
             else
-                if (DataTypeMixedUseless != null)
+                if (DataTypeMixed != null)
                 {
-                    DataTypeToTest = DataTypeMixedUseless.GetInternalType();
+                    DataTypeToTest = DataTypeMixed.GetInternalType();
                 }
                 else
-                    if (RegisterTypeUseless != null)
+                    if (RegisterAttribute != null)
                     {
-                        DataTypeToTest = RegisterTypeUseless.Value.DataType;
+                        DataTypeToTest = RegisterAttribute.Value.DataType;
                     }
                     else
                     {
