@@ -466,14 +466,14 @@ namespace Servo4utils
                         }
 
 
-                        foreach (KeyValuePair<string, IExtendedAttribute> groupAttribute in mapTargetAttributes)
+                        foreach (KeyValuePair<string, IExtendedAttribute> targetAttribute in mapTargetAttributes)
                         {
                             string sourceAttributeValue;
                             // Drive values with no matching module property keep their current
                             // value.
-                            if (mapSourceAttributes.TryGetValue(groupAttribute.Key, out sourceAttributeValue))
+                            if (mapSourceAttributes.TryGetValue(targetAttribute.Key, out sourceAttributeValue))
                             {
-                                groupAttribute.Value.ChangeFrom(null, sourceAttributeValue);
+                                targetAttribute.Value.ChangeFrom(null, sourceAttributeValue);
                             }
                         }
                     }
