@@ -292,28 +292,28 @@ namespace Servo4utils
         public static bool IsAttributeSigned(IAttribute Attribute)
         {
             // choix 1 : le data type est dans un enum ou un mixed
-            AbstractEnumType DataTypeEnumUseless = Attribute.DataType as AbstractEnumType;
-            AbstractMixedType DataTypeMixedUseless = Attribute.DataType as AbstractMixedType;
+            AbstractEnumType DataTypeEnum = Attribute.DataType as AbstractEnumType;
+            AbstractMixedType DataTypeMixed = Attribute.DataType as AbstractMixedType;
 
             // choix 2 : KeyNumMask attributes
-            RegisterBaseAttribute RegisterTypeUseless = Attribute as RegisterBaseAttribute;
+            RegisterBaseAttribute RegisterAttribute = Attribute as RegisterBaseAttribute;
 
             // choix 3 : The general data type
             IDataType DataTypeToTest;
 
-            if (DataTypeEnumUseless != null)
+            if (DataTypeEnum != null)
             {
-                DataTypeToTest = DataTypeEnumUseless.GetInternalType();
+                DataTypeToTest = DataTypeEnum.GetInternalType();
             }
             else
-                if (DataTypeMixedUseless != null)
+                if (DataTypeMixed != null)
                 {
-                    DataTypeToTest = DataTypeMixedUseless.GetInternalType();
+                    DataTypeToTest = DataTypeMixed.GetInternalType();
                 }
                 else
-                    if (RegisterTypeUseless != null)
+                    if (RegisterAttribute != null)
                     {
-                        DataTypeToTest = RegisterTypeUseless.Value.DataType;
+                        DataTypeToTest = RegisterAttribute.Value.DataType;
                     }
                     else
                     {
@@ -322,9 +322,7 @@ namespace Servo4utils
 
             // Signedness comes only from the type id: any id not starting with "U" counts as
             // signed, including non-numeric ids.
-            bool bValue = ((!(DataTypeToTest.Id).StartsWith("U")) ? true : false);
-
-            return bValue;
+            return ((!(DataTypeToTest.Id).StartsWith("U")) ? true : false);
         }
 
 
@@ -339,28 +337,28 @@ namespace Servo4utils
             UInt16 iNb = 0;
 
             // choix 1 : le data type est dans un enum ou un mixed
-            AbstractEnumType DataTypeEnumUseless = Attribute.DataType as AbstractEnumType;
-            AbstractMixedType DataTypeMixedUseless = Attribute.DataType as AbstractMixedType;
+            AbstractEnumType DataTypeEnum = Attribute.DataType as AbstractEnumType;
+            AbstractMixedType DataTypeMixed = Attribute.DataType as AbstractMixedType;
 
             // choix 2 : if attribute is a RegisterType
-            RegisterBaseAttribute RegisterTypeUseless = Attribute as RegisterBaseAttribute;
+            RegisterBaseAttribute RegisterAttribute = Attribute as RegisterBaseAttribute;
 
             // choix 3 : pas d'enum pas de mixed
             IDataType DataTypeToTest;
 
-            if (DataTypeEnumUseless != null)
+            if (DataTypeEnum != null)
             {
-                DataTypeToTest = DataTypeEnumUseless.GetInternalType();
+                DataTypeToTest = DataTypeEnum.GetInternalType();
             }
             else
-                if (DataTypeMixedUseless != null)
+                if (DataTypeMixed != null)
                 {
-                    DataTypeToTest = DataTypeMixedUseless.GetInternalType();
+                    DataTypeToTest = DataTypeMixed.GetInternalType();
                 }
                 else
-                    if (RegisterTypeUseless != null)
+                    if (RegisterAttribute != null)
                     {
-                        DataTypeToTest = RegisterTypeUseless.Value.DataType;
+                        DataTypeToTest = RegisterAttribute.Value.DataType;
                     }
                     else
                     {
@@ -468,14 +466,14 @@ namespace Servo4utils
                         }
 
 
-                        foreach (KeyValuePair<string, IExtendedAttribute> groupAttribute in mapTargetAttributes)
+                        foreach (KeyValuePair<string, IExtendedAttribute> targetAttribute in mapTargetAttributes)
                         {
                             string sourceAttributeValue;
                             // Drive values with no matching module property keep their current
                             // value.
-                            if (mapSourceAttributes.TryGetValue(groupAttribute.Key, out sourceAttributeValue))
+                            if (mapSourceAttributes.TryGetValue(targetAttribute.Key, out sourceAttributeValue))
                             {
-                                groupAttribute.Value.ChangeFrom(null, sourceAttributeValue);
+                                targetAttribute.Value.ChangeFrom(null, sourceAttributeValue);
                             }
                         }
                     }
@@ -502,18 +500,18 @@ namespace Servo4utils
             // Fewer than two dotted parts gives an empty string.
             if (strArray.Length > 1)
             {
-                string strA = strArray[0];
+                string sMajVersion = strArray[0];
                 string sMinVersion = strArray[1];
                 // A missing revision is written as "xx", so "V1.2" with the revision required
                 // gives "V1.2.xx".
                 string sRevision = strArray.Length > 2 ? strArray[2] : "xx";
                 if (revisionNumberRequired)
                 {
-                    sFirmwareVersion = string.Format("V{0}.{1}.{2}", strA, sMinVersion, sRevision);
+                    sFirmwareVersion = string.Format("V{0}.{1}.{2}", sMajVersion, sMinVersion, sRevision);
                 }
                 else
                 {
-                    sFirmwareVersion = string.Format("V{0}.{1}", strA, sMinVersion);
+                    sFirmwareVersion = string.Format("V{0}.{1}", sMajVersion, sMinVersion);
                 }
             }
             return sFirmwareVersion;
@@ -532,10 +530,10 @@ namespace Servo4utils
             {
                 // The tag file sits in a "data" folder next to the file at the given path; a
                 // missing file or a read error gives an empty string.
-                string strDir = Path.GetDirectoryName(dtmPath) + "\\data\\extra.tag";
-                if (File.Exists(strDir))
+                string strFile = Path.GetDirectoryName(dtmPath) + "\\data\\extra.tag";
+                if (File.Exists(strFile))
                 {
-                    VersionString = File.ReadAllText(strDir).Trim();
+                    VersionString = File.ReadAllText(strFile).Trim();
                 }
             }
             catch (Exception ex)
