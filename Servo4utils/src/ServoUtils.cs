@@ -24,7 +24,7 @@ namespace Servo4utils
     public class ServoUtils
     {
 
-        #region d√©claration
+        #region déclaration
 
         /// <summary>
         /// Accepts an optional P or p, then 1 to 3 digits, a dot and 1 to 3 digits, with
@@ -45,8 +45,8 @@ namespace Servo4utils
         #region public methods
 
         /// <summary>
-        /// M√©thode utilitaire de traversal des arguments de type object[]
-        /// Evite les checkCast dans les signatures des m√©thodes handlers
+        /// Méthode utilitaire de traversal des arguments de type object[]
+        /// Evite les checkCast dans les signatures des méthodes handlers
         /// </summary>
         /// <typeparam name="TypeToCheck"></typeparam>
         /// <param name="arguments"></param>
@@ -68,14 +68,14 @@ namespace Servo4utils
         }
 
         /// <summary>
-        /// Retourne la device √† partir de son idSevice
+        /// Retourne la device à partir de son idSevice
         /// </summary>
-        /// <param name="kernel">Kernel du syst√®me</param>
+        /// <param name="kernel">Kernel du système</param>
         /// <param name="deviceId">Identifiant de la device </param>
         /// <returns></returns>
         public static DeviceBrick GetDevice(IKernel kernel, string deviceId)
         {
-            //l'identifiant des device peut √™tre un identifiant court pour les RTDevices ou sous la forme DEV#IdDevice pour les autres devices (DAP,DARP,Drive)
+            //l'identifiant des device peut être un identifiant court pour les RTDevices ou sous la forme DEV#IdDevice pour les autres devices (DAP,DARP,Drive)
             IList<DeviceBrick> listDevice = kernel.ElementsProvider.GetElements<DeviceBrick>();
             foreach (DeviceBrick tempDevice in listDevice)
             {
@@ -93,7 +93,7 @@ namespace Servo4utils
         /// <summary>
         /// Retourne les device presentent dans le dictionnaire sous la forme ￠ partir de deviceIds 
         /// </summary>
-        /// <param name="kernel">Kernel du syst√®me</param>
+        /// <param name="kernel">Kernel du système</param>
         /// <param name="deviceIds">Identifiant des devices </param>
         /// <returns></returns>
         public static Dictionary<string, DeviceBrick> GetDevices(IKernel kernel, params string[] deviceIds)
