@@ -119,26 +119,26 @@ namespace ATS48DriveV1Services.Command
             bool result = false;
 		    // Bits 15, 12, 8 and 4 give 37136 (0x9110), which is written through WriteCommand to
 		    // CMD.
-		    UInt16 CMI = 0;
+		    UInt16 valCMD = 0;
             //Bit CMDSBFIX force to True
-            CMI = CommandUtilities.SetBit(CMI, 15, true);
+            valCMD = CommandUtilities.SetBit(valCMD, 15, true);
 			//Bit CMDSBT force to True
-            CMI = CommandUtilities.SetBit(CMI, 12, true);
+            valCMD = CommandUtilities.SetBit(valCMD, 12, true);
 			//Bit CMDSFF force to True
-            CMI = CommandUtilities.SetBit(CMI, 8, true);
+            valCMD = CommandUtilities.SetBit(valCMD, 8, true);
 			//Bit CMDSQST force to True   
-            CMI = CommandUtilities.SetBit(CMI, 4, true);
+            valCMD = CommandUtilities.SetBit(valCMD, 4, true);
 			
-		    result = WriteCommand(CMI); 
+		    result = WriteCommand(valCMD); 
 		    if(result)
 		    {
-                // CMD starts at 0, so clearing bits leaves 0 and CMI receives 0. This write runs
+                // valCMI starts at 0, so clearing bits leaves 0 and CMI receives 0. This write runs
                 // only if the CMD write succeeded.
-                UInt16 CMD = 0;
-                CMD = CommandUtilities.SetBit(CMD, 10, false);
-                CMD = CommandUtilities.SetBit(CMD, 11, false);
-                CMD = CommandUtilities.SetBit(CMD, 5, false);
- 			    result = transfertTool.WriteParameter("CMI", CMD, false, false); 
+                UInt16 valCMI = 0;
+                valCMI = CommandUtilities.SetBit(valCMI, 10, false);
+                valCMI = CommandUtilities.SetBit(valCMI, 11, false);
+                valCMI = CommandUtilities.SetBit(valCMI, 5, false);
+ 			    result = transfertTool.WriteParameter("CMI", valCMI, false, false); 
 		    }
             return result;
         }
