@@ -135,9 +135,9 @@ namespace ATS48DriveV1Services.Command
                 // valCMI starts at 0, so clearing bits leaves 0 and CMI receives 0. This write runs
                 // only if the CMD write succeeded.
                 UInt16 valCMI = 0;
-                valCMI = CommandUtilities.SetBit(valCMI, 10, false);
-                valCMI = CommandUtilities.SetBit(valCMI, 11, false);
-                valCMI = CommandUtilities.SetBit(valCMI, 5, false);
+                valCMI = CommandUtilities.SetBit(valCMI, ConstantATS48.CMI_PREHEATING_MOTOR, false);
+                valCMI = CommandUtilities.SetBit(valCMI, ConstantATS48.CMI_FAULT_INHIBITION, false);
+                valCMI = CommandUtilities.SetBit(valCMI, ConstantATS48.CMI_SWITCHING_MOTOR, false);
  			    result = transfertTool.WriteParameter("CMI", valCMI, false, false); 
 		    }
             return result;
@@ -169,9 +169,9 @@ namespace ATS48DriveV1Services.Command
             // of valCMI are kept.
             if (result)
             {
-                valCMI = CommandUtilities.SetBit(valCMI, 10, false);
-                valCMI = CommandUtilities.SetBit(valCMI, 11, false);
-                valCMI = CommandUtilities.SetBit(valCMI, 5, false);
+                valCMI = CommandUtilities.SetBit(valCMI, ConstantATS48.CMI_PREHEATING_MOTOR, false);
+                valCMI = CommandUtilities.SetBit(valCMI, ConstantATS48.CMI_FAULT_INHIBITION, false);
+                valCMI = CommandUtilities.SetBit(valCMI, ConstantATS48.CMI_SWITCHING_MOTOR, false);
                 result = WriteParamCMI(valCMI);
             }
             return result;
@@ -192,7 +192,7 @@ namespace ATS48DriveV1Services.Command
             bool result = transfertTool.ReadParameter("CMD", ref value);
             if (!result)
                 return false;
-            value = CommandUtilities.SetBit(value, 12, cmd);
+            value = CommandUtilities.SetBit(value, ConstantATS48.CMD_STOP, cmd);
             result = WriteCommand(value);
             if (!result)
                 return false;
@@ -200,7 +200,7 @@ namespace ATS48DriveV1Services.Command
             if (!result)
                 return false;
             //check if it has been set
-            if (CommandUtilities.GetBit(value, 12) != cmd)
+            if (CommandUtilities.GetBit(value, ConstantATS48.CMD_STOP) != cmd)
                 result = false;
             return result;
         }
@@ -220,8 +220,8 @@ namespace ATS48DriveV1Services.Command
             if (!result)
                 return false;
 
-            bool bvalue = CommandUtilities.GetBit(value, 10);
-            value = CommandUtilities.SetBit(value, 10, !bvalue);
+            bool bvalue = CommandUtilities.GetBit(value, ConstantATS48.CMI_PREHEATING_MOTOR);
+            value = CommandUtilities.SetBit(value, ConstantATS48.CMI_PREHEATING_MOTOR, !bvalue);
             result = WriteParamCMI(value);
             if (!result)
                 return false;
@@ -243,10 +243,10 @@ namespace ATS48DriveV1Services.Command
             result = transfertTool.ReadParameter("CMI", ref value);
             if (!result)
                 return false;
-            bool bvalue = CommandUtilities.GetBit(value, 10);
+            bool bvalue = CommandUtilities.GetBit(value, ConstantATS48.CMI_PREHEATING_MOTOR);
             if (bvalue != active)
             {
-                value = CommandUtilities.SetBit(value, 10, active);
+                value = CommandUtilities.SetBit(value, ConstantATS48.CMI_PREHEATING_MOTOR, active);
                 result = WriteParamCMI(value);
                 if (!result)
                     return false;
@@ -276,7 +276,7 @@ namespace ATS48DriveV1Services.Command
             // The bits are set on the word read before the forced write. For example, a read of 0
             // yields 4240 (0x1090: bits 12, 7 and 4).
             value = CommandUtilities.SetBit(value, 12, true);
-            value = CommandUtilities.SetBit(value, 7, true);
+            value = CommandUtilities.SetBit(value, ConstantATS48.CMD_RESET_DEFAUT, true);
             value = CommandUtilities.SetBit(value, 4, true);
             result = WriteCommand(value);
             if (!result)
@@ -302,11 +302,11 @@ namespace ATS48DriveV1Services.Command
             
             // Bit 4 is written cleared, then set together with bit 12, so the device sees it go
             // from 0 to 1 across two writes. Only the second write decides the result.
-            value = CommandUtilities.SetBit(value, 4, false);
+            value = CommandUtilities.SetBit(value, ConstantATS48.CMD_FREEWHEEL_REQ, false);
             result = WriteCommand(value);
 
-            value = CommandUtilities.SetBit(value, 12, true);
-            value = CommandUtilities.SetBit(value, 4, true);
+            value = CommandUtilities.SetBit(value, ConstantATS48.CMD_STOP, true);
+            value = CommandUtilities.SetBit(value, ConstantATS48.CMD_FREEWHEEL_REQ, true);
             result = WriteCommand(value);
             if (!result)
                 return false;
@@ -326,14 +326,14 @@ namespace ATS48DriveV1Services.Command
                 return false;
             // Read-modify-write of CMI bit 11, followed by a read-back. If the device did not keep
             // the bit, the method returns false.
-            value = CommandUtilities.SetBit(value, 11, active);
+            value = CommandUtilities.SetBit(value, ConstantATS48.CMI_FAULT_INHIBITION, active);
             result = WriteParamCMI(value);
             if (!result)
                 return false;
             result = transfertTool.ReadParameter("CMI", ref value);
             if (!result)
                 return false;
-            if (CommandUtilities.GetBit(value, 11) != active)
+            if (CommandUtilities.GetBit(value, ConstantATS48.CMI_FAULT_INHIBITION) != active)
                 result = false;
             return result;
         }
@@ -353,8 +353,8 @@ namespace ATS48DriveV1Services.Command
 
             // Toggles CMI bit 5 from its current device value, in the same way as the preheating
             // toggle.
-            bool bvalue = CommandUtilities.GetBit(value, 5);
-            value = CommandUtilities.SetBit(value, 5, !bvalue);
+            bool bvalue = CommandUtilities.GetBit(value, ConstantATS48.CMI_SWITCHING_MOTOR);
+            value = CommandUtilities.SetBit(value, ConstantATS48.CMI_SWITCHING_MOTOR, !bvalue);
             result = WriteParamCMI(value);
             if (!result)
                 return false;
