@@ -73,9 +73,9 @@ namespace ATS48DriveV1Services.Connect
             // whether or not a service was obtained.
             if (this.communicationService == null)
             {
-                ChangeState(attr, 2u);
+                ChangeState(attr, ConstantATS48.CONNECTING_STATE);
                 transfertTool.GetCommunicationServiceInstance();
-                ChangeState(attr, 1u);
+                ChangeState(attr, ConstantATS48.CONNECTED_STATE);
             }
             if (this.communicationService != null)
             {
