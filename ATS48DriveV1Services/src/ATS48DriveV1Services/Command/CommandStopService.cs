@@ -36,9 +36,9 @@ namespace ATS48DriveV1Services.Command
             if (CheckConStatus())
             {
                 InitCommunication();
-                IAttribute localReverse;
-                localReverse = (IAttribute)systemDevice.ExtraDataParametersManager.GetElement("MDL#Environment|CFG#ATVCommandState|PRM#State_Running|ATB#command.state");
-                if (localReverse.AsBoolean())
+                IAttribute running;
+                running = (IAttribute)systemDevice.ExtraDataParametersManager.GetElement("MDL#Environment|CFG#ATVCommandState|PRM#State_Running|ATB#command.state");
+                if (running.AsBoolean())
                 {
                     result = SendRunStopCommand(true);
                 }

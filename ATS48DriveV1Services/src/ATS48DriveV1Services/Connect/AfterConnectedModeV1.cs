@@ -43,10 +43,8 @@ namespace ATS48DriveV1Services.Connect
         /// <returns></returns>
         protected override object[] DoExecute(params object[] arguments)
         {
-            // This local hides the inherited systemDevice. Disconnect and
-            // RemoveContinueInLockedMode still use the inherited field.
-            ParametersManagerBrick systemDevice = kernel.ElementsProvider.GetElement<ParametersManagerBrick>(BRICK_PATH);
-            IAttribute connexionStatus = systemDevice.parameterManagerPort.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#ConnexionStatus|ATB#value");
+            ParametersManagerBrick modelEnv = kernel.ElementsProvider.GetElement<ParametersManagerBrick>(BRICK_PATH);
+            IAttribute connexionStatus = modelEnv.parameterManagerPort.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#ConnexionStatus|ATB#value");
 
             // The status holds VisualizationId while protections are relocked and the link is
             // dropped, and is set to NoFlagsState only afterwards.
@@ -60,7 +58,7 @@ namespace ATS48DriveV1Services.Connect
             ChangeState(connexionStatus, (uint)ModelState.NoFlagsState);
 
             // Set the status ContinueInLockedMode and remove the nvm file
-            IAttribute attribute = systemDevice.GetElement(
+            IAttribute attribute = modelEnv.GetElement(
                 "MDL#Environment|CFG#States|CFG#ApplicativeStates|ATB#ContinueInLockedMode")
                 as IAttribute;
 
@@ -158,8 +156,8 @@ namespace ATS48DriveV1Services.Connect
             bool result = false;
             string connectionId = string.Empty;
 
-            ParametersManagerBrick systemDevice = kernel.ElementsProvider.GetElement<ParametersManagerBrick>(BRICK_PATH);
-            IAttribute connectionAttibute = systemDevice.parameterManagerPort.GetAttribute("MDL#Environment|CFG#States|CFG#AdditionnalStates|CFG#DeviceConnexionId|PRM#connexionId|ATB#value");
+            ParametersManagerBrick modelEnv = kernel.ElementsProvider.GetElement<ParametersManagerBrick>(BRICK_PATH);
+            IAttribute connectionAttibute = modelEnv.parameterManagerPort.GetAttribute("MDL#Environment|CFG#States|CFG#AdditionnalStates|CFG#DeviceConnexionId|PRM#connexionId|ATB#value");
             connectionId = connectionAttibute.AsString();
             // An empty id means no connection was started, so nothing is disconnected and false is
             // returned.

@@ -69,7 +69,7 @@ namespace ATS48DriveV1Services.Connect
             bool unlockResult = true;
 
             // Perform unlock process .
-            object[] device = new object[] { true };
+            object[] unlockAnswer = new object[] { true };
 
             ParametersManagerBrick modelEnv = kernel.ElementsProvider.GetElement<ParametersManagerBrick>("ATS48#SystemDeviceModule#SystemDeviceModule.CD.ExtraData.ParameterModel");
             IAttribute connectedAtt = modelEnv.parameterManagerPort.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#ConnexionStatus|ATB#value");
@@ -90,12 +90,12 @@ namespace ATS48DriveV1Services.Connect
                 if (!currentAction.EndsWith(CONNECT_ACTION) && ! currentAction.EndsWith(CREATE_ONLINE_ACTION))
                 {
                     // activate the command specific functions
-                    device = ProtectionUnlock(m_SystemDevice, (int)ConstantATS48.CurrentAction.Unlock);
+                    unlockAnswer = ProtectionUnlock(m_SystemDevice, (int)ConstantATS48.CurrentAction.Unlock);
                 }
                 // A null or empty unlock answer skips connecting, so the result stays false.
-                if (device != null && device.Length > 0)
+                if (unlockAnswer != null && unlockAnswer.Length > 0)
                 {
-                    unlockResult = (bool)device[0];
+                    unlockResult = (bool)unlockAnswer[0];
                     connectedAtt.ChangeFrom(this, (uint)ConnectedState.Connecting);
                     if (unlockResult)
                     {

@@ -64,7 +64,7 @@ namespace ATS48DriveV1Services.Connect
             
             ParametersManagerBrick PMbrick = this.kernel.ElementsProvider.GetElement <ParametersManagerBrick>(BRICK_PATH);
 
-            IAttribute attr = PMbrick.parameterManagerPort.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#ConnexionStatus|ATB#value");
+            IAttribute connexionStatus = PMbrick.parameterManagerPort.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#ConnexionStatus|ATB#value");
 
             IAttribute attrCommunicationStatus = PMbrick.parameterManagerPort.GetAttribute("MDL#Environment|CFG#States|CFG#AdditionnalStates|CFG#CommunicationStatus|PRM#CommunicationLost|ATB#value");
             IAttribute attrTime = PMbrick.parameterManagerPort.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#SettingPanelStatus|ATB#value");
@@ -73,9 +73,9 @@ namespace ATS48DriveV1Services.Connect
             // whether or not a service was obtained.
             if (this.communicationService == null)
             {
-                ChangeState(attr, ConstantATS48.CONNECTING_STATE);
+                ChangeState(connexionStatus, ConstantATS48.CONNECTING_STATE);
                 transfertTool.GetCommunicationServiceInstance();
-                ChangeState(attr, ConstantATS48.CONNECTED_STATE);
+                ChangeState(connexionStatus, ConstantATS48.CONNECTED_STATE);
             }
             if (this.communicationService != null)
             {

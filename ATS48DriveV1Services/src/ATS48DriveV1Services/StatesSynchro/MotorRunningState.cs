@@ -50,7 +50,7 @@ namespace ATS48DriveV1Services.StatesSynchro
             // Always returns false, whatever the motor state or outcome.
             object[] result = new object[1];
             result[0] = false;
-            bool IsUploadOK = false;
+            bool isMotorRunning = false;
 
             // When the connection check fails, the read-only state of the group stays as it was.
             if (CheckConStatus())
@@ -81,12 +81,12 @@ namespace ATS48DriveV1Services.StatesSynchro
                     // Check the new state 
                     if (GetMotorRunningState())
                     { 
-                        IsUploadOK = true;
+                        isMotorRunning = true;
                     }
 
                     // A running motor makes the group read-only; a stopped motor or a missing
                     // state attribute makes it editable again.
-                    UpdateReadWriteState(IsUploadOK);
+                    UpdateReadWriteState(isMotorRunning);
             }
 
             return result;

@@ -242,7 +242,7 @@ namespace ATS48DriveV1Services.StatesSynchro
                                         li4Conf == "LII";
 
             // LIS on LI3 or LI4 enables the motor 2 command.
-            bool m4Conf = li3Conf == "LIS" ||
+            bool motor2Configured = li3Conf == "LIS" ||
                                         li4Conf == "LIS";
 
             // Looked up once on first use and kept for later polls.
@@ -281,7 +281,7 @@ namespace ATS48DriveV1Services.StatesSynchro
             ChangeState(preheatingState, isPreheating);
             ChangeState(coastStopAllowed, isConnected);
             ChangeState(inhibitAllowed, isConnected && inhibitionConfigured);
-            ChangeState(motor2Allowed, isConnected && !isStopFromMaintainMirror && m4Conf);
+            ChangeState(motor2Allowed, isConnected && !isStopFromMaintainMirror && motor2Configured);
             ChangeState(motor2State, m2isActive);
 
             // Run needs power, no fault, nothing active and no locked mode.
