@@ -11,7 +11,7 @@ namespace ATS48DriveV1Services.Command
 {
     class CommandInhibitProtectionService : CommandBaseService
     {
-        private IAttribute inihibitStateAtt;
+        private IAttribute inhibitStateAtt;
 
         #region Constructor
         public CommandInhibitProtectionService(IServiceOwner serviceOwner)
@@ -36,11 +36,11 @@ namespace ATS48DriveV1Services.Command
                 if (communicationService != null)
                 {
                     // Looked up once by its full path and then cached for later calls.
-                    if (inihibitStateAtt == null)
-                        inihibitStateAtt = systemDevice.ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#ATVCommandState|PRM#State_InhibitState|ATB#command.state");
+                    if (inhibitStateAtt == null)
+                        inhibitStateAtt = systemDevice.ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#ATVCommandState|PRM#State_InhibitState|ATB#command.state");
                     // The attribute must exist at that path, because a null lookup result makes
                     // this call throw.
-                    flag = SendInhibitFaultCommand(inihibitStateAtt.AsBoolean());
+                    flag = SendInhibitFaultCommand(inhibitStateAtt.AsBoolean());
                 }
 
                 ReleaseCommunication();

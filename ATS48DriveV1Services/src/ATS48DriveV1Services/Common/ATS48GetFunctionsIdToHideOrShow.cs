@@ -46,11 +46,11 @@ namespace ATS48DriveV1Services.Common
         protected override Object[] DoExecute(params Object[] arguments)
         {
             // arguments[0] must be a boxed FdtDtmContextPhase.
-            FdtDtmContextPhase constextPhase = (FdtDtmContextPhase)arguments[0];
+            FdtDtmContextPhase contextPhase = (FdtDtmContextPhase)arguments[0];
             string[] availableTargetList = new string[0];
             string[] unSelectedTargetList = new string[0];
             // Only OfflineProject changes the lists. Every other phase returns two empty arrays.
-            switch (constextPhase)
+            switch (contextPhase)
             {
                 case FdtDtmContextPhase.OfflineProject:
                     availableTargetList = new string[0];

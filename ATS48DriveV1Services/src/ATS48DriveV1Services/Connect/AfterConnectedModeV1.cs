@@ -157,8 +157,8 @@ namespace ATS48DriveV1Services.Connect
             string connectionId = string.Empty;
 
             ParametersManagerBrick modelEnv = kernel.ElementsProvider.GetElement<ParametersManagerBrick>(BRICK_PATH);
-            IAttribute connectionAttibute = modelEnv.parameterManagerPort.GetAttribute("MDL#Environment|CFG#States|CFG#AdditionnalStates|CFG#DeviceConnexionId|PRM#connexionId|ATB#value");
-            connectionId = connectionAttibute.AsString();
+            IAttribute connectionAttribute = modelEnv.parameterManagerPort.GetAttribute("MDL#Environment|CFG#States|CFG#AdditionnalStates|CFG#DeviceConnexionId|PRM#connexionId|ATB#value");
+            connectionId = connectionAttribute.AsString();
             // An empty id means no connection was started, so nothing is disconnected and false is
             // returned.
             if (!string.IsNullOrEmpty(connectionId))
@@ -166,7 +166,7 @@ namespace ATS48DriveV1Services.Connect
                 this.systemDevice.ProtocolsManager.Disconnect(new object[] { connectionId, TIME_OUT });
                 // Clearing the id makes a second call do nothing. The result reflects this
                 // clearing, not the disconnect itself.
-                result = connectionAttibute.ChangeFromString(this, "");
+                result = connectionAttribute.ChangeFromString(this, "");
             }
 
             return result;

@@ -184,10 +184,10 @@ namespace ATS48DriveV1Services.Connect
                 object[] connection;
                 if (workingProtocol == MODBUS_SL_ID)
                 {
-                    object[] acessPoint = m_SystemDevice.ProtocolsManager.GetUserConnectionInfoAsObjects();
+                    object[] accessPoint = m_SystemDevice.ProtocolsManager.GetUserConnectionInfoAsObjects();
                     // This unboxes to byte, so the first element must be boxed as a byte exactly;
                     // an int there throws InvalidCastException.
-                    connection = m_SystemDevice.ProtocolsManager.Connect(new Object[] { (byte)acessPoint[0], TIME_OUT });
+                    connection = m_SystemDevice.ProtocolsManager.Connect(new Object[] { (byte)accessPoint[0], TIME_OUT });
                 }
                 else
                 {
