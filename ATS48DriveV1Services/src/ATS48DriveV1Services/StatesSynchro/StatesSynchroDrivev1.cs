@@ -308,7 +308,7 @@ namespace ATS48DriveV1Services.StatesSynchro
                 // once.
                 if (!(configurationBlockedBecauseRunning && configurationBlockedBecauseUpdating))
                 {
-                    ChangeState(commandDisconnect, (bool)true);
+                    ChangeState(commandDisconnect, true);
                 }
             }
             //motor started service
@@ -378,7 +378,7 @@ namespace ATS48DriveV1Services.StatesSynchro
 
 
             if (inFault)
-                FaultLabel = ((IParameter)LFtModelBF).GetAttribute("Value").AsDisplayedValue(); // Last fault
+                FaultLabel = LFtModelBF.GetAttribute("Value").AsDisplayedValue(); // Last fault
 
             FaultDisplayForCommandPanel(FaultLabel);
             
