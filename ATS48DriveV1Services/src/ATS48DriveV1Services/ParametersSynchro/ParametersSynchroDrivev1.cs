@@ -89,11 +89,9 @@ namespace ATS48DriveV1Services.ParametersSynchro
                     "MDL#Environment|CFG#States|CFG#AdditionnalStates|CFG#FCSStates|PRM#suspendDuringFCS|ATB#value") as IAttribute;
 
                 // @Mantis 19848 : Suspend the refresh when the FCS is in progress
-                IAttribute attribute = fcs;
-
                 // While FCS is in progress, success is reported without reading and without
                 // advancing the batch rotation.
-                if((bool)attribute.AsObject())
+                if((bool)fcs.AsObject())
                 {
                     result[0] = true;
                     return result;

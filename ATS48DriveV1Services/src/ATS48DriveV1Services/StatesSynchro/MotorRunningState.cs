@@ -57,8 +57,7 @@ namespace ATS48DriveV1Services.StatesSynchro
             {
                  IAttribute connexionStatus = systemDevice.ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#ConnexionStatus|ATB#value");
 
-                    var paramToUpdate1 = connexionStatus;
-                    if (paramToUpdate1 != null)
+                    if (connexionStatus != null)
                     {  
                         // Disturbed or offline communication unlocks editing through this handler,
                         // independently of the periodic run; subscribed once.
@@ -117,8 +116,7 @@ namespace ATS48DriveV1Services.StatesSynchro
         private IGroup GetMotorRunningGroup()
         {
             IModel model = device.ParametersManager.GetModel(MODEL_DEVICE_PARAMETERS);
-            IGroup motorRunningGroup = model.GetGroup("MotorRunning_State");
-            return motorRunningGroup;
+            return model.GetGroup("MotorRunning_State");
         }
         /// <summary>
         /// Read the new state channel value 

@@ -462,7 +462,6 @@ namespace ATS48DriveV1Services.StatesSynchro
             uint ETI = 0;
             uint ETI2 = 0;
             bool success;
-            uint tmpRead;
 
             // Returns false with no device access while offline or during an FCS.
             if (!CheckConStatus() || fcsInProgress.Value)
@@ -479,8 +478,7 @@ namespace ATS48DriveV1Services.StatesSynchro
                 success = communicationService.ReadParameter("IOL", ref status);
                 if (success)
                 {
-                    tmpRead = uint.Parse(status.ToString());
-                    ATS48ParamMng.SetValue("IOL", this, tmpRead);
+                    ATS48ParamMng.SetValue("IOL", this, uint.Parse(status.ToString()));
                 }
 
                 success = communicationService.ReadParameter("ETI2", ref status);
