@@ -144,9 +144,9 @@ public class Fault
     protected virtual ushort GetState()
     {
         m_ParamFault.GetAttribute(FaultsCte.GetRegisterMnemo());
-        IAttribute iAttribute2 = m_ParamFault.GetAttribute(FaultsCte.GetRegisterBit());
+        IAttribute registerBit = m_ParamFault.GetAttribute(FaultsCte.GetRegisterBit());
         m_ParamFault.GetAttribute(FaultsCte.GetCode());
-        byte iBitShift = iAttribute2.AsBytes()[0];
+        byte iBitShift = registerBit.AsBytes()[0];
         ushort iValue = BitConverter.ToUInt16(((IAttribute)m_ParentFault.GetAttribute(FaultsCte.GetValue())).AsBytes(), 0);
         return FaultStateToEnum(BitField.IsTrue(iValue, iBitShift));
     }

@@ -78,62 +78,62 @@ public class FaultsParametersSynchro : TransfertService
     private void InitFaultList()
     {
         IList<IModel> models = device.ParametersManager.GetModels();
-        IConfiguration val = default(IConfiguration);
-        foreach (IModel item in models)
+        IConfiguration actualData = default(IConfiguration);
+        foreach (IModel model in models)
         {
-            val = item.GetConfiguration(FaultsCte.GetConfRam());
-            if (val != null)
+            actualData = model.GetConfiguration(FaultsCte.GetConfRam());
+            if (actualData != null)
             {
-                IList<IParameter> parameters = val.GetParameters();
-                Fault val2 = null;
-                IAttribute val3 = default(IAttribute);
-                IParameter val4 = default(IParameter);
-                foreach (IParameter item2 in parameters)
+                IList<IParameter> parameters = actualData.GetParameters();
+                Fault fault = null;
+                IAttribute registerMnemo = default(IAttribute);
+                IParameter registerParameter = default(IParameter);
+                foreach (IParameter parameter in parameters)
                 {
-                    val2 = new Fault();
-                    val3 = item2.GetAttribute(FaultsCte.GetRegisterMnemo());
-                    if (val3 != null && val3.AsString().StartsWith("DF"))
+                    fault = new Fault();
+                    registerMnemo = parameter.GetAttribute(FaultsCte.GetRegisterMnemo());
+                    if (registerMnemo != null && registerMnemo.AsString().StartsWith("DF"))
                     {
-                        val4 = val.GetParameter(val3.AsString());
-                        val2.SetParameter(item2, val4);
-                        m_ListFaults.Add(val2);
+                        registerParameter = actualData.GetParameter(registerMnemo.AsString());
+                        fault.SetParameter(parameter, registerParameter);
+                        m_ListFaults.Add(fault);
                     }
                 }
                 // Slot order matters: index i of each read list pairs with index i of its _W list,
                 // and UpdateHistoryRegister pairs DP slot i with EP_W slot i. Each matching model
                 // appends five entries per list, so two such models make the lists ten long.
-                Add(m_ListDP, val.GetParameter("DP1"));
-                Add(m_ListDP, val.GetParameter("DP2"));
-                Add(m_ListDP, val.GetParameter("DP3"));
-                Add(m_ListDP, val.GetParameter("DP4"));
-                Add(m_ListDP, val.GetParameter("DP5"));
-                Add(m_ListWriteDP, val.GetParameter("DP1_W"));
-                Add(m_ListWriteDP, val.GetParameter("DP2_W"));
-                Add(m_ListWriteDP, val.GetParameter("DP3_W"));
-                Add(m_ListWriteDP, val.GetParameter("DP4_W"));
-                Add(m_ListWriteDP, val.GetParameter("DP5_W"));
-                Add(m_ListEP, val.GetParameter("EP1"));
-                Add(m_ListEP, val.GetParameter("EP2"));
-                Add(m_ListEP, val.GetParameter("EP3"));
-                Add(m_ListEP, val.GetParameter("EP4"));
-                Add(m_ListEP, val.GetParameter("EP5"));
-                Add(m_ListWriteEP, val.GetParameter("EP1_W"));
-                Add(m_ListWriteEP, val.GetParameter("EP2_W"));
-                Add(m_ListWriteEP, val.GetParameter("EP3_W"));
-                Add(m_ListWriteEP, val.GetParameter("EP4_W"));
-                Add(m_ListWriteEP, val.GetParameter("EP5_W"));
-                Add(m_ListHD, val.GetParameter("HD1"));
-                Add(m_ListHD, val.GetParameter("HD2"));
-                Add(m_ListHD, val.GetParameter("HD3"));
-                Add(m_ListHD, val.GetParameter("HD4"));
-                Add(m_ListHD, val.GetParameter("HD5"));
-                Add(m_ListWriteHD, val.GetParameter("HD1_W"));
-                Add(m_ListWriteHD, val.GetParameter("HD2_W"));
-                Add(m_ListWriteHD, val.GetParameter("HD3_W"));
-                Add(m_ListWriteHD, val.GetParameter("HD4_W"));
-                Add(m_ListWriteHD, val.GetParameter("HD5_W"));
+                Add(m_ListDP, actualData.GetParameter("DP1"));
+                Add(m_ListDP, actualData.GetParameter("DP2"));
+                Add(m_ListDP, actualData.GetParameter("DP3"));
+                Add(m_ListDP, actualData.GetParameter("DP4"));
+                Add(m_ListDP, actualData.GetParameter("DP5"));
+                Add(m_ListWriteDP, actualData.GetParameter("DP1_W"));
+                Add(m_ListWriteDP, actualData.GetParameter("DP2_W"));
+                Add(m_ListWriteDP, actualData.GetParameter("DP3_W"));
+                Add(m_ListWriteDP, actualData.GetParameter("DP4_W"));
+                Add(m_ListWriteDP, actualData.GetParameter("DP5_W"));
+                Add(m_ListEP, actualData.GetParameter("EP1"));
+                Add(m_ListEP, actualData.GetParameter("EP2"));
+                Add(m_ListEP, actualData.GetParameter("EP3"));
+                Add(m_ListEP, actualData.GetParameter("EP4"));
+                Add(m_ListEP, actualData.GetParameter("EP5"));
+                Add(m_ListWriteEP, actualData.GetParameter("EP1_W"));
+                Add(m_ListWriteEP, actualData.GetParameter("EP2_W"));
+                Add(m_ListWriteEP, actualData.GetParameter("EP3_W"));
+                Add(m_ListWriteEP, actualData.GetParameter("EP4_W"));
+                Add(m_ListWriteEP, actualData.GetParameter("EP5_W"));
+                Add(m_ListHD, actualData.GetParameter("HD1"));
+                Add(m_ListHD, actualData.GetParameter("HD2"));
+                Add(m_ListHD, actualData.GetParameter("HD3"));
+                Add(m_ListHD, actualData.GetParameter("HD4"));
+                Add(m_ListHD, actualData.GetParameter("HD5"));
+                Add(m_ListWriteHD, actualData.GetParameter("HD1_W"));
+                Add(m_ListWriteHD, actualData.GetParameter("HD2_W"));
+                Add(m_ListWriteHD, actualData.GetParameter("HD3_W"));
+                Add(m_ListWriteHD, actualData.GetParameter("HD4_W"));
+                Add(m_ListWriteHD, actualData.GetParameter("HD5_W"));
                 // With several matching models, the LFt of the last one is kept.
-                m_ParamLFt = val.GetParameter("LFt");
+                m_ParamLFt = actualData.GetParameter("LFt");
             }
         }
     }

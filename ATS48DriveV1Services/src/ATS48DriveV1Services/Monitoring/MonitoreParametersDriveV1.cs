@@ -161,10 +161,10 @@ namespace ATS48DriveV1Services.Monitoring
 
         private void UpdateAttributeMinMax(IParameter param)
         {
-            IAttribute attribute = param.GetAttribute("MinValue");
-            if (attribute != null)
+            IAttribute minAttribute = param.GetAttribute("MinValue");
+            if (minAttribute != null)
             {
-                string ValueDisplayed = attribute.AsDisplayedValue();
+                string ValueDisplayed = minAttribute.AsDisplayedValue();
                 ValueDisplayed = GetDisplayValueWithDecimal(ValueDisplayed, param);
                 IAttribute attributeDisplayed = param.GetAttribute("DisplayedMinValue");
 
@@ -177,10 +177,10 @@ namespace ATS48DriveV1Services.Monitoring
                 }
             }
 
-            IAttribute attribute2 = param.GetAttribute("MaxValue");
-            if (attribute2 != null)
+            IAttribute maxAttribute = param.GetAttribute("MaxValue");
+            if (maxAttribute != null)
             {
-                string ValueDisplayed = attribute2.AsDisplayedValue();
+                string ValueDisplayed = maxAttribute.AsDisplayedValue();
                 ValueDisplayed = GetDisplayValueWithDecimal(ValueDisplayed, param);
                 IAttribute attributeDisplayed = param.GetAttribute("DisplayedMaxValue");
 
