@@ -430,8 +430,7 @@ namespace ATS48DriveV1Services.StatesSynchro
                         var parameter = _confDeviceStates.GetParameter(ds);
                         if (parameter != null)
                         {
-                            var val = parameter.GetAttribute("value");
-                            statusAttributes.Add(ds, val);
+                            statusAttributes.Add(ds, parameter.GetAttribute("value"));
                         }
                         else
                         {
