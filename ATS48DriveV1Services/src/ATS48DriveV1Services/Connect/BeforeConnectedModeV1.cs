@@ -69,7 +69,7 @@ namespace ATS48DriveV1Services.Connect
             bool unlockResult = true;
 
             // Perform unlock process .
-            object[] device = new object[] { true };
+            object[] unlockAnswer = new object[] { true };
 
             ParametersManagerBrick modelEnv = kernel.ElementsProvider.GetElement<ParametersManagerBrick>("ATS48#SystemDeviceModule#SystemDeviceModule.CD.ExtraData.ParameterModel");
             IAttribute connectedAtt = modelEnv.parameterManagerPort.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#ConnexionStatus|ATB#value");
@@ -90,12 +90,12 @@ namespace ATS48DriveV1Services.Connect
                 if (!currentAction.EndsWith(CONNECT_ACTION) && ! currentAction.EndsWith(CREATE_ONLINE_ACTION))
                 {
                     // activate the command specific functions
-                    device = ProtectionUnlock(m_SystemDevice, (int)ConstantATS48.CurrentAction.Unlock);
+                    unlockAnswer = ProtectionUnlock(m_SystemDevice, (int)ConstantATS48.CurrentAction.Unlock);
                 }
                 // A null or empty unlock answer skips connecting, so the result stays false.
-                if (device != null && device.Length > 0)
+                if (unlockAnswer != null && unlockAnswer.Length > 0)
                 {
-                    unlockResult = (bool)device[0];
+                    unlockResult = (bool)unlockAnswer[0];
                     connectedAtt.ChangeFrom(this, (uint)ConnectedState.Connecting);
                     if (unlockResult)
                     {
@@ -184,10 +184,10 @@ namespace ATS48DriveV1Services.Connect
                 object[] connection;
                 if (workingProtocol == MODBUS_SL_ID)
                 {
-                    object[] acessPoint = m_SystemDevice.ProtocolsManager.GetUserConnectionInfoAsObjects();
+                    object[] accessPoint = m_SystemDevice.ProtocolsManager.GetUserConnectionInfoAsObjects();
                     // This unboxes to byte, so the first element must be boxed as a byte exactly;
                     // an int there throws InvalidCastException.
-                    connection = m_SystemDevice.ProtocolsManager.Connect(new Object[] { (byte)acessPoint[0], TIME_OUT });
+                    connection = m_SystemDevice.ProtocolsManager.Connect(new Object[] { (byte)accessPoint[0], TIME_OUT });
                 }
                 else
                 {
@@ -228,8 +228,7 @@ namespace ATS48DriveV1Services.Connect
 
             if (device.SynchronousServiceExists("ATS48ProtectionUnlock"))
             {
-                object result = device.ExecuteSynchronousDeviceService("ATS48ProtectionUnlock", new object[] { currentAction });
-                unlockResult = (object[])result;
+                unlockResult = (object[])device.ExecuteSynchronousDeviceService("ATS48ProtectionUnlock", new object[] { currentAction });
             }
 
             foreach (IDeviceBrick subDev in device.SubDevices.Values)

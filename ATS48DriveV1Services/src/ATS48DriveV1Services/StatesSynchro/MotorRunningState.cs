@@ -50,15 +50,14 @@ namespace ATS48DriveV1Services.StatesSynchro
             // Always returns false, whatever the motor state or outcome.
             object[] result = new object[1];
             result[0] = false;
-            bool IsUploadOK = false;
+            bool isMotorRunning = false;
 
             // When the connection check fails, the read-only state of the group stays as it was.
             if (CheckConStatus())
             {
                  IAttribute connexionStatus = systemDevice.ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#ConnexionStatus|ATB#value");
 
-                    var paramToUpdate1 = connexionStatus;
-                    if (paramToUpdate1 != null)
+                    if (connexionStatus != null)
                     {  
                         // Disturbed or offline communication unlocks editing through this handler,
                         // independently of the periodic run; subscribed once.
@@ -81,12 +80,12 @@ namespace ATS48DriveV1Services.StatesSynchro
                     // Check the new state 
                     if (GetMotorRunningState())
                     { 
-                        IsUploadOK = true;
+                        isMotorRunning = true;
                     }
 
                     // A running motor makes the group read-only; a stopped motor or a missing
                     // state attribute makes it editable again.
-                    UpdateReadWriteState(IsUploadOK);
+                    UpdateReadWriteState(isMotorRunning);
             }
 
             return result;
@@ -117,8 +116,7 @@ namespace ATS48DriveV1Services.StatesSynchro
         private IGroup GetMotorRunningGroup()
         {
             IModel model = device.ParametersManager.GetModel(MODEL_DEVICE_PARAMETERS);
-            IGroup motorRunningGroup = model.GetGroup("MotorRunning_State");
-            return motorRunningGroup;
+            return model.GetGroup("MotorRunning_State");
         }
         /// <summary>
         /// Read the new state channel value 

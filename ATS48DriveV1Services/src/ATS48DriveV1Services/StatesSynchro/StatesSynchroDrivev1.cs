@@ -242,7 +242,7 @@ namespace ATS48DriveV1Services.StatesSynchro
                                         li4Conf == "LII";
 
             // LIS on LI3 or LI4 enables the motor 2 command.
-            bool m4Conf = li3Conf == "LIS" ||
+            bool motor2Configured = li3Conf == "LIS" ||
                                         li4Conf == "LIS";
 
             // Looked up once on first use and kept for later polls.
@@ -281,7 +281,7 @@ namespace ATS48DriveV1Services.StatesSynchro
             ChangeState(preheatingState, isPreheating);
             ChangeState(coastStopAllowed, isConnected);
             ChangeState(inhibitAllowed, isConnected && inhibitionConfigured);
-            ChangeState(motor2Allowed, isConnected && !isStopFromMaintainMirror && m4Conf);
+            ChangeState(motor2Allowed, isConnected && !isStopFromMaintainMirror && motor2Configured);
             ChangeState(motor2State, m2isActive);
 
             // Run needs power, no fault, nothing active and no locked mode.
@@ -308,7 +308,7 @@ namespace ATS48DriveV1Services.StatesSynchro
                 // once.
                 if (!(configurationBlockedBecauseRunning && configurationBlockedBecauseUpdating))
                 {
-                    ChangeState(commandDisconnect, (bool)true);
+                    ChangeState(commandDisconnect, true);
                 }
             }
             //motor started service
@@ -378,7 +378,7 @@ namespace ATS48DriveV1Services.StatesSynchro
 
 
             if (inFault)
-                FaultLabel = ((IParameter)LFtModelBF).GetAttribute("Value").AsDisplayedValue(); // Last fault
+                FaultLabel = LFtModelBF.GetAttribute("Value").AsDisplayedValue(); // Last fault
 
             FaultDisplayForCommandPanel(FaultLabel);
             
@@ -430,8 +430,7 @@ namespace ATS48DriveV1Services.StatesSynchro
                         var parameter = _confDeviceStates.GetParameter(ds);
                         if (parameter != null)
                         {
-                            var val = parameter.GetAttribute("value");
-                            statusAttributes.Add(ds, val);
+                            statusAttributes.Add(ds, parameter.GetAttribute("value"));
                         }
                         else
                         {
@@ -462,7 +461,6 @@ namespace ATS48DriveV1Services.StatesSynchro
             uint ETI = 0;
             uint ETI2 = 0;
             bool success;
-            uint tmpRead;
 
             // Returns false with no device access while offline or during an FCS.
             if (!CheckConStatus() || fcsInProgress.Value)
@@ -479,8 +477,7 @@ namespace ATS48DriveV1Services.StatesSynchro
                 success = communicationService.ReadParameter("IOL", ref status);
                 if (success)
                 {
-                    tmpRead = uint.Parse(status.ToString());
-                    ATS48ParamMng.SetValue("IOL", this, tmpRead);
+                    ATS48ParamMng.SetValue("IOL", this, uint.Parse(status.ToString()));
                 }
 
                 success = communicationService.ReadParameter("ETI2", ref status);
