@@ -23,7 +23,7 @@ namespace ATS48SystemServices.CheckOperationAllowed
         private string MODBUS_SL_ID = "59629a40-285f-11db-a98b-0800200c9a66";
         private bool m_DriveInFault = false;
 
-        public CheckOperationAllowed(IDeviceBrick serviceOwner) : base(SERVICE_ID, (IServiceOwner)serviceOwner)
+        public CheckOperationAllowed(IDeviceBrick serviceOwner) : base(SERVICE_ID, serviceOwner)
         {
             m_SystemDevice = (SystemDeviceBrick)serviceOwner;
         }

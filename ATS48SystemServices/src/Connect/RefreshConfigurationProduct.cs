@@ -19,7 +19,7 @@ namespace ATS48SystemServices.Connect
         private IDeviceBrick currentDevice;
         #endregion
 
-        public RefreshConfigurationProduct(IDeviceBrick serviceOwner) : base(REFRESH_CONFIGURATION_SERVICE_ID, (IServiceOwner)serviceOwner)
+        public RefreshConfigurationProduct(IDeviceBrick serviceOwner) : base(REFRESH_CONFIGURATION_SERVICE_ID, serviceOwner)
         {
             this.systemDevice = serviceOwner;
         }

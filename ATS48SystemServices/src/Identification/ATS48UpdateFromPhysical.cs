@@ -18,7 +18,7 @@ namespace ATS48SystemServices.Identification
         string msconnectionId;
         private string pathOfDriveIdentification;
 
-        public ATS48UpdateFromPhysical(IDeviceBrick serviceOwner) : base("UpdateTopologyFromPhysical", (ArchitectureLayer.Services.IServiceOwner)serviceOwner)
+        public ATS48UpdateFromPhysical(IDeviceBrick serviceOwner) : base("UpdateTopologyFromPhysical", serviceOwner)
         {           
         }
 

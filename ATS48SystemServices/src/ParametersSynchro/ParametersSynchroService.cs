@@ -17,7 +17,7 @@ namespace ATS48SystemServices.ParametersSynchro
         private const int WAIT_TIME = 100;
         #endregion
 
-        public ParametersSynchroService(IDeviceBrick serviceOwner) : base(PARAMETERS_SYNCHRO_SERVICE_ID, (IServiceOwner)serviceOwner)
+        public ParametersSynchroService(IDeviceBrick serviceOwner) : base(PARAMETERS_SYNCHRO_SERVICE_ID, serviceOwner)
         {
             this.systemDevice = serviceOwner;
         }
