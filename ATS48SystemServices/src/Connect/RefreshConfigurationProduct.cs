@@ -57,8 +57,7 @@ namespace ATS48SystemServices.Connect
 
         protected override void OnRun(params object[] arguments)
         {
-            object result = this.currentDevice.ExecuteSynchronousDeviceService(SUB_REFRESH_CONFIGURATION_SERVICE_ID, null);
-            object[] returned = (object[])result;
+            object[] returned = this.currentDevice.ExecuteSynchronousDeviceService(SUB_REFRESH_CONFIGURATION_SERVICE_ID, null);
             // Success requires a non-empty reply whose first element is a bool true. Any other
             // shape counts as failure.
             bool historyResult = returned != null && returned.Length > 0 && returned[0] is bool && (bool)returned[0];

@@ -122,8 +122,7 @@ namespace ATS48SystemServices.Identification
         private string GetProjectReference()
         {
             IAttribute attaib = systemDevice.ParametersManager.GetAttribute("MDL#Topology|CFG#Drive_Current|PRM#Drive_Identification|ATB#Drive_Reference");
-            string proRef = attaib.AsString();
-            return proRef; //return the drive reference from project
+            return attaib.AsString(); //return the drive reference from project
         }
 
         private void Disconnect()
