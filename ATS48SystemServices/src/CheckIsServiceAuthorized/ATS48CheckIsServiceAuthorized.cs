@@ -110,21 +110,21 @@ namespace ATS48SystemServices.CheckIsServiceAuthorized
             }
             
 
-            object[] a = null;
+            object[] answer = null;
                        
             // After the user answered "1" once, the dialog is not shown again until the next
             // connect resets the flag.
             if (!isPanelShown)
             { 
-                a = systemDevice.functionManager.DisplayComplexDialogBoxNoBorder("InactiveSafetyScreenId", new object[] { false }); //display popup screen and block UI behind
+                answer = systemDevice.functionManager.DisplayComplexDialogBoxNoBorder("InactiveSafetyScreenId", new object[] { false }); //display popup screen and block UI behind
             }
 
             //action performed depending on the chosen answer
-            if (a != null && a[0].ToString() == "0")
+            if (answer != null && answer[0].ToString() == "0")
             {               
                 status = RENLAVO.SysDev.System.ServiceResult.Refused;
             }
-            else if (a != null && a[0].ToString() == "1")
+            else if (answer != null && answer[0].ToString() == "1")
             {                
                 isPanelShown = true;
             }

@@ -186,7 +186,7 @@ namespace ATS48SystemServices.Identification
         {
             bool res = true;
 
-            object[] address;
+            object[] reply;
 
             // Two register reads are concatenated and must give 8 characters. For example, "1234"
             // + "5678" becomes "XX X0 12 345 678", which is 16 characters, the largest length
@@ -194,12 +194,12 @@ namespace ATS48SystemServices.Identification
             string str = "XX X0 ";
             string str2 = "";
 
-            foreach (ushort data in new ushort[] { 1526, 1527 })
+            foreach (ushort address in new ushort[] { 1526, 1527 })
             {
-                address = this.ReadParameter(data);
-                if (address != null && address.Length == 2)
+                reply = this.ReadParameter(address);
+                if (reply != null && reply.Length == 2)
                 {
-                    str2 += address[1];
+                    str2 += reply[1];
                 }
                 else
                 {
@@ -223,16 +223,16 @@ namespace ATS48SystemServices.Identification
             bool res = true;
 
             string str = "XX X0 ";
-            object[] address;
+            object[] reply;
             string str2 = "";
 
 
-            foreach (ushort data in new ushort[] { 1547, 1548 })
+            foreach (ushort address in new ushort[] { 1547, 1548 })
             {
-                address = this.ReadParameter(data);
-                if (address != null && address.Length == 2)
+                reply = this.ReadParameter(address);
+                if (reply != null && reply.Length == 2)
                 {
-                    str2 += address[1];
+                    str2 += reply[1];
                 }
                 else
                 {
@@ -296,15 +296,15 @@ namespace ATS48SystemServices.Identification
             string str_deviceReference = deviceReference[1];
             string[] deviceVendorName = forAllCards[0];
             string str_vendorName = deviceVendorName[1];
-            object[] address;
+            object[] reply;
             string str = "XX X0 ";
             string str2 = "";
-            foreach (ushort num in new ushort[] { 1555, 1556 })
+            foreach (ushort address in new ushort[] { 1555, 1556 })
             {
-                address = this.ReadParameter(num);
-                if (address != null && address.Length == 2)
+                reply = this.ReadParameter(address);
+                if (reply != null && reply.Length == 2)
                 {
-                    str2 += address[1];
+                    str2 += reply[1];
                 }
                 else
                 {

@@ -90,8 +90,8 @@ namespace ATS48SystemServices.Identification
 
                     if ((serviceResult != null) && (serviceResult.Length == 7))
                     {                        
-                        List<string[]> mb = (List<string[]>)serviceResult[6];
-                        string[] record = mb[2];
+                        List<string[]> records = (List<string[]>)serviceResult[6];
+                        string[] record = records[2];
                         driveReference = record[1]; //get the drive reference from drive
                     }
                 }
@@ -121,8 +121,8 @@ namespace ATS48SystemServices.Identification
         //return the value of the attribute
         private string GetProjectReference()
         {
-            IAttribute attaib = systemDevice.ParametersManager.GetAttribute("MDL#Topology|CFG#Drive_Current|PRM#Drive_Identification|ATB#Drive_Reference");
-            return attaib.AsString(); //return the drive reference from project
+            IAttribute attribute = systemDevice.ParametersManager.GetAttribute("MDL#Topology|CFG#Drive_Current|PRM#Drive_Identification|ATB#Drive_Reference");
+            return attribute.AsString(); //return the drive reference from project
         }
 
         private void Disconnect()
