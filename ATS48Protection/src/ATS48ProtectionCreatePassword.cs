@@ -167,8 +167,7 @@ namespace ATS48Protection
         private bool IsOnlineMode()
         {
             string currentworkingPhysicalProtocolID = this.deviceBrick.ProtocolsManager.GetWorkingPhysicalProtocol();
-            bool isModbusOnSerialComProtocol = (currentworkingPhysicalProtocolID == MODBUS_ID);
-            return isModbusOnSerialComProtocol;
+            return (currentworkingPhysicalProtocolID == MODBUS_ID);
         }
         #endregion
     }
