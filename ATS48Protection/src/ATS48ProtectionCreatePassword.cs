@@ -84,7 +84,7 @@ namespace ATS48Protection
         {
             bool result             =   false;
             string   passwordValue   =   null;
-            bool socketExecuteResult = false;
+            bool writeResult = false;
 
             // Parameter synchronisation stays suspended for the whole run and is always restored
             // after the dialog thread has been joined, including after cancel.
@@ -108,19 +108,19 @@ namespace ATS48Protection
                     // the offline configuration.
                     if (this.ATS48ProtectionManager.IsConnected())   // check online mode => send parameters to device
                     {
-                        socketExecuteResult = this.ATS48ProtectionManager.WritePassword(passwordValue);
+                        writeResult = this.ATS48ProtectionManager.WritePassword(passwordValue);
                     }
                     else  // offline mode
                     {
-                        socketExecuteResult = ((ParametersManager.Valorizations.Attributes.Attribute)this.ATS48ProtectionManager.parameterCOD).ChangeFrom(this, passwordValue);
+                        writeResult = ((ParametersManager.Valorizations.Attributes.Attribute)this.ATS48ProtectionManager.parameterCOD).ChangeFrom(this, passwordValue);
                         // The same value is written to both COD and KEY, and &= makes the step
                         // fail if either change fails, even though both changes are still
                         // attempted.
-                        socketExecuteResult &= ((ParametersManager.Valorizations.Attributes.Attribute)this.ATS48ProtectionManager.parameterKEY).ChangeFrom(this, passwordValue);
+                        writeResult &= ((ParametersManager.Valorizations.Attributes.Attribute)this.ATS48ProtectionManager.parameterKEY).ChangeFrom(this, passwordValue);
                     }
 
                     // inform user
-                    if (socketExecuteResult)
+                    if (writeResult)
                     {
                         // success
                         MsgConf   msgConfiguration = new MsgConf(MsgIco.ICO_WARNING, MsgStyle.STYLE_CUSTOM, MsgBt.OK,
