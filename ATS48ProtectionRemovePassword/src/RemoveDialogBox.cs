@@ -128,9 +128,9 @@ namespace ATS48Protection
         /// </summary>
         protected override bool ValidateDialog()
         {
-            ((object[])Result)[0] = ModalResult.mrOk;
+            Result[0] = ModalResult.mrOk;
 
-            ((object[])Result)[1] = passwordTextBox.Text;
+            Result[1] = passwordTextBox.Text;
 
             return true;
         }
@@ -174,7 +174,7 @@ namespace ATS48Protection
 
             CleanDialogBox();
 
-            error = (int)((object[])Result)[ARG_ERROR_INDEX];
+            error = (int)Result[ARG_ERROR_INDEX];
             ShowError();
         }
 
