@@ -72,8 +72,8 @@ namespace ATS48Protection
                     errorMask = 0;
                     currentPassword = (string)(((object[])modalParam.Param)[0]);
 
-                    bool newPasswordIsValid = ATS48ProtectionUtilities.ATS48ProtectionUtilities.IsValidPassword(currentPassword);
-                    if (newPasswordIsValid)
+                    bool passwordIsValid = ATS48ProtectionUtilities.ATS48ProtectionUtilities.IsValidPassword(currentPassword);
+                    if (passwordIsValid)
                     {
                         // This conversion relies on IsValidPassword having accepted the text.
                         UInt16 entryPassword = Convert.ToUInt16(currentPassword);
