@@ -155,9 +155,7 @@ namespace ATS48SystemServices.CheckOperationAllowed
                 if (adcodeResult[1] is string)
                 {
                     uint value;
-                    NumberStyles style;
-                    style = NumberStyles.HexNumber;
-                    if (uint.TryParse((string)adcodeResult[1], style, CultureInfo.InvariantCulture.NumberFormat, out value))
+                    if (uint.TryParse((string)adcodeResult[1], NumberStyles.HexNumber, CultureInfo.InvariantCulture.NumberFormat, out value))
                     {
                         if (value == 0x15)
                         {
