@@ -23,7 +23,7 @@ namespace ATS48SystemServices.CheckOperationAllowed
         private string MODBUS_SL_ID = "59629a40-285f-11db-a98b-0800200c9a66";
         private bool m_DriveInFault = false;
 
-        public CheckOperationAllowed(IDeviceBrick serviceOwner) : base(SERVICE_ID, (IServiceOwner)serviceOwner)
+        public CheckOperationAllowed(IDeviceBrick serviceOwner) : base(SERVICE_ID, serviceOwner)
         {
             m_SystemDevice = (SystemDeviceBrick)serviceOwner;
         }
@@ -99,7 +99,7 @@ namespace ATS48SystemServices.CheckOperationAllowed
             {
                 IList<string> parameters = new List<string>() { "1" };
 
-                object[] objectsReadResult = m_SystemDevice.ProtocolsManager.ExecuteCommunicationService("WRITE_MULTIPLE_PARAMETERS", new object[] { m_ConnectionId, 53 + 77, parameters, TIME_OUT });
+                object[] objectsReadResult = m_SystemDevice.ProtocolsManager.ExecuteCommunicationService("WRITE_MULTIPLE_PARAMETERS", new object[] { m_ConnectionId, 130, parameters, TIME_OUT });
                 // Any non-null reply counts as success. Its contents are not inspected.
                 if (objectsReadResult != null)
                 {
@@ -155,9 +155,7 @@ namespace ATS48SystemServices.CheckOperationAllowed
                 if (adcodeResult[1] is string)
                 {
                     uint value;
-                    NumberStyles style;
-                    style = NumberStyles.HexNumber;
-                    if (uint.TryParse((string)adcodeResult[1], style, CultureInfo.InvariantCulture.NumberFormat, out value))
+                    if (uint.TryParse((string)adcodeResult[1], NumberStyles.HexNumber, CultureInfo.InvariantCulture.NumberFormat, out value))
                     {
                         if (value == 0x15)
                         {
