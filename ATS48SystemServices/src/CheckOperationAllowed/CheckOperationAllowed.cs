@@ -99,7 +99,7 @@ namespace ATS48SystemServices.CheckOperationAllowed
             {
                 IList<string> parameters = new List<string>() { "1" };
 
-                object[] objectsReadResult = m_SystemDevice.ProtocolsManager.ExecuteCommunicationService("WRITE_MULTIPLE_PARAMETERS", new object[] { m_ConnectionId, 130, parameters, TIME_OUT });
+                object[] objectsReadResult = m_SystemDevice.ProtocolsManager.ExecuteCommunicationService("WRITE_MULTIPLE_PARAMETERS", new object[] { m_ConnectionId, 53 + 77, parameters, TIME_OUT });
                 // Any non-null reply counts as success. Its contents are not inspected.
                 if (objectsReadResult != null)
                 {
