@@ -716,22 +716,22 @@ namespace ATS48ParameterManager
             {
                 Attributes.IAttribute attributeValue = (Attributes.IAttribute)paramIL2.GetAttribute("Value");
                 Attributes.IAttribute attributeFactoryValue = (Attributes.IAttribute)paramIL2.GetAttribute("FactoryValue");
-                Attributes.IAttribute attributeMinValue = (Attributes.IAttribute)paramIL2.GetAttribute("MaxValue");
+                Attributes.IAttribute attributeMaxValue = (Attributes.IAttribute)paramIL2.GetAttribute("MaxValue");
                 int maxIL2 = 0;
-                int currentValueILTValue = 0;
+                int currentValueIL2Value = 0;
 
                 // The state in firstTimeIL2 means: 1 = not captured yet, 0 = captured and waiting,
                 // 2 = restore pending until the maximum changes, 3 = done. The captured value is
                 // reapplied only if it fits under the current MaxValue and the current value is
                 // not the factory value.
-                if (int.TryParse(attributeMinValue.AsString(), out maxIL2) && firstTimeIL2.Equals(0))
+                if (int.TryParse(attributeMaxValue.AsString(), out maxIL2) && firstTimeIL2.Equals(0))
                 {
-                    if (int.TryParse(updateIL2Value, out currentValueILTValue) && currentValueILTValue <= maxIL2)
+                    if (int.TryParse(updateIL2Value, out currentValueIL2Value) && currentValueIL2Value <= maxIL2)
                     {
                         if (attributeValue.AsString().Equals(updateIL2Value) == false)
                         {
                             
-                            if ((currentValueILTValue <= maxIL2) && (attributeValue.AsString().Equals(attributeFactoryValue.AsString()) == false))
+                            if ((currentValueIL2Value <= maxIL2) && (attributeValue.AsString().Equals(attributeFactoryValue.AsString()) == false))
                             {
                                 firstUpdate = 0;
                                 attributeValue.ChangeFromString(this, updateIL2Value);
@@ -797,12 +797,11 @@ namespace ATS48ParameterManager
             {
                 Attributes.IAttribute attributeValue = (Attributes.IAttribute)param.GetAttribute("Value");
                 Attributes.IAttribute attributeFactoryValue = (Attributes.IAttribute)param.GetAttribute("FactoryValue");
-                Attributes.IAttribute attributeMinValue = (Attributes.IAttribute)param.GetAttribute("MaxValue");
+                Attributes.IAttribute attributeMaxValue = (Attributes.IAttribute)param.GetAttribute("MaxValue");
                 int maxILT = 0;
                 int currentValueILTValue = 0;
                 
-                // The maximum is read from the MaxValue attribute, despite the local name.
-                if (int.TryParse(attributeMinValue.AsString(), out maxILT) && firstTime.Equals(0))
+                if (int.TryParse(attributeMaxValue.AsString(), out maxILT) && firstTime.Equals(0))
                 {
                     if (int.TryParse(updateILTValue, out currentValueILTValue) && currentValueILTValue <= maxILT)
                     {
@@ -1088,18 +1087,18 @@ namespace ATS48ParameterManager
             // one decimal. For example, 17.5 is stored as 175 and displays as 17.5.
             decNbICL.ChangeFrom(null, 1);
 
-            double inIntensity = 0;
-            Attributes.IAttribute attribInInTopo = pRef.GetAttribute(string.Format("{0}_ICL", driveCurrent));
+            double iclIntensity = 0;
+            Attributes.IAttribute attribIcLInTopo = pRef.GetAttribute(string.Format("{0}_ICL", driveCurrent));
             // When the topology has no Drive_ICL attribute, IcL keeps its current value. A failed
             // parse writes 0.
-            if (attribInInTopo != null)
+            if (attribIcLInTopo != null)
             {
-                currentValue = attribInInTopo.AsString();
-                ok = ok && double.TryParse(currentValue, NumberStyles.Any, CultureInfo.InvariantCulture, out inIntensity);
+                currentValue = attribIcLInTopo.AsString();
+                ok = ok && double.TryParse(currentValue, NumberStyles.Any, CultureInfo.InvariantCulture, out iclIntensity);
                 //To take into account the decimal number (by topology)
-                ((Attributes.IAttribute)paramIcL.GetAttribute("FactoryValue")).ChangeFrom(this, (uint)(inIntensity * 10));
+                ((Attributes.IAttribute)paramIcL.GetAttribute("FactoryValue")).ChangeFrom(this, (uint)(iclIntensity * 10));
 
-                ((Attributes.IAttribute)paramIcL.GetAttribute("Value")).ChangeFrom(this, (uint)(inIntensity * 10));
+                ((Attributes.IAttribute)paramIcL.GetAttribute("Value")).ChangeFrom(this, (uint)(iclIntensity * 10));
             }
         }
 
