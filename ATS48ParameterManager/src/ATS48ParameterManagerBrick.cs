@@ -563,7 +563,7 @@ namespace ATS48ParameterManager
         /// parameter. Several branches can run for one event: an IcL change runs the IcL, In and
         /// In2 branches in that order.
         /// </summary>
-        public void ApplyConstraint(object obj, Attributes.IAttribute attribute)
+        public void ApplyConstraint(object sender, Attributes.IAttribute attribute)
         {
             string parent = attribute.Parent.Id;
 
