@@ -415,8 +415,7 @@ namespace ATS48ParameterManager
         public Groups.IGroup GetGroup(string mnemo)
         {
             string path = "MDL#DeviceParameters|GRP#" + mnemo;
-            Groups.IGroup group = (Groups.IGroup) GetElement(path);
-            return group;
+            return (Groups.IGroup) GetElement(path);
         }
 
          
