@@ -307,11 +307,11 @@ namespace ATS48ParameterManager
                         // inIntensity stays 0 and 0 is written. Both FactoryValue and Value of In
                         // and In2 receive the same number.
                         ok = ok && double.TryParse(currentValue, NumberStyles.Any, CultureInfo.InvariantCulture, out inIntensity);
-						((Attributes.IAttribute)paramIn.GetAttribute("FactoryValue")).ChangeFrom(this, (uint)(inIntensity * 10));
-                        ((Attributes.IAttribute)paramIn2.GetAttribute("FactoryValue")).ChangeFrom(this, (uint)(inIntensity * 10));
+						paramIn.GetAttribute("FactoryValue").ChangeFrom(this, (uint)(inIntensity * 10));
+                        paramIn2.GetAttribute("FactoryValue").ChangeFrom(this, (uint)(inIntensity * 10));
 						
-						((Attributes.IAttribute)paramIn.GetAttribute("Value")).ChangeFrom(this, (uint)(inIntensity * 10));
-                        ((Attributes.IAttribute)paramIn2.GetAttribute("Value")).ChangeFrom(this, (uint)(inIntensity * 10));
+						paramIn.GetAttribute("Value").ChangeFrom(this, (uint)(inIntensity * 10));
+                        paramIn2.GetAttribute("Value").ChangeFrom(this, (uint)(inIntensity * 10));
                     }
 
                     ///Get the device Gamme
@@ -585,14 +585,14 @@ namespace ATS48ParameterManager
                 {
                     if (currentValueOfdLt == "on")
                     {
-                        int maxValueOfILT = Convert.ToInt16(((Attributes.IAttribute)paramILT.GetAttribute("MaxValue")).AsDisplayedValue());
-                        ((Attributes.IAttribute)paramILT.GetAttribute("Value")).ChangeFrom(this, maxValueOfILT);
+                        int maxValueOfILT = Convert.ToInt16(paramILT.GetAttribute("MaxValue").AsDisplayedValue());
+                        paramILT.GetAttribute("Value").ChangeFrom(this, maxValueOfILT);
                     }
 
                     if (currentValueOfdLt == "off")
                     {
-                        int factoryValue = Convert.ToInt16(((Attributes.IAttribute)paramILT.GetAttribute("FactoryValue")).AsDisplayedValue());
-                        ((Attributes.IAttribute)paramILT.GetAttribute("Value")).ChangeFrom(this, factoryValue);
+                        int factoryValue = Convert.ToInt16(paramILT.GetAttribute("FactoryValue").AsDisplayedValue());
+                        paramILT.GetAttribute("Value").ChangeFrom(this, factoryValue);
                     }
                     previousValueOfdLt = currentValueOfdLt;
                 }
@@ -713,9 +713,9 @@ namespace ATS48ParameterManager
             // update the value of parameter IL2 if thermal overload is changed after open project
             if (paramIL2 != null)
             {
-                Attributes.IAttribute attributeValue = (Attributes.IAttribute)paramIL2.GetAttribute("Value");
-                Attributes.IAttribute attributeFactoryValue = (Attributes.IAttribute)paramIL2.GetAttribute("FactoryValue");
-                Attributes.IAttribute attributeMaxValue = (Attributes.IAttribute)paramIL2.GetAttribute("MaxValue");
+                Attributes.IAttribute attributeValue = paramIL2.GetAttribute("Value");
+                Attributes.IAttribute attributeFactoryValue = paramIL2.GetAttribute("FactoryValue");
+                Attributes.IAttribute attributeMaxValue = paramIL2.GetAttribute("MaxValue");
                 int maxIL2 = 0;
                 int currentValueIL2Value = 0;
 
@@ -758,14 +758,14 @@ namespace ATS48ParameterManager
             }
             // Only a changed maximum is written, which limits repeated notifications back into
             // ApplyConstraint.
-            if (maxRounded.ToString() != ((Attributes.IAttribute)paramIL2.GetAttribute("MaxValue")).AsDisplayedValue())
+            if (maxRounded.ToString() != paramIL2.GetAttribute("MaxValue").AsDisplayedValue())
             {
-                ((Attributes.IAttribute)paramIL2.GetAttribute("MaxValue")).ChangeFrom(this, maxRounded);
+                paramIL2.GetAttribute("MaxValue").ChangeFrom(this, maxRounded);
                 // The captured value may have been rejected under the old maximum, so it is
                 // applied again once the maximum has been raised.
                 if (firstTimeIL2 == 2)
                 {
-                    ((Attributes.IAttribute)paramIL2.GetAttribute("Value")).ChangeFromString(this, updateIL2Value);
+                    paramIL2.GetAttribute("Value").ChangeFromString(this, updateIL2Value);
                     firstTimeIL2 = 3;
                 }
             }
@@ -794,9 +794,9 @@ namespace ATS48ParameterManager
             Parameters.IParameter param = attribILT.Parent as Parameters.IParameter;
             if (param != null)
             {
-                Attributes.IAttribute attributeValue = (Attributes.IAttribute)param.GetAttribute("Value");
-                Attributes.IAttribute attributeFactoryValue = (Attributes.IAttribute)param.GetAttribute("FactoryValue");
-                Attributes.IAttribute attributeMaxValue = (Attributes.IAttribute)param.GetAttribute("MaxValue");
+                Attributes.IAttribute attributeValue = param.GetAttribute("Value");
+                Attributes.IAttribute attributeFactoryValue = param.GetAttribute("FactoryValue");
+                Attributes.IAttribute attributeMaxValue = param.GetAttribute("MaxValue");
                 int maxILT = 0;
                 int currentValueILTValue = 0;
                 
@@ -834,12 +834,12 @@ namespace ATS48ParameterManager
                 {
                     maxRounded = 700;
                 }
-                if (maxRounded.ToString() != ((Attributes.IAttribute)param.GetAttribute("MaxValue")).AsDisplayedValue())
+                if (maxRounded.ToString() != param.GetAttribute("MaxValue").AsDisplayedValue())
                 {
-                    ((Attributes.IAttribute)param.GetAttribute("MaxValue")).ChangeFrom(this, maxRounded);
+                    param.GetAttribute("MaxValue").ChangeFrom(this, maxRounded);
                     if (firstTime == 2)
                     { 
-                        ((Attributes.IAttribute)param.GetAttribute("Value")).ChangeFromString(this, updateILTValue);
+                        param.GetAttribute("Value").ChangeFromString(this, updateILTValue);
                         firstTime = 3;
                         // After a successful restore in the "off" branch the method ends at once.
                         return;
@@ -855,12 +855,12 @@ namespace ATS48ParameterManager
                 {
                     maxRounded = 700;
                 }
-                if (maxRounded.ToString() != ((Attributes.IAttribute)param.GetAttribute("MaxValue")).AsDisplayedValue())
+                if (maxRounded.ToString() != param.GetAttribute("MaxValue").AsDisplayedValue())
                 {
-                    ((Attributes.IAttribute)param.GetAttribute("MaxValue")).ChangeFrom(this, maxRounded);
+                    param.GetAttribute("MaxValue").ChangeFrom(this, maxRounded);
                     if (firstTime == 2)
                     {
-                        ((Attributes.IAttribute)param.GetAttribute("Value")).ChangeFromString(this, updateILTValue);
+                        param.GetAttribute("Value").ChangeFromString(this, updateILTValue);
                         firstTime = 3;
                     }
                 }
@@ -883,9 +883,9 @@ namespace ATS48ParameterManager
                 // minimum of 68 off or 117 on. Values are truncated toward zero.
                 double maxIn = (Icl * 130) /100;
                 int maxInRounded = (int)maxIn;
-                if (maxInRounded.ToString() != ((Attributes.IAttribute)paramIn.GetAttribute("MaxValue")).AsDisplayedValue())
+                if (maxInRounded.ToString() != paramIn.GetAttribute("MaxValue").AsDisplayedValue())
                 {   
-                    ((Attributes.IAttribute)paramIn.GetAttribute("MaxValue")).ChangeFrom(this, maxInRounded);
+                    paramIn.GetAttribute("MaxValue").ChangeFrom(this, maxInRounded);
                 }
             }
 
@@ -893,9 +893,9 @@ namespace ATS48ParameterManager
             {
                 double maxIn = (Icl * 225) / 100;
                 int maxInRounded = (int)maxIn;
-                if (maxInRounded.ToString() != ((Attributes.IAttribute)paramIn.GetAttribute("MaxValue")).AsDisplayedValue())
+                if (maxInRounded.ToString() != paramIn.GetAttribute("MaxValue").AsDisplayedValue())
                 {
-                    ((Attributes.IAttribute)paramIn.GetAttribute("MaxValue")).ChangeFrom(this, maxInRounded);
+                    paramIn.GetAttribute("MaxValue").ChangeFrom(this, maxInRounded);
                 }
             }
         }
@@ -911,18 +911,18 @@ namespace ATS48ParameterManager
             {
                 double minIn = (Icl * 40) / 100;
                 int minInRounded = (int)minIn;
-                if (minInRounded.ToString() != ((Attributes.IAttribute)paramIn.GetAttribute("MinValue")).AsDisplayedValue())
+                if (minInRounded.ToString() != paramIn.GetAttribute("MinValue").AsDisplayedValue())
                 {                   
-                    ((Attributes.IAttribute)paramIn.GetAttribute("MinValue")).ChangeFrom(this, minInRounded);
+                    paramIn.GetAttribute("MinValue").ChangeFrom(this, minInRounded);
                 }
             }
             else if (valdlt == "on")
             {
                 double minIn = (Icl * 69) / 100;
                 int minInRounded = (int)minIn;
-                if (minInRounded.ToString() != ((Attributes.IAttribute)paramIn.GetAttribute("MinValue")).AsDisplayedValue())
+                if (minInRounded.ToString() != paramIn.GetAttribute("MinValue").AsDisplayedValue())
                 {
-                    ((Attributes.IAttribute)paramIn.GetAttribute("MinValue")).ChangeFrom(this, minInRounded);
+                    paramIn.GetAttribute("MinValue").ChangeFrom(this, minInRounded);
                 }
             }
         }
@@ -941,9 +941,9 @@ namespace ATS48ParameterManager
             {
                 double maxIn = (Icl * 130) / 100;
                 int maxInRounded = (int)maxIn;
-                if (maxInRounded.ToString() != ((Attributes.IAttribute)paramIn2.GetAttribute("MaxValue")).AsDisplayedValue())
+                if (maxInRounded.ToString() != paramIn2.GetAttribute("MaxValue").AsDisplayedValue())
                 {
-                    ((Attributes.IAttribute)paramIn2.GetAttribute("MaxValue")).ChangeFrom(this, maxInRounded);
+                    paramIn2.GetAttribute("MaxValue").ChangeFrom(this, maxInRounded);
                 }
             }
 
@@ -951,9 +951,9 @@ namespace ATS48ParameterManager
             {
                 double maxIn = (Icl * 225) / 100;
                 int maxInRounded = (int)maxIn;
-                if (maxInRounded.ToString() != ((Attributes.IAttribute)paramIn2.GetAttribute("MaxValue")).AsDisplayedValue())
+                if (maxInRounded.ToString() != paramIn2.GetAttribute("MaxValue").AsDisplayedValue())
                 {
-                    ((Attributes.IAttribute)paramIn2.GetAttribute("MaxValue")).ChangeFrom(this, maxInRounded);
+                    paramIn2.GetAttribute("MaxValue").ChangeFrom(this, maxInRounded);
                 }
             }
         }
@@ -972,18 +972,18 @@ namespace ATS48ParameterManager
             {
                 double minIn = (Icl * 40) / 100;
                 int minInRounded = (int)minIn;
-                if (minInRounded.ToString() != ((Attributes.IAttribute)paramIn2.GetAttribute("MinValue")).AsDisplayedValue())
+                if (minInRounded.ToString() != paramIn2.GetAttribute("MinValue").AsDisplayedValue())
                 {
-                    ((Attributes.IAttribute)paramIn2.GetAttribute("MinValue")).ChangeFrom(this, minInRounded);
+                    paramIn2.GetAttribute("MinValue").ChangeFrom(this, minInRounded);
                 }
             }
             else if (valdlt == "on")
             {
                 double minIn = (Icl * 69) / 100;
                 int minInRounded = (int)minIn;
-                if (minInRounded.ToString() != ((Attributes.IAttribute)paramIn2.GetAttribute("MinValue")).AsDisplayedValue())
+                if (minInRounded.ToString() != paramIn2.GetAttribute("MinValue").AsDisplayedValue())
                 {
-                    ((Attributes.IAttribute)paramIn2.GetAttribute("MinValue")).ChangeFrom(this, minInRounded);
+                    paramIn2.GetAttribute("MinValue").ChangeFrom(this, minInRounded);
                 }
             }
         }
@@ -1010,7 +1010,7 @@ namespace ATS48ParameterManager
                 // display string is written back as the value.
                 if (tQ0 > tLI)
                 {
-                    ((Attributes.IAttribute)paramtQ0.GetAttribute("Value")).ChangeFrom(this, valtLI);
+                    paramtQ0.GetAttribute("Value").ChangeFrom(this, valtLI);
                 }
             }
         }
@@ -1034,7 +1034,7 @@ namespace ATS48ParameterManager
 
                 if (tQ2 > tL2)
                 {
-                    ((Attributes.IAttribute)paramtQ2.GetAttribute("Value")).ChangeFrom(this, valtL2);
+                    paramtQ2.GetAttribute("Value").ChangeFrom(this, valtL2);
                 }
             }
         }
@@ -1055,13 +1055,13 @@ namespace ATS48ParameterManager
             // as they are. The current Uln value is not clamped here.
             if (gammeDevice == GAMME_Q)
             {
-                ((Attributes.IAttribute)paramUln.GetAttribute("MinValue")).ChangeFrom(this, 170);
-                ((Attributes.IAttribute)paramUln.GetAttribute("MaxValue")).ChangeFrom(this, 440);
+                paramUln.GetAttribute("MinValue").ChangeFrom(this, 170);
+                paramUln.GetAttribute("MaxValue").ChangeFrom(this, 440);
             }
             else if (gammeDevice == GAMME_Y)
             {
-                ((Attributes.IAttribute)paramUln.GetAttribute("MinValue")).ChangeFrom(this, 180);
-                ((Attributes.IAttribute)paramUln.GetAttribute("MaxValue")).ChangeFrom(this, 750);
+                paramUln.GetAttribute("MinValue").ChangeFrom(this, 180);
+                paramUln.GetAttribute("MaxValue").ChangeFrom(this, 750);
             }
         }
 
@@ -1095,9 +1095,9 @@ namespace ATS48ParameterManager
                 currentValue = attribIcLInTopo.AsString();
                 ok = ok && double.TryParse(currentValue, NumberStyles.Any, CultureInfo.InvariantCulture, out iclIntensity);
                 //To take into account the decimal number (by topology)
-                ((Attributes.IAttribute)paramIcL.GetAttribute("FactoryValue")).ChangeFrom(this, (uint)(iclIntensity * 10));
+                paramIcL.GetAttribute("FactoryValue").ChangeFrom(this, (uint)(iclIntensity * 10));
 
-                ((Attributes.IAttribute)paramIcL.GetAttribute("Value")).ChangeFrom(this, (uint)(iclIntensity * 10));
+                paramIcL.GetAttribute("Value").ChangeFrom(this, (uint)(iclIntensity * 10));
             }
         }
 
