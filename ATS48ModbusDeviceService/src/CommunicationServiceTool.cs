@@ -69,7 +69,7 @@ namespace ATS48ModbusDeviceService
         public bool InitConnection()
         {
             bool connectionState = false;
-            object[] obj = null;
+            object[] connectReply = null;
             IDeviceBrick parentDevice = m_DeviceBrick.ParentDevice;
             if (parentDevice != null)
             {
@@ -81,16 +81,16 @@ namespace ATS48ModbusDeviceService
                     object[] usrInfos = m_DeviceBrick.ParentDevice.ProtocolsManager.GetUserConnectionInfoAsObjects();
                     // The first user-info entry must be a boxed byte, or the cast throws out of
                     // InitConnection.
-                    obj = m_DeviceBrick.ParentDevice.ProtocolsManager.Connect(new object[] { (byte)usrInfos[0], TIME_OUT });
+                    connectReply = m_DeviceBrick.ParentDevice.ProtocolsManager.Connect(new object[] { (byte)usrInfos[0], TIME_OUT });
                 }
                 else
                 {
-                    obj = m_DeviceBrick.ParentDevice.ProtocolsManager.Connect(new object[] { (byte)127, TIME_OUT });
+                    connectReply = m_DeviceBrick.ParentDevice.ProtocolsManager.Connect(new object[] { (byte)127, TIME_OUT });
                 }
                 // An empty or null reply leaves the id empty, which makes the connection state
                 // false below.
-                if (obj != null && obj.Length > 0)
-                    m_ConnectionId = (string)obj[0];
+                if (connectReply != null && connectReply.Length > 0)
+                    m_ConnectionId = (string)connectReply[0];
                 else
                     m_ConnectionId = string.Empty;
 
@@ -500,8 +500,8 @@ namespace ATS48ModbusDeviceService
             // Left-pads with zeros and keeps the last four characters, so "A" becomes "000A" and
             // "12345" becomes "2345"; longer input is truncated to its low 16 bits.
             str = "0000" + str;
-            string str2 = str.Substring(str.Length - 4, 4);
-            ushort num = ushort.Parse(str2, System.Globalization.NumberStyles.HexNumber);
+            string lastFourDigits = str.Substring(str.Length - 4, 4);
+            ushort num = ushort.Parse(lastFourDigits, System.Globalization.NumberStyles.HexNumber);
             byte[] buffer = new byte[2];
             // Big-endian order: high byte first, so 0x1234 gives { 0x12, 0x34 }.
             buffer[0] = (byte)((num & 0xff00) >> 8);
