@@ -323,18 +323,13 @@ namespace ATS48ModbusDeviceService
 
         public bool WriteParameter(IParameter param, IAttribute value)
         {
-            bool result = false;
             // The attribute is converted to a single 16-bit register value before the write.
-            result = WriteParameter(param, ATS48ParameterManagerBrick.ConvertToUInt16(value));
-
-            return result;
+            return WriteParameter(param, ATS48ParameterManagerBrick.ConvertToUInt16(value));
         }
 
         public bool WriteCommand(IParameter param, IAttribute value)
         {
-            bool result = false;
-            result = WriteCommand(param, ATS48ParameterManagerBrick.ConvertToUInt16(value));
-            return result;
+            return WriteCommand(param, ATS48ParameterManagerBrick.ConvertToUInt16(value));
         }
 
         public bool WriteCommand(IParameter param, UInt16 value)
