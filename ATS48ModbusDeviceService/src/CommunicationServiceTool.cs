@@ -195,7 +195,7 @@ namespace ATS48ModbusDeviceService
 
                     // Primary read of the value part
                     object[] data = m_DeviceBrick.ProtocolsManager.ExecuteCommunicationService(SERVICE_READ_PARAMETER,
-                        new object[] {m_ConnectionId , BitConverter.ToUInt16(((IAttribute)param.GetAttribute(ATTRIBUTE_MB_ADDRESS)).AsBytes(), 0), registers, TIME_OUT });
+                        new object[] {m_ConnectionId , BitConverter.ToUInt16(param.GetAttribute(ATTRIBUTE_MB_ADDRESS).AsBytes(), 0), registers, TIME_OUT });
                     if (data != null && data.Length > 1 && data[1] is string)
                     {
                         // convert the hex value into a number using the parameter valorization; two
@@ -249,7 +249,7 @@ namespace ATS48ModbusDeviceService
                     // The register address is taken from the first two bytes of the mbAddress
                     // attribute in the platform's native byte order, and the value is sent as four
                     // lowercase hex digits, e.g. 10 becomes "000a".
-                    object[] objRes = m_DeviceBrick.ProtocolsManager.ExecuteCommunicationService(SERVICE_WRITE_PARAMETER, new object[] { m_ConnectionId, BitConverter.ToUInt16(((IAttribute)param.GetAttribute(ATTRIBUTE_MB_ADDRESS)).AsBytes(), 0), value.ToString("x4"), TIME_OUT });
+                    object[] objRes = m_DeviceBrick.ProtocolsManager.ExecuteCommunicationService(SERVICE_WRITE_PARAMETER, new object[] { m_ConnectionId, BitConverter.ToUInt16(param.GetAttribute(ATTRIBUTE_MB_ADDRESS).AsBytes(), 0), value.ToString("x4"), TIME_OUT });
                     if (objRes != null && objRes.Length > 0)
                         result = (objRes[0].ToString() == m_ConnectionId);
                     else
@@ -304,7 +304,7 @@ namespace ATS48ModbusDeviceService
             {
                 try
                 {
-                    object[] objRes = m_DeviceBrick.ProtocolsManager.ExecuteCommunicationService(SERVICE_WRITE_PARAMETER, new object[] { m_ConnectionId, BitConverter.ToUInt16(((IAttribute)param.GetAttribute(ATTRIBUTE_MB_ADDRESS)).AsBytes(), 0), value.ToString("x4"), TIME_OUT });
+                    object[] objRes = m_DeviceBrick.ProtocolsManager.ExecuteCommunicationService(SERVICE_WRITE_PARAMETER, new object[] { m_ConnectionId, BitConverter.ToUInt16(param.GetAttribute(ATTRIBUTE_MB_ADDRESS).AsBytes(), 0), value.ToString("x4"), TIME_OUT });
                     if (objRes != null && objRes.Length > 0)
                         result = (objRes[0].ToString() == m_ConnectionId);
                     else
@@ -343,7 +343,7 @@ namespace ATS48ModbusDeviceService
             {
                 try
                 {
-                    object[] objRes = m_DeviceBrick.ProtocolsManager.ExecuteCommunicationService(SERVICE_WRITE_PARAMETER, new object[] { m_ConnectionId, BitConverter.ToUInt16(((IAttribute)param.GetAttribute(ATTRIBUTE_MB_ADDRESS)).AsBytes(), 0), value.ToString("x4"), TIME_OUT });
+                    object[] objRes = m_DeviceBrick.ProtocolsManager.ExecuteCommunicationService(SERVICE_WRITE_PARAMETER, new object[] { m_ConnectionId, BitConverter.ToUInt16(param.GetAttribute(ATTRIBUTE_MB_ADDRESS).AsBytes(), 0), value.ToString("x4"), TIME_OUT });
                     if (objRes != null && objRes.Length > 0)
                         result = (objRes[0].ToString() == m_ConnectionId);
                     else
@@ -413,7 +413,7 @@ namespace ATS48ModbusDeviceService
 
                     // Primary read of the value part
 
-                    object[] data = m_DeviceBrick.ProtocolsManager.ExecuteCommunicationService(SERVICE_READ_PARAMETER, new object[] { m_ConnectionId, BitConverter.ToUInt16(((IAttribute)param.GetAttribute(ATTRIBUTE_MB_ADDRESS)).AsBytes(), 0), registers, TIME_OUT });
+                    object[] data = m_DeviceBrick.ProtocolsManager.ExecuteCommunicationService(SERVICE_READ_PARAMETER, new object[] { m_ConnectionId, BitConverter.ToUInt16(param.GetAttribute(ATTRIBUTE_MB_ADDRESS).AsBytes(), 0), registers, TIME_OUT });
                     // The register count is given by the caller, not derived from the data type,
                     // and the reply text is split into four-digit values.
                     if (data != null && data.Length > 1 && data[1] is string)
