@@ -69,7 +69,7 @@ namespace ATS48ModbusDeviceService
         public bool InitConnection()
         {
             bool connectionState = false;
-            object[] obj = null;
+            object[] connectReply = null;
             IDeviceBrick parentDevice = m_DeviceBrick.ParentDevice;
             if (parentDevice != null)
             {
@@ -81,16 +81,16 @@ namespace ATS48ModbusDeviceService
                     object[] usrInfos = m_DeviceBrick.ParentDevice.ProtocolsManager.GetUserConnectionInfoAsObjects();
                     // The first user-info entry must be a boxed byte, or the cast throws out of
                     // InitConnection.
-                    obj = m_DeviceBrick.ParentDevice.ProtocolsManager.Connect(new object[] { (byte)usrInfos[0], TIME_OUT });
+                    connectReply = m_DeviceBrick.ParentDevice.ProtocolsManager.Connect(new object[] { (byte)usrInfos[0], TIME_OUT });
                 }
                 else
                 {
-                    obj = m_DeviceBrick.ParentDevice.ProtocolsManager.Connect(new object[] { (byte)127, TIME_OUT });
+                    connectReply = m_DeviceBrick.ParentDevice.ProtocolsManager.Connect(new object[] { (byte)127, TIME_OUT });
                 }
                 // An empty or null reply leaves the id empty, which makes the connection state
                 // false below.
-                if (obj != null && obj.Length > 0)
-                    m_ConnectionId = (string)obj[0];
+                if (connectReply != null && connectReply.Length > 0)
+                    m_ConnectionId = (string)connectReply[0];
                 else
                     m_ConnectionId = string.Empty;
 
@@ -195,7 +195,7 @@ namespace ATS48ModbusDeviceService
 
                     // Primary read of the value part
                     object[] data = m_DeviceBrick.ProtocolsManager.ExecuteCommunicationService(SERVICE_READ_PARAMETER,
-                        new object[] {m_ConnectionId , BitConverter.ToUInt16(((IAttribute)param.GetAttribute(ATTRIBUTE_MB_ADDRESS)).AsBytes(), 0), registers, TIME_OUT });
+                        new object[] {m_ConnectionId , BitConverter.ToUInt16(param.GetAttribute(ATTRIBUTE_MB_ADDRESS).AsBytes(), 0), registers, TIME_OUT });
                     if (data != null && data.Length > 1 && data[1] is string)
                     {
                         // convert the hex value into a number using the parameter valorization; two
@@ -249,7 +249,7 @@ namespace ATS48ModbusDeviceService
                     // The register address is taken from the first two bytes of the mbAddress
                     // attribute in the platform's native byte order, and the value is sent as four
                     // lowercase hex digits, e.g. 10 becomes "000a".
-                    object[] objRes = m_DeviceBrick.ProtocolsManager.ExecuteCommunicationService(SERVICE_WRITE_PARAMETER, new object[] { m_ConnectionId, BitConverter.ToUInt16(((IAttribute)param.GetAttribute(ATTRIBUTE_MB_ADDRESS)).AsBytes(), 0), value.ToString("x4"), TIME_OUT });
+                    object[] objRes = m_DeviceBrick.ProtocolsManager.ExecuteCommunicationService(SERVICE_WRITE_PARAMETER, new object[] { m_ConnectionId, BitConverter.ToUInt16(param.GetAttribute(ATTRIBUTE_MB_ADDRESS).AsBytes(), 0), value.ToString("x4"), TIME_OUT });
                     if (objRes != null && objRes.Length > 0)
                         result = (objRes[0].ToString() == m_ConnectionId);
                     else
@@ -304,7 +304,7 @@ namespace ATS48ModbusDeviceService
             {
                 try
                 {
-                    object[] objRes = m_DeviceBrick.ProtocolsManager.ExecuteCommunicationService(SERVICE_WRITE_PARAMETER, new object[] { m_ConnectionId, BitConverter.ToUInt16(((IAttribute)param.GetAttribute(ATTRIBUTE_MB_ADDRESS)).AsBytes(), 0), value.ToString("x4"), TIME_OUT });
+                    object[] objRes = m_DeviceBrick.ProtocolsManager.ExecuteCommunicationService(SERVICE_WRITE_PARAMETER, new object[] { m_ConnectionId, BitConverter.ToUInt16(param.GetAttribute(ATTRIBUTE_MB_ADDRESS).AsBytes(), 0), value.ToString("x4"), TIME_OUT });
                     if (objRes != null && objRes.Length > 0)
                         result = (objRes[0].ToString() == m_ConnectionId);
                     else
@@ -323,18 +323,13 @@ namespace ATS48ModbusDeviceService
 
         public bool WriteParameter(IParameter param, IAttribute value)
         {
-            bool result = false;
             // The attribute is converted to a single 16-bit register value before the write.
-            result = WriteParameter(param, ATS48ParameterManagerBrick.ConvertToUInt16(value));
-
-            return result;
+            return WriteParameter(param, ATS48ParameterManagerBrick.ConvertToUInt16(value));
         }
 
         public bool WriteCommand(IParameter param, IAttribute value)
         {
-            bool result = false;
-            result = WriteCommand(param, ATS48ParameterManagerBrick.ConvertToUInt16(value));
-            return result;
+            return WriteCommand(param, ATS48ParameterManagerBrick.ConvertToUInt16(value));
         }
 
         public bool WriteCommand(IParameter param, UInt16 value)
@@ -348,7 +343,7 @@ namespace ATS48ModbusDeviceService
             {
                 try
                 {
-                    object[] objRes = m_DeviceBrick.ProtocolsManager.ExecuteCommunicationService(SERVICE_WRITE_PARAMETER, new object[] { m_ConnectionId, BitConverter.ToUInt16(((IAttribute)param.GetAttribute(ATTRIBUTE_MB_ADDRESS)).AsBytes(), 0), value.ToString("x4"), TIME_OUT });
+                    object[] objRes = m_DeviceBrick.ProtocolsManager.ExecuteCommunicationService(SERVICE_WRITE_PARAMETER, new object[] { m_ConnectionId, BitConverter.ToUInt16(param.GetAttribute(ATTRIBUTE_MB_ADDRESS).AsBytes(), 0), value.ToString("x4"), TIME_OUT });
                     if (objRes != null && objRes.Length > 0)
                         result = (objRes[0].ToString() == m_ConnectionId);
                     else
@@ -418,7 +413,7 @@ namespace ATS48ModbusDeviceService
 
                     // Primary read of the value part
 
-                    object[] data = m_DeviceBrick.ProtocolsManager.ExecuteCommunicationService(SERVICE_READ_PARAMETER, new object[] { m_ConnectionId, BitConverter.ToUInt16(((IAttribute)param.GetAttribute(ATTRIBUTE_MB_ADDRESS)).AsBytes(), 0), registers, TIME_OUT });
+                    object[] data = m_DeviceBrick.ProtocolsManager.ExecuteCommunicationService(SERVICE_READ_PARAMETER, new object[] { m_ConnectionId, BitConverter.ToUInt16(param.GetAttribute(ATTRIBUTE_MB_ADDRESS).AsBytes(), 0), registers, TIME_OUT });
                     // The register count is given by the caller, not derived from the data type,
                     // and the reply text is split into four-digit values.
                     if (data != null && data.Length > 1 && data[1] is string)
@@ -500,8 +495,8 @@ namespace ATS48ModbusDeviceService
             // Left-pads with zeros and keeps the last four characters, so "A" becomes "000A" and
             // "12345" becomes "2345"; longer input is truncated to its low 16 bits.
             str = "0000" + str;
-            string str2 = str.Substring(str.Length - 4, 4);
-            ushort num = ushort.Parse(str2, System.Globalization.NumberStyles.HexNumber);
+            string lastFourDigits = str.Substring(str.Length - 4, 4);
+            ushort num = ushort.Parse(lastFourDigits, System.Globalization.NumberStyles.HexNumber);
             byte[] buffer = new byte[2];
             // Big-endian order: high byte first, so 0x1234 gives { 0x12, 0x34 }.
             buffer[0] = (byte)((num & 0xff00) >> 8);
