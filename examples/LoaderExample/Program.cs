@@ -1,5 +1,5 @@
-// Example of the Zephyr DTM's loader services (025): a loader asks the protocol to use, then configures the
-// box from a file that the customer gives.
+// Example of the Zephyr DTM's loader services (ZephyrSystemServices): a loader asks the protocol to use, then
+// configures the box from a file that the customer gives.
 using System;
 using System.IO;
 using System.Linq;

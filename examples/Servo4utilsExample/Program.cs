@@ -1,4 +1,4 @@
-// Example of Servo4utils (017): parameter numbers, firmware text, a parameter value shown, written and
+// Example of Servo4utils: parameter numbers, firmware text, a parameter value shown, written and
 // shown in hex, and a method run on a worker thread.
 using System;
 using System.Globalization;

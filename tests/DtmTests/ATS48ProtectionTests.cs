@@ -17,9 +17,9 @@ using Xunit;
 namespace DtmTests
 {
     /// <summary>
-    /// The password functions (008, 009). Their dialogs are shown by the test hook as the function manager shows
-    /// them (user data, then layout); it types each attempt into the fields and presses OK (Cancel for null),
-    /// again while the dialog refuses the entries, and notes the errors the dialog shows.
+    /// The password functions (ATS48Protection, ATS48ProtectionRemovePassword). Their dialogs are shown by the test
+    /// hook as the function manager shows them (user data, then layout); it types each attempt into the fields and
+    /// presses OK (Cancel for null), again while the dialog refuses the entries, and notes the errors the dialog shows.
     /// </summary>
     [Collection("ATS48 drive")]
     public class ATS48ProtectionTests

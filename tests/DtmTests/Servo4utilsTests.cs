@@ -23,7 +23,7 @@ using Format = Servo4utils.ParametersUtils.FormatType;
 
 namespace DtmTests
 {
-    /// <summary>Servo4utils (017) on the Lexium 26 DTM's kernel, given a drive module with the model below.</summary>
+    /// <summary>Servo4utils on the Lexium 26 DTM's kernel, given a drive module with the model below.</summary>
     public class Servo4utilsTests
     {
         private const string Modules = @"<Modules><Module id='DEV'>

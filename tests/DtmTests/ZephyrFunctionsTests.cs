@@ -20,8 +20,9 @@ using ZephyrProtection;
 namespace DtmTests
 {
     /// <summary>
-    /// The Zephyr functions (020, 021, 024, 025) against the tests' ATS22 drive. The function manager's dialogs are
-    /// answered by the test hook: the safety screen by <see cref="safetyAnswer"/>, the others with OK; each is noted.
+    /// The Zephyr functions (ZephyrFactorySettings, FirmwareVersion, ZephyrProtection, ZephyrSystemServices) against
+    /// the tests' ATS22 drive. The function manager's dialogs are answered by the test hook: the safety screen by
+    /// <see cref="safetyAnswer"/>, the others with OK; each is noted.
     /// </summary>
     [Collection("Zephyr drive")]
     public class ZephyrFunctionsTests : IAsynchronousServiceLauncher

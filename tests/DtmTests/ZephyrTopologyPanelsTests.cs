@@ -147,7 +147,7 @@ namespace DtmTests
                 Find<ComboBox>(panel, "comboReference").SelectedItem = "ATS-22D47Q";
                 Find<Button>(panel, "psButtonOK").PerformClick();
                 Assert.Equal(new[] { "ATS-22D47Q", "47" }, new[] { Get(Current + "Drive_Reference"), Get(Current + "Drive_In") });
-                // The new rating's partial factory settings (025): In with its limits, IcL, and ILt's maximum.
+                // The new rating's partial factory settings (ZephyrSystemServices): In with its limits, IcL, and ILt's maximum.
                 Assert.Equal(new[] { "47", "47", "19" }, new[] { "Value", "FactoryValue", "MinValue" }.Select(a => Get(Drive + "Conf|PRM#In|ATB#" + a)));
                 Assert.Equal(new[] { "47", "350" }, new[] { Get(Drive + "Conf|PRM#IcL|ATB#Value"), Get(Drive + "Set|PRM#ILt|ATB#MaxValue") });
                 // After an edit of In, another reference still brings its own ratings.

@@ -1,5 +1,5 @@
 // Stand-in for the framework's communication service interface (outside the project): what the drive
-// services call on a product's Modbus tool (ATS48 004, Zephyr 023).
+// services call on a product's Modbus tool (ATS48ModbusDeviceService, ZephyrModbusDeviceService).
 using System.Collections.Generic;
 using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Valorizations.Parameters;

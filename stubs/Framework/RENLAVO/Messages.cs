@@ -1,5 +1,5 @@
 // Stand-in for the framework's message-box settings under the RENLAVO.FM namespace (outside the project),
-// which 014 uses; the function manager shows them as it shows DD.FM's.
+// which RENLAVO.SysDev.System uses; the function manager shows them as it shows DD.FM's.
 namespace RENLAVO.FM
 {
     public enum MsgIco

@@ -1,4 +1,4 @@
-// Stand-in for the framework's SystemDevice namespace (outside the project), which 007 aliases.
+// Stand-in for the framework's SystemDevice namespace (outside the project), which ATS48ParameterManager aliases.
 namespace SystemDevice
 {
     public static class SystemDeviceIds

@@ -1,3 +1,3 @@
-// Stand-in for the framework's log namespace (outside the project), which 014 imports without naming
+// Stand-in for the framework's log namespace (outside the project), which RENLAVO.SysDev.System imports without naming
 // its types.
 namespace Tools.Log { public static class Imported { } }
