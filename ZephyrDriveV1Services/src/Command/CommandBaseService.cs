@@ -83,7 +83,7 @@ namespace ZephyrDriveV1Services.Command
             // and 0 is returned.
             if (communicationService != null)
             {
-                communicationService.ReadParameter((ushort)0x010C, ref ctrlUint16);
+                communicationService.ReadParameter(CommandConstants.MBADDRESS_CONTROL_COMMAND, ref ctrlUint16);
             }
 
             // The read value is parsed as hex text, so "1F" gives 31.
@@ -93,7 +93,7 @@ namespace ZephyrDriveV1Services.Command
         protected bool SetControlCommand(ushort value)
         {
             // This is the same register that WriteCommand(string) writes.
-            bool flag = CommunicationService.WriteParameter(0x2F0, value.ToString());
+            bool flag = CommunicationService.WriteParameter(CommandConstants.MBADDRESS_CONTROL_REGISTER, value.ToString());
             return flag;
         }
 
@@ -162,7 +162,7 @@ namespace ZephyrDriveV1Services.Command
                     IList<string> dataList = new List<string>(){data.ToString()};
                     object[] returns = systemDevice.ProtocolsManager.ExecuteCommunicationService(SERVICE_WRITE_MULTIPLE_PARAMETERS,
                         serviceTool.ConnectionId,                                          
-                        (ushort)0x02f0,
+                        CommandConstants.MBADDRESS_CONTROL_REGISTER,
                         dataList, 
                         TIME_OUT);                                          
 
