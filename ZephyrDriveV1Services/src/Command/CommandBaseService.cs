@@ -121,7 +121,7 @@ namespace ZephyrDriveV1Services.Command
                 {
                     object[] returns = systemDevice.ProtocolsManager.ExecuteCommunicationService(SERVICE_WRITE_PARAMETER,
                         serviceTool.ConnectionId,                                          
-                        BitConverter.ToUInt16(((IAttribute) param.GetAttribute(ATTRIBUTE_MB_ADDRESS)).AsBytes(), 0),      // mbAdress
+                        BitConverter.ToUInt16(param.GetAttribute(ATTRIBUTE_MB_ADDRESS).AsBytes(), 0),      // mbAdress
                         value.ToString("x4"),
                         TIME_OUT);                                          
 

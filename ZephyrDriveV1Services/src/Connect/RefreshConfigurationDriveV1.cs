@@ -52,7 +52,7 @@ namespace ZephyrDriveV1Services.Connect
         private readonly IGroup groupFamily2;
 
         public RefreshConfigurationDriveV1(IDeviceBrick serviceOwner)
-            : base(SERVICE_ID, (IServiceOwner)serviceOwner)
+            : base(SERVICE_ID, serviceOwner)
         {
             systemDevice = serviceOwner;
             var models = systemDevice.ParametersManager.GetModels();

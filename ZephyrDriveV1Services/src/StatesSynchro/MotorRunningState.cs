@@ -38,7 +38,7 @@ namespace ZephyrDriveV1Services.StatesSynchro
 
 
         public MotorRunningState(IDeviceBrick serviceOwner)
-            : base(SERVICE_ID, (IServiceOwner)serviceOwner)
+            : base(SERVICE_ID, serviceOwner)
         {
             deviceBrick = (DeviceBrick)serviceOwner;
             devicePm = deviceBrick.ParametersManager;

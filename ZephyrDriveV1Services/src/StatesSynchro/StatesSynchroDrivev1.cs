@@ -280,7 +280,7 @@ namespace ZephyrDriveV1Services.StatesSynchro
                     bool localResult = true;
                     foreach (string parameterName in DEVICE_STATES)
                     {
-                        param = configState.GetParameter(parameterName) as IParameter;
+                        param = configState.GetParameter(parameterName);
                         if (param != null)
                         {
                             attr = param.GetAttribute("value");
@@ -438,7 +438,7 @@ namespace ZephyrDriveV1Services.StatesSynchro
                 if (readResult)
                 {
                     UInt32 newStatus = UInt32.Parse(status.ToString(), NumberStyles.HexNumber);
-                    UpdateCommandStatus(Convert.ToUInt32(newStatus));
+                    UpdateCommandStatus(newStatus);
                     result = true;
                 }
             }
