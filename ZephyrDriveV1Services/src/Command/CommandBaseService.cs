@@ -93,8 +93,7 @@ namespace ZephyrDriveV1Services.Command
         protected bool SetControlCommand(ushort value)
         {
             // This is the same register that WriteCommand(string) writes.
-            bool flag = CommunicationService.WriteParameter(CommandConstants.MBADDRESS_CONTROL_REGISTER, value.ToString());
-            return flag;
+            return CommunicationService.WriteParameter(CommandConstants.MBADDRESS_CONTROL_REGISTER, value.ToString());
         }
 
         public override void EndExecute()

@@ -49,10 +49,8 @@ namespace ZephyrDriveV1Services.Command
             // Resolves iParameterCtrL and ctrlParam, which both the write and the local update
             // below use.
             GetCtrLParameters();
-            ushort val = 0;
-            val=0;
             // Writing 0 clears every command bit in the word, d0 included.
-            result = WriteCommand(iParameterCtrL, val);
+            result = WriteCommand(iParameterCtrL, 0);
             if (result == true)
             {
                 // The local CtrL value is set to 0 only after a successful write, so it mirrors

@@ -76,8 +76,7 @@ namespace ZephyrDriveV1Services.Command
             var status = connectionStatus.AsString();
 
             // Exact, case-sensitive match.
-            var result = status.Equals("ONLINE");
-            return result;
+            return status.Equals("ONLINE");
         }
 
         private IDeviceBrick GetRootDevice()

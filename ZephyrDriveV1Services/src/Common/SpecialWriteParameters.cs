@@ -133,8 +133,7 @@ namespace ZephyrDriveV1Services.Common
         private bool IsConnected()
         {
             string status = connexionAttribute.AsString();
-            bool retVal = status.Equals("ONLINE");
-            return retVal;
+            return status.Equals("ONLINE");
         }
 
 

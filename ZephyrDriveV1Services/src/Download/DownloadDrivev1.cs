@@ -315,13 +315,9 @@ namespace ZephyrDriveV1Services.Download
             // Each parameter is written from its Value attribute, and the write's return decides
             // whether the download goes on.
             const string EMPTY_PATH = @"Value";
-            bool result = false;
-
             IAttribute attrib = parameter.GetAttribute(EMPTY_PATH);
 
-            result = communicationService.WriteParameter(parameter, attrib);
-
-            return result;
+            return communicationService.WriteParameter(parameter, attrib);
         }
 
         #endregion

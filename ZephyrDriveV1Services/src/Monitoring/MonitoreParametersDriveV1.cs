@@ -306,8 +306,7 @@ namespace ZephyrDriveV1Services.Monitoring
             iConnectionAttr = sysDevice.ExtraDataParametersManager.
                GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#ConnexionStatus|ATB#value");
             string val = iConnectionAttr.AsString();
-            bool isTrue = val.Equals("ONLINE");
-            return isTrue;
+            return val.Equals("ONLINE");
         }
 
         private IDeviceBrick GetRootDevice()
@@ -486,8 +485,7 @@ namespace ZephyrDriveV1Services.Monitoring
 
         private IParameter GetInFParameter()
         {
-            IParameter p1 = this.devicePm.GetElement("MDL#DeviceParameters|CFG#UTIL|PRM#InF") as IParameter;
-            return p1;
+            return this.devicePm.GetElement("MDL#DeviceParameters|CFG#UTIL|PRM#InF") as IParameter;
         }
     }
 }

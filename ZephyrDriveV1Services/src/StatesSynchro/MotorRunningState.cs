@@ -76,8 +76,7 @@ namespace ZephyrDriveV1Services.StatesSynchro
         private IGroup GetFactorySettingsGroup()
         {
             IModel model = deviceBrick.parametersManager.GetModel(MODEL_DEVICE_PARAMETERS);
-            IGroup group = model.GetGroup(GROUP_MOTORRUNNING_SETTINGS);
-            return group;
+            return model.GetGroup(GROUP_MOTORRUNNING_SETTINGS);
         }
 
 

@@ -372,8 +372,7 @@ namespace ZephyrDriveV1Services.StatesSynchro
             string connectionStatus = attrib.AsString();
 
             // Requires an exact, case-sensitive match; any other status text counts as offline.
-            bool result = connectionStatus.Equals("ONLINE");
-            return result;
+            return connectionStatus.Equals("ONLINE");
         }
 
         /// <summary>
