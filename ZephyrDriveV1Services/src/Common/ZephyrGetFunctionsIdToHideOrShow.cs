@@ -30,7 +30,7 @@ namespace ZephyrDriveV1Services.Common
             FdtDtmContextPhase phase = (FdtDtmContextPhase)arguments[0];
 
             string[] idToKeep = new string[0];
-            string[] firstArray = new string[0];
+            string[] idToHide = new string[0];
            
             // Only Configuration hides anything. Every other phase gets two empty arrays. The
             // result holds the keep list first and the hide list second.
@@ -38,11 +38,11 @@ namespace ZephyrDriveV1Services.Common
             {
                 case FdtDtmContextPhase.Configuration:
                     idToKeep = new string[0];
-                    firstArray = new string[] { "SetFactorySettings","SetMacroConfigurations" };
+                    idToHide = new string[] { "SetFactorySettings","SetMacroConfigurations" };
                     break;
                             
             }
-            return new object[] { idToKeep, firstArray };
+            return new object[] { idToKeep, idToHide };
         }
 
     }
