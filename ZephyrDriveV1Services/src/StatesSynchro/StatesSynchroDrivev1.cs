@@ -103,7 +103,7 @@ namespace ZephyrDriveV1Services.StatesSynchro
         #endregion
         #region Membre fields
 
-        private bool bit1;
+        private bool liBit1Value;
 
         UInt32EnumAttribute attributeStts = null;
         
@@ -125,7 +125,7 @@ namespace ZephyrDriveV1Services.StatesSynchro
 
         BooleanAttribute parameterStopAttribute;
         IAttribute fcsDone;
-        IAttribute attrib;
+        IAttribute commandDisconnectAttrib;
 
         SystemDeviceBrick sysDevice;
         IAttribute ctrlDone;
@@ -194,7 +194,7 @@ namespace ZephyrDriveV1Services.StatesSynchro
             parameterStopAttribute = (BooleanAttribute)systemDevice.ExtraDataParametersManager.GetAttribute(FCSState);
             fcsDone = systemDevice.ExtraDataParametersManager.GetAttribute(FCSdone);
             active = systemDevice.ExtraDataParametersManager.GetAttribute(COMMAND_PANEL_ACTIVE_ATTRIBUTE_FULL_PATH);
-            attrib = systemDevice.ExtraDataParametersManager.GetAttribute(COMMAND_PANEL_DEACTIVATED_ATTRIBUTE_FULL_PATH);
+            commandDisconnectAttrib = systemDevice.ExtraDataParametersManager.GetAttribute(COMMAND_PANEL_DEACTIVATED_ATTRIBUTE_FULL_PATH);
             operationEnabled =
                 systemDevice.ExtraDataParametersManager.GetAttribute(COMMAND_PANEL_RUN_ALLOWED_ATTRIBUTE_FULL_PATH);
             stateIsConnected =
@@ -474,9 +474,9 @@ namespace ZephyrDriveV1Services.StatesSynchro
                         {
                             fcsDone.ChangeFrom(this, true);
                             ctrlDone.ChangeFrom(this, true);
-                            if (attrib != null)
+                            if (commandDisconnectAttrib != null)
                             {
-                                attrib.ChangeFrom(this, true);
+                                commandDisconnectAttrib.ChangeFrom(this, true);
                             }
                             
                             if (active != null)
@@ -517,11 +517,11 @@ namespace ZephyrDriveV1Services.StatesSynchro
 
             if (operationEnabled != null && stateIsConnected != null)
             {
-                bool c = stateIsConnected.AsBoolean();
-                var d = runningBit && !stopCommand;
+                bool isConnected = stateIsConnected.AsBoolean();
+                var motorRunning = runningBit && !stopCommand;
                 // Run is enabled only while the motor runs without a stop command and the panel is
                 // connected.
-                operationEnabled.ChangeFrom(this, (!d ? false : c));
+                operationEnabled.ChangeFrom(this, (!motorRunning ? false : isConnected));
             }
             // The dependent service runs after every control-command update, when the device
             // offers it.
@@ -547,15 +547,15 @@ namespace ZephyrDriveV1Services.StatesSynchro
             bool highPowerSupply       = bits.Get(1);
             bool inFault               = bits.Get(2);
             bool localModeForced       = bits.Get(14);
-            // bit1 holds bit 7 of the status word, not bit 1. liBit mirrors it, and a clear bit 7
+            // liBit1Value holds bit 7 of the status word. liBit mirrors it, and a clear bit 7
             // ends an active local stop, which is never set here.
-            bit1 = bits.Get(7);
+            liBit1Value = bits.Get(7);
             #endregion
             if (liBit != null)
             {
-                liBit.ChangeFrom(this, bit1);
+                liBit.ChangeFrom(this, liBit1Value);
             }
-            if ((!bit1) && (localStopAttrib != null) && (localStopAttrib.AsBoolean()))
+            if ((!liBit1Value) && (localStopAttrib != null) && (localStopAttrib.AsBoolean()))
             {
                 localStopAttrib.ChangeFrom(this, false);
             }
