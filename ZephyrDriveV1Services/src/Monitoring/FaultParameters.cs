@@ -20,7 +20,7 @@ namespace ZephyrDriveV1Services.Monitoring
         private UInt32EnumAttribute attributeLAC;
         private IList<IParameter> faultHistoryList = new List<IParameter>();
         private IGroup faultGroup;
-        private IGroup tempGroup;      
+        private IGroup displayHistoryGroup;      
         private IList<IParameter> FaultHistoryParameters;
         private const string systemExtraDataPMFullId = "ATS22#SystemDeviceModule#SystemDeviceModule.CD.ExtraData.ParameterModel";
 
@@ -65,7 +65,7 @@ namespace ZephyrDriveV1Services.Monitoring
         private void GetFaultParameters()
         {
             faultGroup = (IGroup)devicePm.GetElement("MDL#DeviceParameters|GRP#FaultDataSources.TVFault.LastHistory");
-            tempGroup = (IGroup)devicePm.GetElement("MDL#DeviceParameters|GRP#FaultDataSources.TVFault.DispalyHistory");
+            displayHistoryGroup = (IGroup)devicePm.GetElement("MDL#DeviceParameters|GRP#FaultDataSources.TVFault.DispalyHistory");
             
             // Subgroup parameters are appended to the list returned by GetParameters, so whether
             // this changes the group itself depends on that list being a copy.
@@ -93,16 +93,16 @@ namespace ZephyrDriveV1Services.Monitoring
         }
 
         /// <summary>
-        /// tempGroup is cleared before it is refilled, so it only ever holds the set for the
+        /// displayHistoryGroup is cleared before it is refilled, so it only ever holds the set for the
         /// current LAC state; the persist flag chooses between real fault labels and plain
         /// parameter ids.
         /// </summary>
-        private void UpdateFaultGroup(bool IsTrue)
+        private void UpdateFaultGroup(bool isLACOn)
         {
             bool flag = GetPersistAttributeAsBoolean();
-            if (IsTrue)
+            if (isLACOn)
             {
-                tempGroup.Clear();
+                displayHistoryGroup.Clear();
                 faultHistoryList = FaultHistoryParameters;
                 if (flag)
                 {
@@ -113,7 +113,7 @@ namespace ZephyrDriveV1Services.Monitoring
             }
             else
             {
-                this.tempGroup.Clear();
+                this.displayHistoryGroup.Clear();
                 if (flag)
                 {
                     this.UpdateFaultLACOffParameters();
@@ -159,7 +159,7 @@ namespace ZephyrDriveV1Services.Monitoring
                 {
                     param.GetAttribute("LongLabel").ChangeFrom(this, param.GetAttribute("LongLabel").AsString());
                 }
-                tempGroup.AddParameter(param, param.Id);
+                displayHistoryGroup.AddParameter(param, param.Id);
             }
             
         }
@@ -172,7 +172,7 @@ namespace ZephyrDriveV1Services.Monitoring
                     {
                         string fault = param.GetAttribute("Value").AsString();
                     }
-                    tempGroup.AddParameter(param, param.Id);                                
+                    displayHistoryGroup.AddParameter(param, param.Id);                                
             }
         }
 
@@ -181,7 +181,7 @@ namespace ZephyrDriveV1Services.Monitoring
             foreach (IParameter param in this.FaultHistoryParameters_LAC_Off)
             {
                 param.GetAttribute("Mnemo").ChangeFrom(this, param.Id);
-                this.tempGroup.AddParameter(param, param.Id);
+                this.displayHistoryGroup.AddParameter(param, param.Id);
             }
             
         }

@@ -24,7 +24,7 @@ namespace ZephyrDriveV1Services.Monitoring
                 {
                     param.GetAttribute("LongLabel").ChangeFrom(this, faultAttribute.AsDisplayedValue());
                 }
-                tempGroup.AddParameter(param, param.Id);
+                displayHistoryGroup.AddParameter(param, param.Id);
             }
         }
     }
