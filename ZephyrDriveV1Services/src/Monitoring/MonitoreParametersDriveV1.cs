@@ -27,7 +27,7 @@ namespace ZephyrDriveV1Services.Monitoring
         /// <summary>
         /// LAC counts as off only at 0. Any other value means on.
         /// </summary>
-        private const uint oFF_VALUE = 0;
+        private const uint OFF_VALUE = 0;
         #endregion
 
         private IDeviceBrick currentDevice;
@@ -189,7 +189,7 @@ namespace ZephyrDriveV1Services.Monitoring
             {
                 // The cast requires AsObject to return a boxed UInt32. Any other type throws
                 // InvalidCastException.
-                if ((UInt32)attribute.AsObject() == oFF_VALUE)
+                if ((UInt32)attribute.AsObject() == OFF_VALUE)
                 {
                     IsLAC_On = false;
                 }
@@ -208,11 +208,11 @@ namespace ZephyrDriveV1Services.Monitoring
         {
             faultGroup = (IGroup)devicePm.GetElement("MDL#DeviceParameters|GRP#FaultDataSources.TVFault.LastHistory");
             FaultHistoryParameters = faultGroup.GetParameters();
-            foreach (var faultparameter in faultGroup.GetSubgroups())
+            foreach (var faultSubgroup in faultGroup.GetSubgroups())
             {
-                foreach(var faultparameter1 in faultparameter.GetParameters())
+                foreach(var faultparameter in faultSubgroup.GetParameters())
                 {
-                    FaultHistoryParameters.Add(faultparameter1);
+                    FaultHistoryParameters.Add(faultparameter);
                 }
             }
         }
@@ -221,11 +221,11 @@ namespace ZephyrDriveV1Services.Monitoring
         {
             faultGroup_LAC_off = (IGroup)devicePm.GetElement("MDL#DeviceParameters|GRP#FaultDataSources.TVFault.LastHistory.LAC_OFF");
             FaultHistoryParameters_LAC_Off = faultGroup_LAC_off.GetParameters();
-            foreach (var faultparameter in faultGroup_LAC_off.GetSubgroups())
+            foreach (var faultSubgroup in faultGroup_LAC_off.GetSubgroups())
             {
-                foreach (var faultparameter1 in faultparameter.GetParameters())
+                foreach (var faultparameter in faultSubgroup.GetParameters())
                 {
-                    FaultHistoryParameters_LAC_Off.Add(faultparameter1);
+                    FaultHistoryParameters_LAC_Off.Add(faultparameter);
                 }
             }
         }
@@ -326,7 +326,7 @@ namespace ZephyrDriveV1Services.Monitoring
             if ((false == this.parameterStopAttribute.Value) && communicationService != null
                     && attributeLAC != null)
             {
-                if ((UInt32)attributeLAC.AsObject() == oFF_VALUE)
+                if ((UInt32)attributeLAC.AsObject() == OFF_VALUE)
                 {
                     IsLAC_On = false;
                 }
