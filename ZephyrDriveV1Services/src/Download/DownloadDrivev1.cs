@@ -190,7 +190,7 @@ namespace ZephyrDriveV1Services.Download
                     {
                         // Both lookups are cached after the first success, so every model reuses
                         // the same transfer parameter.
-                        GetFcsParameters();
+                        GetTransferParameter();
                         InitializeTransfer();
                         // Transfer protection brackets the whole group write. It is lifted again
                         // even when a parameter failed, before the interruption dialog opens.
@@ -261,7 +261,7 @@ namespace ZephyrDriveV1Services.Download
             }
         }
 
-        private void GetFcsParameters()
+        private void GetTransferParameter()
         {
             if (iParameterTR == null)
             {
@@ -314,8 +314,8 @@ namespace ZephyrDriveV1Services.Download
             
             // Each parameter is written from its Value attribute, and the write's return decides
             // whether the download goes on.
-            const string EMPTY_PATH = @"Value";
-            IAttribute attrib = parameter.GetAttribute(EMPTY_PATH);
+            const string VALUE_ATTRIBUTE = @"Value";
+            IAttribute attrib = parameter.GetAttribute(VALUE_ATTRIBUTE);
 
             return communicationService.WriteParameter(parameter, attrib);
         }
