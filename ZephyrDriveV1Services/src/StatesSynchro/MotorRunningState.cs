@@ -53,7 +53,7 @@ namespace ZephyrDriveV1Services.StatesSynchro
             // The group lookup is retried on each run until it is found.
             if (motorRunningGroup == null)
             {
-                motorRunningGroup = GetFactorySettingsGroup();
+                motorRunningGroup = GetMotorRunningGroup();
             }
             if (motorRunningGroup == null)
             {
@@ -73,7 +73,7 @@ namespace ZephyrDriveV1Services.StatesSynchro
         }
 
 
-        private IGroup GetFactorySettingsGroup()
+        private IGroup GetMotorRunningGroup()
         {
             IModel model = deviceBrick.parametersManager.GetModel(MODEL_DEVICE_PARAMETERS);
             return model.GetGroup(GROUP_MOTORRUNNING_SETTINGS);
