@@ -178,9 +178,9 @@ namespace ZephyrDriveV1Services.Connect
                     for (int i = 0; i < params2Param.Count; i++)
                     {
                         IAttribute mbAddrAttribute;
-                        int reGToRead = i;
+                        int regToRead = i;
                         int regWritten = 0x101;
-                        IParameter paramG2 = params2Param[reGToRead];
+                        IParameter paramG2 = params2Param[regToRead];
                         mbAddrAttribute = paramG2.GetAttribute("mbAddress");
                         int regAddress = 0;
                         int.TryParse(mbAddrAttribute.AsString(), out regAddress);
@@ -200,12 +200,12 @@ namespace ZephyrDriveV1Services.Connect
 
                             if (!Equals(attribute.AsString(), emptyVal))
                             {
-                                attribute.ChangeFrom(this, data[reGToRead]);
+                                attribute.ChangeFrom(this, data[regToRead]);
                             }
                         }
                         // Offset by the family 1 count so the bar keeps rising. With a total of
                         // 100 and 60 family 1 items, item 5 shows 65%.
-                        NotifyProgress(totalParameters, reGToRead + listParams1.Count);
+                        NotifyProgress(totalParameters, regToRead + listParams1.Count);
                     }
                 }
 
@@ -222,10 +222,10 @@ namespace ZephyrDriveV1Services.Connect
         {
             // named values
             const int TIMEOUT = 30 * 1000; //30 sec
-            var driveParamsBrick = (ParametersManagerBrick)Kernel.ElementsProvider.GetElement("ATS22#SystemDeviceModule#SystemDeviceModule.CD.ExtraData.ParameterModel");
+            var extraDataBrick = (ParametersManagerBrick)Kernel.ElementsProvider.GetElement("ATS22#SystemDeviceModule#SystemDeviceModule.CD.ExtraData.ParameterModel");
 
-            var connectionAttr = driveParamsBrick.parameterManagerPort.GetAttribute("MDL#Environment|CFG#States|CFG#AdditionnalStates|CFG#DeviceConnexionId|PRM#connexionId|ATB#value");
-            var commStatus = driveParamsBrick.parameterManagerPort.GetAttribute("MDL#Environment|CFG#States|CFG#AdditionnalStates|CFG#CommunicationStatus|PRM#CommunicationLost|ATB#value");
+            var connectionAttr = extraDataBrick.parameterManagerPort.GetAttribute("MDL#Environment|CFG#States|CFG#AdditionnalStates|CFG#DeviceConnexionId|PRM#connexionId|ATB#value");
+            var commStatus = extraDataBrick.parameterManagerPort.GetAttribute("MDL#Environment|CFG#States|CFG#AdditionnalStates|CFG#CommunicationStatus|PRM#CommunicationLost|ATB#value");
 
             // Communication OK = CommunicationLost==false
             commStatus.ChangeFrom(this, false);     
