@@ -30,7 +30,7 @@ namespace ZephyrDriveV1Services.Command
         internal IParameter iParameterCtrL;
         internal IAttribute ctrlParam;
 
-        private readonly RENLAVO.SysDev.Architecture.IDeviceBrick systemDevice;
+        private readonly RENLAVO.SysDev.Architecture.IDeviceBrick deviceBrick;
         private static ICommunicationService communicationService;
         private ServiceTool serviceTool;
 
@@ -39,8 +39,8 @@ namespace ZephyrDriveV1Services.Command
             : base(serviceId, serviceOwner)
         {
             // Throws InvalidCastException if the owner is not an IDeviceBrick.
-            systemDevice = (IDeviceBrick)serviceOwner;
-            serviceTool = new ServiceTool(systemDevice);
+            deviceBrick = (IDeviceBrick)serviceOwner;
+            serviceTool = new ServiceTool(deviceBrick);
         
         }
 
@@ -51,7 +51,7 @@ namespace ZephyrDriveV1Services.Command
                 // Created by the first call to this property and reused afterwards.
                 if (communicationService == null)
                 {
-                    communicationService = ServiceToolsFactory.ServiceToolsFactory.GetCommonServiceToolsInstance(systemDevice);
+                    communicationService = ServiceToolsFactory.ServiceToolsFactory.GetCommonServiceToolsInstance(deviceBrick);
                 }
 
                 return communicationService;
@@ -62,16 +62,16 @@ namespace ZephyrDriveV1Services.Command
         {
             get
             {
-                return systemDevice;
+                return deviceBrick;
             }
         }
 
         protected void GetCtrLParameters()
         {
             // Resolved once; later calls keep the cached parameter and attribute.
-            if (iParameterCtrL == null && systemDevice != null)
+            if (iParameterCtrL == null && deviceBrick != null)
             {
-                iParameterCtrL = systemDevice.ParametersManager.GetElement("MDL#DeviceParameters|CFG#COP|PRM#CtrL") as IParameter;
+                iParameterCtrL = deviceBrick.ParametersManager.GetElement("MDL#DeviceParameters|CFG#COP|PRM#CtrL") as IParameter;
                 ctrlParam = iParameterCtrL.GetAttribute("Value");
             }
         }
@@ -118,7 +118,7 @@ namespace ZephyrDriveV1Services.Command
             {
                 try
                 {
-                    object[] returns = systemDevice.ProtocolsManager.ExecuteCommunicationService(SERVICE_WRITE_PARAMETER,
+                    object[] returns = deviceBrick.ProtocolsManager.ExecuteCommunicationService(SERVICE_WRITE_PARAMETER,
                         serviceTool.ConnectionId,                                          
                         BitConverter.ToUInt16(param.GetAttribute(ATTRIBUTE_MB_ADDRESS).AsBytes(), 0),      // mbAdress
                         value.ToString("x4"),
@@ -159,7 +159,7 @@ namespace ZephyrDriveV1Services.Command
                 {
                     // Sent as decimal text, unlike the hex used by the other overload.
                     IList<string> dataList = new List<string>(){data.ToString()};
-                    object[] returns = systemDevice.ProtocolsManager.ExecuteCommunicationService(SERVICE_WRITE_MULTIPLE_PARAMETERS,
+                    object[] returns = deviceBrick.ProtocolsManager.ExecuteCommunicationService(SERVICE_WRITE_MULTIPLE_PARAMETERS,
                         serviceTool.ConnectionId,                                          
                         CommandConstants.MBADDRESS_CONTROL_REGISTER,
                         dataList, 

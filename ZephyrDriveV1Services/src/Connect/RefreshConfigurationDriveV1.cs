@@ -39,7 +39,7 @@ namespace ZephyrDriveV1Services.Connect
 
         private IProtocolsManagerPort protocolsManager;
         private DeviceBrick currentDevice;
-        private readonly IDeviceBrick systemDevice;
+        private readonly IDeviceBrick deviceBrick;
         private List<ParamsAddresses> paramsGroups;
         private readonly IGroup currentGroup;
         private CommunicationService.ICommunicationService communicationService;
@@ -54,8 +54,8 @@ namespace ZephyrDriveV1Services.Connect
         public RefreshConfigurationDriveV1(IDeviceBrick serviceOwner)
             : base(SERVICE_ID, serviceOwner)
         {
-            systemDevice = serviceOwner;
-            var models = systemDevice.ParametersManager.GetModels();
+            deviceBrick = serviceOwner;
+            var models = deviceBrick.ParametersManager.GetModels();
 
             // Old implementation groups this way: ie for Family1, ModbusSL_ParametersSynchro contained all parameters of all reg groups (1 read of each group)
             // baseline variable used by rest of code: currentGroup
@@ -238,7 +238,7 @@ namespace ZephyrDriveV1Services.Connect
             // disconnect : guard clause
             if(!string.IsNullOrEmpty(connectId))
             {
-                systemDevice.ProtocolsManager.Disconnect(connectId, TIMEOUT);                
+                deviceBrick.ProtocolsManager.Disconnect(connectId, TIMEOUT);                
             }
 
         }
@@ -246,7 +246,7 @@ namespace ZephyrDriveV1Services.Connect
 
         private IDeviceBrick GetRootDevice()
         {
-            var device = systemDevice;
+            var device = deviceBrick;
             while (device.ParentDevice != null && device.ParentDevice != device)
             {
                 device = device.ParentDevice;
@@ -257,7 +257,7 @@ namespace ZephyrDriveV1Services.Connect
 
         private void GetCommunicationServiceInstance()
         {
-            communicationService = ServiceToolsFactory.ServiceToolsFactory.GetCommonServiceToolsInstance(systemDevice);
+            communicationService = ServiceToolsFactory.ServiceToolsFactory.GetCommonServiceToolsInstance(deviceBrick);
         }
 
         private void NotifyProgress(int total, int current)
@@ -320,9 +320,9 @@ namespace ZephyrDriveV1Services.Connect
                 }
 
             }
-            if (systemDevice != null && attributeDLtA == null)
+            if (deviceBrick != null && attributeDLtA == null)
             {
-                attributeDLtA = (UInt32EnumAttribute)systemDevice.ParametersManager.GetAttribute(PARAM_dLtA_VALUE);
+                attributeDLtA = (UInt32EnumAttribute)deviceBrick.ParametersManager.GetAttribute(PARAM_dLtA_VALUE);
             }
         }
 
@@ -330,7 +330,7 @@ namespace ZephyrDriveV1Services.Connect
         {
             if (attributeDLtA == null)
             {
-                attributeDLtA = (UInt32EnumAttribute)systemDevice.ParametersManager.GetAttribute(PARAM_dLtA_VALUE);
+                attributeDLtA = (UInt32EnumAttribute)deviceBrick.ParametersManager.GetAttribute(PARAM_dLtA_VALUE);
             }
             // Only the value 1 counts as the DLT connection type.
             if (attributeDLtA != null && (UInt32)attributeDLtA.AsObject() == 1)

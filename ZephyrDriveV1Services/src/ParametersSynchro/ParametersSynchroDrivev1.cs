@@ -28,7 +28,7 @@ namespace ZephyrDriveV1Services.ParametersSynchro
         const string GROUP_PARAMETERS_SYNCHRO = "ModbusSL_ParametersSynchro";
         const string PARAM_dLtA_VALUE = "MDL#DeviceParameters|CFG#Conf|PRM#dLtA|ATB#Value";
 
-        private readonly IDeviceBrick systemDevice;
+        private readonly IDeviceBrick deviceBrick;
         private readonly DeviceBrick rootDevice;
 
         private ICommunicationService communicationService;
@@ -52,9 +52,9 @@ namespace ZephyrDriveV1Services.ParametersSynchro
         public ParametersSynchroDrivev1(IDeviceBrick serviceOwner)
             : base(SERVICE_ID, serviceOwner)
         {
-            systemDevice = serviceOwner;
+            deviceBrick = serviceOwner;
 
-            IList<IModel> parameterModels = systemDevice.ParametersManager.GetModels();
+            IList<IModel> parameterModels = deviceBrick.ParametersManager.GetModels();
 
             foreach (IModel parameterModel in parameterModels)
             {
@@ -78,7 +78,7 @@ namespace ZephyrDriveV1Services.ParametersSynchro
         // Determines root device.
         private IDeviceBrick GetRootDevice()
         {
-            IDeviceBrick device = this.systemDevice;
+            IDeviceBrick device = this.deviceBrick;
             // Stops at a device with no parent, or at one that is its own parent, which keeps a
             // self-referencing root from looping forever.
             while (device.ParentDevice != null && device.ParentDevice != device)
@@ -91,7 +91,7 @@ namespace ZephyrDriveV1Services.ParametersSynchro
         // Sets IServiceTools basing on device type.
         private void GetCommunicationServiceInstance()
         {
-            communicationService = ServiceToolsFactory.ServiceToolsFactory.GetCommonServiceToolsInstance(systemDevice);
+            communicationService = ServiceToolsFactory.ServiceToolsFactory.GetCommonServiceToolsInstance(deviceBrick);
         }
 
         // Parameter synchronisation.
@@ -229,9 +229,9 @@ namespace ZephyrDriveV1Services.ParametersSynchro
             exclusionParamList.Add("PHr");
             exclusionParamList.Add("EdC");
 
-            if (systemDevice != null)
+            if (deviceBrick != null)
             {
-                attributeDLtA = (UInt32EnumAttribute)systemDevice.ParametersManager.GetAttribute(PARAM_dLtA_VALUE);
+                attributeDLtA = (UInt32EnumAttribute)deviceBrick.ParametersManager.GetAttribute(PARAM_dLtA_VALUE);
             }
         }
 
@@ -242,7 +242,7 @@ namespace ZephyrDriveV1Services.ParametersSynchro
             // a parameter that becomes available later still takes effect.
             if (attributeDLtA == null)
             {
-                attributeDLtA = (UInt32EnumAttribute)systemDevice.ParametersManager.GetAttribute(PARAM_dLtA_VALUE);
+                attributeDLtA = (UInt32EnumAttribute)deviceBrick.ParametersManager.GetAttribute(PARAM_dLtA_VALUE);
             }
             if ((attributeDLtA != null) && ((UInt32)attributeDLtA.AsObject() == 1))
             {
