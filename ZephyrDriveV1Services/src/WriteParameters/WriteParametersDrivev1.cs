@@ -26,10 +26,10 @@ namespace ZephyrDriveV1Services.WriteParameters
 
         private const string DOWNLOAD_GROUP_ID = "ModbusSL_DownloadDevice";
         IDeviceBrick device;
-        IParameter paramIn;
-        IParameter paramIn2;
-        IAttribute attrib;
-        IAttribute attrib2;
+        IParameter paramILt;
+        IParameter paramILt2;
+        IAttribute attribILt;
+        IAttribute attribILt2;
         IAttribute dispAttrib;
         DD.ProtMgr.Architecture.IProtocolsManagerPort protocolManager;
         Dictionary<string, IParameter> toUploadDownload = new Dictionary<string, IParameter>();
@@ -50,17 +50,17 @@ namespace ZephyrDriveV1Services.WriteParameters
             IModel model = this.device.ParametersManager.GetModel("DeviceParameters");
             if (model != null)
             {
-                paramIn = model.GetConfiguration("Set").GetParameter("ILt");
-                paramIn2 = model.GetConfiguration("Set2").GetParameter("ILt2");
-                if (paramIn != null)
+                paramILt = model.GetConfiguration("Set").GetParameter("ILt");
+                paramILt2 = model.GetConfiguration("Set2").GetParameter("ILt2");
+                if (paramILt != null)
                 {
-                    attrib = paramIn.GetAttribute("Value");
-                    dispAttrib = paramIn.GetAttribute("DisplayedValue");
+                    attribILt = paramILt.GetAttribute("Value");
+                    dispAttrib = paramILt.GetAttribute("DisplayedValue");
                 }
-                if (paramIn2 != null)
+                if (paramILt2 != null)
                 {
-                    attrib2 = paramIn2.GetAttribute("Value");
-                    dispAttrib = paramIn2.GetAttribute("DisplayedValue");
+                    attribILt2 = paramILt2.GetAttribute("Value");
+                    dispAttrib = paramILt2.GetAttribute("DisplayedValue");
                 }
             }
 
@@ -167,15 +167,15 @@ namespace ZephyrDriveV1Services.WriteParameters
                 // show the drive's value rather than the requested one.
                 if (parameter.Id == "ILt" || parameter.Id == "In")
                 {
-                    this.communicationService.ReadParameter(paramIn, ref val);
+                    this.communicationService.ReadParameter(paramILt, ref val);
 
-                    attrib.ChangeFrom(this, val);
+                    attribILt.ChangeFrom(this, val);
                 }
                 if (parameter.Id == "ILt2" || parameter.Id == "In2")
                 {
-                    this.communicationService.ReadParameter(paramIn2, ref val);
+                    this.communicationService.ReadParameter(paramILt2, ref val);
 
-                    attrib2.ChangeFrom(this, val);
+                    attribILt2.ChangeFrom(this, val);
                 }
                 // Each write ends the session, so the next call reconnects through
                 // RecheckConnection.
