@@ -352,17 +352,17 @@ namespace ZephyrDriveV1Services.Monitoring
                 {
                     bool readStatus = false;
                     string val = "";
-                    ushort param1out = 0;
+                    ushort rawValue = 0;
 
                     IAttribute oparamattr = paramItem.GetAttribute("Value");
-                    readStatus = communicationService.ReadParameter(paramItem, ref param1out);
+                    readStatus = communicationService.ReadParameter(paramItem, ref rawValue);
 
                     if (readStatus == true)
                     {
                         if (paramItem.Id == "StPr")
                         {
                             // StPr updates only DisplayedValue, in tenths: raw 253 becomes "25.3".
-                            valueToShow = param1out * 0.1;
+                            valueToShow = rawValue * 0.1;
                             IAttribute attr = paramItem.GetAttribute("DisplayedValue");
                             val = valueToShow.ToString();
                             if (val.Contains(","))
@@ -378,23 +378,23 @@ namespace ZephyrDriveV1Services.Monitoring
                             if (currentReferenceAttribute != null &&
                                 currentReferenceAttribute.AsString().EndsWith("Q"))
                             {
-                                IAttribute uoAttr = paramItem.GetAttribute("DisplayedValue");
-                                if (uoAttr != null)
+                                IAttribute displayedAttr = paramItem.GetAttribute("DisplayedValue");
+                                if (displayedAttr != null)
                                 {
-                                    uoAttr.ChangeFromString(this, "--");
+                                    displayedAttr.ChangeFromString(this, "--");
                                 }
                             }
                             else
                             {
                                 // Value is stored as the decimal text of the raw register, for
                                 // example 1200 becomes "1200".
-                                oparamattr.ChangeFromString(currentDevice, param1out + "");
+                                oparamattr.ChangeFromString(currentDevice, rawValue + "");
                                 result = true;
                             }
                         }
                         else
                         {
-                            oparamattr.ChangeFromString(currentDevice, param1out + "");
+                            oparamattr.ChangeFromString(currentDevice, rawValue + "");
                             result = true;
                         }
                     }
