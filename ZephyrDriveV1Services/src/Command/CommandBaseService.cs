@@ -30,7 +30,7 @@ namespace ZephyrDriveV1Services.Command
         internal IParameter iParameterCtrL;
         internal IAttribute ctrlParam;
 
-        private readonly RENLAVO.SysDev.Architecture.IDeviceBrick systemDevice;
+        private readonly RENLAVO.SysDev.Architecture.IDeviceBrick deviceBrick;
         private static ICommunicationService communicationService;
         private ServiceTool serviceTool;
 
@@ -39,8 +39,8 @@ namespace ZephyrDriveV1Services.Command
             : base(serviceId, serviceOwner)
         {
             // Throws InvalidCastException if the owner is not an IDeviceBrick.
-            systemDevice = (IDeviceBrick)serviceOwner;
-            serviceTool = new ServiceTool(systemDevice);
+            deviceBrick = (IDeviceBrick)serviceOwner;
+            serviceTool = new ServiceTool(deviceBrick);
         
         }
 
@@ -51,7 +51,7 @@ namespace ZephyrDriveV1Services.Command
                 // Created by the first call to this property and reused afterwards.
                 if (communicationService == null)
                 {
-                    communicationService = ServiceToolsFactory.ServiceToolsFactory.GetCommonServiceToolsInstance(systemDevice);
+                    communicationService = ServiceToolsFactory.ServiceToolsFactory.GetCommonServiceToolsInstance(deviceBrick);
                 }
 
                 return communicationService;
@@ -62,16 +62,16 @@ namespace ZephyrDriveV1Services.Command
         {
             get
             {
-                return systemDevice;
+                return deviceBrick;
             }
         }
 
         protected void GetCtrLParameters()
         {
             // Resolved once; later calls keep the cached parameter and attribute.
-            if (iParameterCtrL == null && systemDevice != null)
+            if (iParameterCtrL == null && deviceBrick != null)
             {
-                iParameterCtrL = systemDevice.ParametersManager.GetElement("MDL#DeviceParameters|CFG#COP|PRM#CtrL") as IParameter;
+                iParameterCtrL = deviceBrick.ParametersManager.GetElement("MDL#DeviceParameters|CFG#COP|PRM#CtrL") as IParameter;
                 ctrlParam = iParameterCtrL.GetAttribute("Value");
             }
         }
@@ -83,7 +83,7 @@ namespace ZephyrDriveV1Services.Command
             // and 0 is returned.
             if (communicationService != null)
             {
-                communicationService.ReadParameter((ushort)0x010C, ref ctrlUint16);
+                communicationService.ReadParameter(CommandConstants.MBADDRESS_CONTROL_COMMAND, ref ctrlUint16);
             }
 
             // The read value is parsed as hex text, so "1F" gives 31.
@@ -93,8 +93,7 @@ namespace ZephyrDriveV1Services.Command
         protected bool SetControlCommand(ushort value)
         {
             // This is the same register that WriteCommand(string) writes.
-            bool flag = CommunicationService.WriteParameter(0x2F0, value.ToString());
-            return flag;
+            return CommunicationService.WriteParameter(CommandConstants.MBADDRESS_CONTROL_REGISTER, value.ToString());
         }
 
         public override void EndExecute()
@@ -119,9 +118,9 @@ namespace ZephyrDriveV1Services.Command
             {
                 try
                 {
-                    object[] returns = systemDevice.ProtocolsManager.ExecuteCommunicationService(SERVICE_WRITE_PARAMETER,
+                    object[] returns = deviceBrick.ProtocolsManager.ExecuteCommunicationService(SERVICE_WRITE_PARAMETER,
                         serviceTool.ConnectionId,                                          
-                        BitConverter.ToUInt16(((IAttribute) param.GetAttribute(ATTRIBUTE_MB_ADDRESS)).AsBytes(), 0),      // mbAdress
+                        BitConverter.ToUInt16(param.GetAttribute(ATTRIBUTE_MB_ADDRESS).AsBytes(), 0),      // mbAdress
                         value.ToString("x4"),
                         TIME_OUT);                                          
 
@@ -160,9 +159,9 @@ namespace ZephyrDriveV1Services.Command
                 {
                     // Sent as decimal text, unlike the hex used by the other overload.
                     IList<string> dataList = new List<string>(){data.ToString()};
-                    object[] returns = systemDevice.ProtocolsManager.ExecuteCommunicationService(SERVICE_WRITE_MULTIPLE_PARAMETERS,
+                    object[] returns = deviceBrick.ProtocolsManager.ExecuteCommunicationService(SERVICE_WRITE_MULTIPLE_PARAMETERS,
                         serviceTool.ConnectionId,                                          
-                        (ushort)0x02f0,
+                        CommandConstants.MBADDRESS_CONTROL_REGISTER,
                         dataList, 
                         TIME_OUT);                                          
 

@@ -39,7 +39,7 @@ namespace ZephyrDriveV1Services.Connect
 
         private IProtocolsManagerPort protocolsManager;
         private DeviceBrick currentDevice;
-        private readonly IDeviceBrick systemDevice;
+        private readonly IDeviceBrick deviceBrick;
         private List<ParamsAddresses> paramsGroups;
         private readonly IGroup currentGroup;
         private CommunicationService.ICommunicationService communicationService;
@@ -52,10 +52,10 @@ namespace ZephyrDriveV1Services.Connect
         private readonly IGroup groupFamily2;
 
         public RefreshConfigurationDriveV1(IDeviceBrick serviceOwner)
-            : base(SERVICE_ID, (IServiceOwner)serviceOwner)
+            : base(SERVICE_ID, serviceOwner)
         {
-            systemDevice = serviceOwner;
-            var models = systemDevice.ParametersManager.GetModels();
+            deviceBrick = serviceOwner;
+            var models = deviceBrick.ParametersManager.GetModels();
 
             // Old implementation groups this way: ie for Family1, ModbusSL_ParametersSynchro contained all parameters of all reg groups (1 read of each group)
             // baseline variable used by rest of code: currentGroup
@@ -178,9 +178,9 @@ namespace ZephyrDriveV1Services.Connect
                     for (int i = 0; i < params2Param.Count; i++)
                     {
                         IAttribute mbAddrAttribute;
-                        int reGToRead = i;
+                        int regToRead = i;
                         int regWritten = 0x101;
-                        IParameter paramG2 = params2Param[reGToRead];
+                        IParameter paramG2 = params2Param[regToRead];
                         mbAddrAttribute = paramG2.GetAttribute("mbAddress");
                         int regAddress = 0;
                         int.TryParse(mbAddrAttribute.AsString(), out regAddress);
@@ -200,12 +200,12 @@ namespace ZephyrDriveV1Services.Connect
 
                             if (!Equals(attribute.AsString(), emptyVal))
                             {
-                                attribute.ChangeFrom(this, data[reGToRead]);
+                                attribute.ChangeFrom(this, data[regToRead]);
                             }
                         }
                         // Offset by the family 1 count so the bar keeps rising. With a total of
                         // 100 and 60 family 1 items, item 5 shows 65%.
-                        NotifyProgress(totalParameters, reGToRead + listParams1.Count);
+                        NotifyProgress(totalParameters, regToRead + listParams1.Count);
                     }
                 }
 
@@ -222,10 +222,10 @@ namespace ZephyrDriveV1Services.Connect
         {
             // named values
             const int TIMEOUT = 30 * 1000; //30 sec
-            var driveParamsBrick = (ParametersManagerBrick)Kernel.ElementsProvider.GetElement("ATS22#SystemDeviceModule#SystemDeviceModule.CD.ExtraData.ParameterModel");
+            var extraDataBrick = (ParametersManagerBrick)Kernel.ElementsProvider.GetElement("ATS22#SystemDeviceModule#SystemDeviceModule.CD.ExtraData.ParameterModel");
 
-            var connectionAttr = driveParamsBrick.parameterManagerPort.GetAttribute("MDL#Environment|CFG#States|CFG#AdditionnalStates|CFG#DeviceConnexionId|PRM#connexionId|ATB#value");
-            var commStatus = driveParamsBrick.parameterManagerPort.GetAttribute("MDL#Environment|CFG#States|CFG#AdditionnalStates|CFG#CommunicationStatus|PRM#CommunicationLost|ATB#value");
+            var connectionAttr = extraDataBrick.parameterManagerPort.GetAttribute("MDL#Environment|CFG#States|CFG#AdditionnalStates|CFG#DeviceConnexionId|PRM#connexionId|ATB#value");
+            var commStatus = extraDataBrick.parameterManagerPort.GetAttribute("MDL#Environment|CFG#States|CFG#AdditionnalStates|CFG#CommunicationStatus|PRM#CommunicationLost|ATB#value");
 
             // Communication OK = CommunicationLost==false
             commStatus.ChangeFrom(this, false);     
@@ -238,7 +238,7 @@ namespace ZephyrDriveV1Services.Connect
             // disconnect : guard clause
             if(!string.IsNullOrEmpty(connectId))
             {
-                systemDevice.ProtocolsManager.Disconnect(connectId, TIMEOUT);                
+                deviceBrick.ProtocolsManager.Disconnect(connectId, TIMEOUT);                
             }
 
         }
@@ -246,7 +246,7 @@ namespace ZephyrDriveV1Services.Connect
 
         private IDeviceBrick GetRootDevice()
         {
-            var device = systemDevice;
+            var device = deviceBrick;
             while (device.ParentDevice != null && device.ParentDevice != device)
             {
                 device = device.ParentDevice;
@@ -257,7 +257,7 @@ namespace ZephyrDriveV1Services.Connect
 
         private void GetCommunicationServiceInstance()
         {
-            communicationService = ServiceToolsFactory.ServiceToolsFactory.GetCommonServiceToolsInstance(systemDevice);
+            communicationService = ServiceToolsFactory.ServiceToolsFactory.GetCommonServiceToolsInstance(deviceBrick);
         }
 
         private void NotifyProgress(int total, int current)
@@ -320,9 +320,9 @@ namespace ZephyrDriveV1Services.Connect
                 }
 
             }
-            if (systemDevice != null && attributeDLtA == null)
+            if (deviceBrick != null && attributeDLtA == null)
             {
-                attributeDLtA = (UInt32EnumAttribute)systemDevice.ParametersManager.GetAttribute(PARAM_dLtA_VALUE);
+                attributeDLtA = (UInt32EnumAttribute)deviceBrick.ParametersManager.GetAttribute(PARAM_dLtA_VALUE);
             }
         }
 
@@ -330,7 +330,7 @@ namespace ZephyrDriveV1Services.Connect
         {
             if (attributeDLtA == null)
             {
-                attributeDLtA = (UInt32EnumAttribute)systemDevice.ParametersManager.GetAttribute(PARAM_dLtA_VALUE);
+                attributeDLtA = (UInt32EnumAttribute)deviceBrick.ParametersManager.GetAttribute(PARAM_dLtA_VALUE);
             }
             // Only the value 1 counts as the DLT connection type.
             if (attributeDLtA != null && (UInt32)attributeDLtA.AsObject() == 1)

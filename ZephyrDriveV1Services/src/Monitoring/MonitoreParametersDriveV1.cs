@@ -27,7 +27,7 @@ namespace ZephyrDriveV1Services.Monitoring
         /// <summary>
         /// LAC counts as off only at 0. Any other value means on.
         /// </summary>
-        private const uint oFF_VALUE = 0;
+        private const uint OFF_VALUE = 0;
         #endregion
 
         private IDeviceBrick currentDevice;
@@ -189,7 +189,7 @@ namespace ZephyrDriveV1Services.Monitoring
             {
                 // The cast requires AsObject to return a boxed UInt32. Any other type throws
                 // InvalidCastException.
-                if ((UInt32)attribute.AsObject() == oFF_VALUE)
+                if ((UInt32)attribute.AsObject() == OFF_VALUE)
                 {
                     IsLAC_On = false;
                 }
@@ -208,11 +208,11 @@ namespace ZephyrDriveV1Services.Monitoring
         {
             faultGroup = (IGroup)devicePm.GetElement("MDL#DeviceParameters|GRP#FaultDataSources.TVFault.LastHistory");
             FaultHistoryParameters = faultGroup.GetParameters();
-            foreach (var faultparameter in faultGroup.GetSubgroups())
+            foreach (var faultSubgroup in faultGroup.GetSubgroups())
             {
-                foreach(var faultparameter1 in faultparameter.GetParameters())
+                foreach(var faultparameter in faultSubgroup.GetParameters())
                 {
-                    FaultHistoryParameters.Add(faultparameter1);
+                    FaultHistoryParameters.Add(faultparameter);
                 }
             }
         }
@@ -221,11 +221,11 @@ namespace ZephyrDriveV1Services.Monitoring
         {
             faultGroup_LAC_off = (IGroup)devicePm.GetElement("MDL#DeviceParameters|GRP#FaultDataSources.TVFault.LastHistory.LAC_OFF");
             FaultHistoryParameters_LAC_Off = faultGroup_LAC_off.GetParameters();
-            foreach (var faultparameter in faultGroup_LAC_off.GetSubgroups())
+            foreach (var faultSubgroup in faultGroup_LAC_off.GetSubgroups())
             {
-                foreach (var faultparameter1 in faultparameter.GetParameters())
+                foreach (var faultparameter in faultSubgroup.GetParameters())
                 {
-                    FaultHistoryParameters_LAC_Off.Add(faultparameter1);
+                    FaultHistoryParameters_LAC_Off.Add(faultparameter);
                 }
             }
         }
@@ -306,8 +306,7 @@ namespace ZephyrDriveV1Services.Monitoring
             iConnectionAttr = sysDevice.ExtraDataParametersManager.
                GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#ConnexionStatus|ATB#value");
             string val = iConnectionAttr.AsString();
-            bool isTrue = val.Equals("ONLINE");
-            return isTrue;
+            return val.Equals("ONLINE");
         }
 
         private IDeviceBrick GetRootDevice()
@@ -327,7 +326,7 @@ namespace ZephyrDriveV1Services.Monitoring
             if ((false == this.parameterStopAttribute.Value) && communicationService != null
                     && attributeLAC != null)
             {
-                if ((UInt32)attributeLAC.AsObject() == oFF_VALUE)
+                if ((UInt32)attributeLAC.AsObject() == OFF_VALUE)
                 {
                     IsLAC_On = false;
                 }
@@ -353,17 +352,17 @@ namespace ZephyrDriveV1Services.Monitoring
                 {
                     bool readStatus = false;
                     string val = "";
-                    ushort param1out = 0;
+                    ushort rawValue = 0;
 
                     IAttribute oparamattr = paramItem.GetAttribute("Value");
-                    readStatus = communicationService.ReadParameter(paramItem, ref param1out);
+                    readStatus = communicationService.ReadParameter(paramItem, ref rawValue);
 
                     if (readStatus == true)
                     {
                         if (paramItem.Id == "StPr")
                         {
                             // StPr updates only DisplayedValue, in tenths: raw 253 becomes "25.3".
-                            valueToShow = param1out * 0.1;
+                            valueToShow = rawValue * 0.1;
                             IAttribute attr = paramItem.GetAttribute("DisplayedValue");
                             val = valueToShow.ToString();
                             if (val.Contains(","))
@@ -379,23 +378,23 @@ namespace ZephyrDriveV1Services.Monitoring
                             if (currentReferenceAttribute != null &&
                                 currentReferenceAttribute.AsString().EndsWith("Q"))
                             {
-                                IAttribute uoAttr = paramItem.GetAttribute("DisplayedValue");
-                                if (uoAttr != null)
+                                IAttribute displayedAttr = paramItem.GetAttribute("DisplayedValue");
+                                if (displayedAttr != null)
                                 {
-                                    uoAttr.ChangeFromString(this, "--");
+                                    displayedAttr.ChangeFromString(this, "--");
                                 }
                             }
                             else
                             {
                                 // Value is stored as the decimal text of the raw register, for
                                 // example 1200 becomes "1200".
-                                oparamattr.ChangeFromString(currentDevice, param1out + "");
+                                oparamattr.ChangeFromString(currentDevice, rawValue + "");
                                 result = true;
                             }
                         }
                         else
                         {
-                            oparamattr.ChangeFromString(currentDevice, param1out + "");
+                            oparamattr.ChangeFromString(currentDevice, rawValue + "");
                             result = true;
                         }
                     }
@@ -486,8 +485,7 @@ namespace ZephyrDriveV1Services.Monitoring
 
         private IParameter GetInFParameter()
         {
-            IParameter p1 = this.devicePm.GetElement("MDL#DeviceParameters|CFG#UTIL|PRM#InF") as IParameter;
-            return p1;
+            return this.devicePm.GetElement("MDL#DeviceParameters|CFG#UTIL|PRM#InF") as IParameter;
         }
     }
 }

@@ -38,7 +38,7 @@ namespace ZephyrDriveV1Services.StatesSynchro
 
 
         public MotorRunningState(IDeviceBrick serviceOwner)
-            : base(SERVICE_ID, (IServiceOwner)serviceOwner)
+            : base(SERVICE_ID, serviceOwner)
         {
             deviceBrick = (DeviceBrick)serviceOwner;
             devicePm = deviceBrick.ParametersManager;
@@ -53,7 +53,7 @@ namespace ZephyrDriveV1Services.StatesSynchro
             // The group lookup is retried on each run until it is found.
             if (motorRunningGroup == null)
             {
-                motorRunningGroup = GetFactorySettingsGroup();
+                motorRunningGroup = GetMotorRunningGroup();
             }
             if (motorRunningGroup == null)
             {
@@ -73,11 +73,10 @@ namespace ZephyrDriveV1Services.StatesSynchro
         }
 
 
-        private IGroup GetFactorySettingsGroup()
+        private IGroup GetMotorRunningGroup()
         {
             IModel model = deviceBrick.parametersManager.GetModel(MODEL_DEVICE_PARAMETERS);
-            IGroup group = model.GetGroup(GROUP_MOTORRUNNING_SETTINGS);
-            return group;
+            return model.GetGroup(GROUP_MOTORRUNNING_SETTINGS);
         }
 
 
