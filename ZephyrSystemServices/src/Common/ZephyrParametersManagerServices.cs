@@ -54,7 +54,7 @@ namespace ZephyrSystemServices.Common
         const string PARMETER_DEPENDENCY_GROUP = "TopologyDependency";
         const string ATTRIBUTE_PATH_SPCU = "MDL#DeviceParameters|CFG#Adj|PRM#SPCU|ATB#Value";
  
-        const string CURRENTOPERATION_LABEL = "MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#DeviceConfigurationStatus|ATB#DataSetState.Value";
+        const string DATASETSTATE_PATH = "MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#DeviceConfigurationStatus|ATB#DataSetState.Value";
         const string VALID_MODIFIED = "VALID_MODIFIED";
 
         const string FAULT_GROUP = "FaultDataSources.TVFault.LastHistory";
@@ -103,7 +103,7 @@ namespace ZephyrSystemServices.Common
             systemDevice = (RENLAVO.SysDev.Architecture.SystemDeviceBrick)serviceOwner;
             // dataSetState is read once here and used in OnAttributeValueChanged to mark the data
             // set as modified.
-            dataSetState = ((UInt16EnumAttribute)systemDevice.ExtraDataParametersManager.GetAttribute(CURRENTOPERATION_LABEL));
+            dataSetState = ((UInt16EnumAttribute)systemDevice.ExtraDataParametersManager.GetAttribute(DATASETSTATE_PATH));
             SetFunctionState();
         }
 
