@@ -593,7 +593,7 @@ namespace ZephyrSystemServices.Common
 
         private bool GetPersistAttributeAsBoolean()
         {
-            bool variable = true;
+            bool persist = true;
             var envPm = this.kernel.ElementsProvider.GetElement<ParametersManagerBrick>("ATS22#SystemDeviceModule#SystemDeviceModule.CD.ExtraData.ParameterModel");
             if (envPm != null)
             {
@@ -604,11 +604,11 @@ namespace ZephyrSystemServices.Common
                     // one subscription. When no attribute is found, the result defaults to true.
                     persistAttribute.ValueChanged -= new IAttributeValueChangedHandler(persistAttribute_ValueChanged);
                     persistAttribute.ValueChanged += new IAttributeValueChangedHandler(persistAttribute_ValueChanged);
-                    variable = persistAttribute.AsBoolean();
-                    return variable;
+                    persist = persistAttribute.AsBoolean();
+                    return persist;
                 }
             }
-            return variable;
+            return persist;
         }
 
         void persistAttribute_ValueChanged(object sender, IAttribute attribute)
