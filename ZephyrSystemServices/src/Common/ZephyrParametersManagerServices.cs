@@ -371,7 +371,7 @@ namespace ZephyrSystemServices.Common
         protected override string GetDisplayModeValueOfAttribute(IAttribute relatedAttribute)
         {
             string dpValue = base.GetDisplayModeValueOfAttribute(relatedAttribute);
-            var moduleProviderElement = this.kernel.ElementsProvider.GetElement<ParametersManagerBrick>("ATS22#SystemDeviceModule#SystemDeviceModule.CD.ParameterModel");
+            var moduleProviderElement = this.kernel.ElementsProvider.GetElement<ParametersManagerBrick>(MODEL_PATH);
             IAttribute attributeIn = moduleProviderElement.parameterManagerPort.GetAttribute(ATTRIBUTE_PATH_IN);
             IAttribute attributeIcL = moduleProviderElement.parameterManagerPort.GetAttribute(ATTRIBUTE_PATH_ICL);
             IAttribute attributeUln = moduleProviderElement.parameterManagerPort.GetAttribute(ATTRIBUTE_PATH_ULN);
@@ -594,7 +594,7 @@ namespace ZephyrSystemServices.Common
         private bool GetPersistAttributeAsBoolean()
         {
             bool persist = true;
-            var envPm = this.kernel.ElementsProvider.GetElement<ParametersManagerBrick>("ATS22#SystemDeviceModule#SystemDeviceModule.CD.ExtraData.ParameterModel");
+            var envPm = this.kernel.ElementsProvider.GetElement<ParametersManagerBrick>(systemExtraDataPMFullId);
             if (envPm != null)
             {
                 persistAttribute = (envPm).parameterManagerPort.GetAttribute(ATTRIBUTE_ERRORSTATUS);
