@@ -335,8 +335,7 @@ namespace ZephyrSystemServices.Common
                 var modelPm = this.kernel.ElementsProvider.GetElement<ParametersManagerBrick>(MODEL_PATH);
                 if (modelPm != null)
                 {
-                    var attributeValue = modelPm.parameterManagerPort.GetAttribute(ATTRIBUTE_PATH_REFERENCE);
-                    attributeReference = attributeValue;
+                    attributeReference = modelPm.parameterManagerPort.GetAttribute(ATTRIBUTE_PATH_REFERENCE);
                 }
             }
         }
@@ -494,8 +493,7 @@ namespace ZephyrSystemServices.Common
                             // stays as the base class rendered it.
                             if (ulnValue == 400)
                             {
-                                var maxValue = ulnValue + 40;
-                                dpValue = maxValue.ToString();
+                                dpValue = (ulnValue + 40).ToString();
                             }
                             else if (ulnValue == 480)
                             {

@@ -58,9 +58,8 @@ namespace ZephyrSystemServices.Loader
                 pverAtribute.Value = BitConverter.ToUInt16(bytes, 2);                                        
             }
 
-            object obj = null;
             // Returns a single null element because the caller gets no result value.
-            return new object[] { obj };
+            return new object[] { null };
         }
     }
 }
