@@ -288,10 +288,10 @@ namespace ZephyrModbusDeviceService
 
             if (tmpBytes != null)
             {
-                // Converting the parsed value to bytes and back returns the same number, so count
+                // Converting the parsed value to bytes and back returns the same number, so registerValue
                 // equals intvalue. A string that does not parse as UInt16 ("abc", "-1", "70000")
                 // leaves tmpBytes null and the method returns false without any call.
-                ushort count = BitConverter.ToUInt16(tmpBytes, 0);
+                ushort registerValue = BitConverter.ToUInt16(tmpBytes, 0);
                 if (m_ServiceAvailable)
                 {
                     try
@@ -301,7 +301,7 @@ namespace ZephyrModbusDeviceService
                         // The value is sent as a decimal string inside a list, unlike
                         // WriteParameter(IParameter, ushort), which sends four lowercase hex
                         // digits.
-                        tmpValues.Add(count.ToString());
+                        tmpValues.Add(registerValue.ToString());
 
                         values = tmpValues;
                         object[] objects = m_DeviceBrick.ProtocolsManager.ExecuteCommunicationService(SERVICE_WRITE_MULTIPLE_PARAMETERS, new object[4]
@@ -461,12 +461,12 @@ namespace ZephyrModbusDeviceService
             }
 
 
-            List<ushort> gml = new List<ushort>();
+            List<ushort> values = new List<ushort>();
             foreach (var regis in mbs)
             {
-                gml.Add(ushort.Parse(regis, NumberStyles.HexNumber));
+                values.Add(ushort.Parse(regis, NumberStyles.HexNumber));
             }
-            return gml;
+            return values;
         }
 
         private static byte[] AsBytes(string hexString)
