@@ -296,18 +296,16 @@ namespace ZephyrModbusDeviceService
                 {
                     try
                     {
-                        IList<string> values;
                         List<string> tmpValues = new List<string>();
                         // The value is sent as a decimal string inside a list, unlike
                         // WriteParameter(IParameter, ushort), which sends four lowercase hex
                         // digits.
                         tmpValues.Add(registerValue.ToString());
 
-                        values = tmpValues;
                         object[] objects = m_DeviceBrick.ProtocolsManager.ExecuteCommunicationService(SERVICE_WRITE_MULTIPLE_PARAMETERS, new object[4]
                                     {m_ConnectionId, 
                                      mbAddress,
-                                     values,
+                                     tmpValues,
                                      TIME_OUT
                                      });
                         result = (objects != null && objects.Length > 0 && objects[0].ToString() == m_ConnectionId);
@@ -368,16 +366,12 @@ namespace ZephyrModbusDeviceService
 
         public bool WriteParameter(IParameter param, IAttribute value)
         {
-            bool result = false;
-            result = WriteParameter(param, ConvertToUInt16(value));
-            return result;
+            return WriteParameter(param, ConvertToUInt16(value));
         }
         
         public bool WriteCommand(IParameter param, IAttribute value)
         {
-            bool result = false;
-            result = WriteCommand(param, ConvertToUInt16(value));
-            return result;
+            return WriteCommand(param, ConvertToUInt16(value));
         }
         /// <summary>
         /// This overload sends without checking m_ServiceAvailable, so it tries to write even after
