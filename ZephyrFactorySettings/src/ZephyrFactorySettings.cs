@@ -327,13 +327,13 @@ namespace ZephyrFactorySettings
                 messageImage = Properties.Resources.Warning;
             }
 
-            var modalParam1 =
+            var modalParam =
                 new object[]
                     {
                         message,
                         messageImage
                     };
-            ZephyrFactorySettingsResult.ShowModal(kernel, modalParam1);
+            ZephyrFactorySettingsResult.ShowModal(kernel, modalParam);
             // The labels set in ExecuteFunction are cleared only after the result dialog closes.
             currentOperationLabelAttribute.ChangeFromString(this, string.Empty);
             warningLabelAttribute.ChangeFromString(this, string.Empty);
