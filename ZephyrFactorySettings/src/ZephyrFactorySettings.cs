@@ -96,8 +96,7 @@ namespace ZephyrFactorySettings
         protected override bool ExecuteFunction()
         {
             bool done = false;
-            var param = Properties.Resources.MESSAGE_WARNING_TEXT;
-            new DeferredCloseDialogBox.ModalParam(param);
+            new DeferredCloseDialogBox.ModalParam(Properties.Resources.MESSAGE_WARNING_TEXT);
 
             // The status-bar labels are looked up on every run. SetMessage clears them afterwards,
             // so they must not be null.
@@ -226,8 +225,7 @@ namespace ZephyrFactorySettings
             string connectionStatus = connexionAttribute.AsString();
             // The match is exact and case-sensitive, so any status other than "ONLINE" counts as
             // not connected.
-            bool isOnline = connectionStatus.Equals("ONLINE");
-            return isOnline;
+            return connectionStatus.Equals("ONLINE");
         }
 
         private bool GetConnectionLostStatus()
@@ -235,8 +233,7 @@ namespace ZephyrFactorySettings
             var device = (DeviceBrick)GetRootDevice();
             connexionAttribute = device.ExtraDataParametersManager.GetAttribute(Constants.PARAM_CONNECTION_STATUS);
             string connectionStatus = connexionAttribute.AsString();
-            bool isDisturbed = connectionStatus.Equals("DISTURBED");
-            return isDisturbed;
+            return connectionStatus.Equals("DISTURBED");
         }
 
         private IDeviceBrick GetRootDevice()
