@@ -249,8 +249,7 @@ namespace ZephyrFactorySettings
         }
         private void BeforeFactorySettings ()
         {
-            var attributeCode = "MDL#Environment|CFG#States|CFG#AdditionnalStates|CFG#FCSStates|PRM#suspendDuringFCS|ATB#value";
-            parameterStopAttribute = (BooleanAttribute)rootDevice.extraDataParametersManager.GetAttribute(attributeCode);
+            parameterStopAttribute = (BooleanAttribute)rootDevice.extraDataParametersManager.GetAttribute(FCSState);
             if (parameterStopAttribute != null)
             {
                 parameterStopAttribute.ChangeFrom(this, true);
@@ -258,8 +257,7 @@ namespace ZephyrFactorySettings
         }
         private void AfterFactorySettings()
         {
-            var attributeCode = "MDL#Environment|CFG#States|CFG#AdditionnalStates|CFG#FCSStates|PRM#suspendDuringFCS|ATB#value";
-            parameterStopAttribute = (BooleanAttribute)rootDevice.extraDataParametersManager.GetAttribute(attributeCode);
+            parameterStopAttribute = (BooleanAttribute)rootDevice.extraDataParametersManager.GetAttribute(FCSState);
             if (parameterStopAttribute != null)
             {
                 parameterStopAttribute.ChangeFrom(this, false);
