@@ -22,7 +22,7 @@ namespace FirmwareVersion
         
         private readonly SysDevArchitecture.DeviceBrick deviceBrick;
         private IParameter iParameterUdP;
-        private IAttribute attributeUdP;
+        private IAttribute attributeFirmwareVersion;
 
         public DefaultVersion(SysDevArchitecture.IDeviceBrick serviceOwner) : base(SERVICE_ID, serviceOwner)
         {
@@ -46,10 +46,10 @@ namespace FirmwareVersion
         private void GetFirmwareVersionAttrib()
         {
             ParametersManagerBrick managerBrick = kernel.ElementsProvider.GetElement<ParametersManagerBrick>(MODEL_PATH);
-            attributeUdP = managerBrick.parameterManagerPort.GetAttribute(ATTRIBUTE_PATH_FIRMARE_VERSION);
+            attributeFirmwareVersion = managerBrick.parameterManagerPort.GetAttribute(ATTRIBUTE_PATH_FIRMARE_VERSION);
 
             // get alternate version
-            IElement paramElement = attributeUdP.Parent;
+            IElement paramElement = attributeFirmwareVersion.Parent;
             // This direct cast throws if the parent of the attribute is not an IParameter.
             IParameter param = (IParameter)paramElement;
             IExtendedAttribute extendedAttribute = param.GetAttribute("Drive_Firmware Version");
@@ -64,7 +64,7 @@ namespace FirmwareVersion
                     // Index 1 is the second entry in the supported-values list, and that entry
                     // becomes the default. The default is set only when the list has at least two
                     // entries.
-                    attributeUdP.ChangeFrom(this, values[1]);
+                    attributeFirmwareVersion.ChangeFrom(this, values[1]);
                 }
             }
         }

@@ -29,7 +29,7 @@ namespace FirmwareVersion
         private bool isOnlineMode;
         private CommunicationService.ICommunicationService communicationService;
         private IAttribute connexionAttribute;
-        private IAttribute attributeUdP;
+        private IAttribute attributeFirmwareVersion;
 
         public DeviceVersion(SysDevArchitecture.IDeviceBrick serviceOwner) : base(SERVICE_ID, serviceOwner)
         {
@@ -70,7 +70,7 @@ namespace FirmwareVersion
         private void GetFirmwareVersionAttrib()
         {
             ParametersManagerBrick managerBrick = kernel.ElementsProvider.GetElement<ParametersManagerBrick>(MODEL_PATH);
-            attributeUdP = managerBrick.parameterManagerPort.GetAttribute(ATTRIBUTE_PATH_FIRMARE_VERSION);
+            attributeFirmwareVersion = managerBrick.parameterManagerPort.GetAttribute(ATTRIBUTE_PATH_FIRMARE_VERSION);
         }
 
         /// <summary>  
@@ -139,10 +139,10 @@ namespace FirmwareVersion
 
         /// <summary>  
         /// read iParameterUdP using the service communication, if the  
-        /// service is in Zephyr mode and read the attribute attributeUdP.  
+        /// service is in Zephyr mode and read the attribute attributeFirmwareVersion.  
         /// In fact the values is in the parameter but not the attribute  
         /// due to this mode Zephyr(reading from there bits).  
-        /// Get the parameter's value and update attribute attributeUdP  
+        /// Get the parameter's value and update attribute attributeFirmwareVersion  
         /// using the method ChangeFrom.  
         /// </summary>  
         private bool GetFirmwareOnline()
@@ -168,14 +168,14 @@ namespace FirmwareVersion
         }
 
         /// <summary>  
-        /// format the version value, update attributeUdP with  
+        /// format the version value, update attributeFirmwareVersion with  
         /// the formatted value.  
         /// </summary>  
         private void UpdateVersion(ushort value)
         {
             string versionString = value.ToString();
 
-            if (!string.IsNullOrEmpty(versionString) && versionString.Length >= 4 && attributeUdP != null)
+            if (!string.IsNullOrEmpty(versionString) && versionString.Length >= 4 && attributeFirmwareVersion != null)
             {
                 // Only the first four digits are used, so a value of 1234 becomes "V1.2IE34" and
                 // any further digits are dropped. A value below 1000 gives fewer than four digits
@@ -185,7 +185,7 @@ namespace FirmwareVersion
                     versionString.Substring(1, 1),
                     versionString.Substring(2, 2));
 
-                attributeUdP.ChangeFrom(this, versionString);
+                attributeFirmwareVersion.ChangeFrom(this, versionString);
             }
         }
 
