@@ -122,8 +122,7 @@ namespace FirmwareVersion
             string connexionStatus = connexionAttribute.AsString();
             // The comparison is ordinal and case-sensitive, and it throws if the attribute's
             // string is null.
-            bool isConnected = connexionStatus.Equals("ONLINE");
-            return isConnected;
+            return connexionStatus.Equals("ONLINE");
         }
 
         /// <summary>  
