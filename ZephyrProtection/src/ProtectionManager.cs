@@ -103,8 +103,7 @@ namespace ZephyrProtection
         {
             string connexionStatus =  connexionAttribute.AsString ();
             // Ordinal, case-sensitive match: only exactly "ONLINE" counts as connected.
-            bool result =  connexionStatus.Equals("ONLINE");
-            return result;
+            return connexionStatus.Equals("ONLINE");
         }
 
  	    private void GetCommunicationServiceInstance() {
