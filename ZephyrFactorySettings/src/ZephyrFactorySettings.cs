@@ -337,8 +337,8 @@ namespace ZephyrFactorySettings
         private bool ReadParametersFromDevice()
         {
             bool success = false;
-            IGroup factorySettingsGroup = (IGroup)devicePm.GetElement("MDL#DeviceParameters|GRP#ModbusSL_UploadDevice");
-            IList<IParameter> parameters = factorySettingsGroup.GetParameters();
+            IGroup uploadDeviceGroup = (IGroup)devicePm.GetElement("MDL#DeviceParameters|GRP#ModbusSL_UploadDevice");
+            IList<IParameter> parameters = uploadDeviceGroup.GetParameters();
             if (parameters == null || parameters.Count < 1)
             {
                 return false;
