@@ -117,13 +117,13 @@ namespace ZephyrSystemServices.Common
         void systemDevice_TopologyApplied()
         {
             SetFunctionState();
-            CheckForDriveIcLValueChange();
+            CheckForDriveInValueChange();
         }
 
         /// <summary>
         /// To check for In value change.
         /// </summary>
-        void CheckForDriveIcLValueChange()
+        void CheckForDriveInValueChange()
         {
             if (this.kernel != null)
             {
