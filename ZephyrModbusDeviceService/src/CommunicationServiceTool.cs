@@ -280,32 +280,32 @@ namespace ZephyrModbusDeviceService
         {
             bool result = false;
             ushort intvalue = 0;
-            byte[] tmpBytes = null;
+            byte[] bytes = null;
             if (UInt16.TryParse(value, out intvalue))
             {
-                tmpBytes = BitConverter.GetBytes(intvalue);
+                bytes = BitConverter.GetBytes(intvalue);
             }
 
-            if (tmpBytes != null)
+            if (bytes != null)
             {
                 // Converting the parsed value to bytes and back returns the same number, so registerValue
                 // equals intvalue. A string that does not parse as UInt16 ("abc", "-1", "70000")
-                // leaves tmpBytes null and the method returns false without any call.
-                ushort registerValue = BitConverter.ToUInt16(tmpBytes, 0);
+                // leaves bytes null and the method returns false without any call.
+                ushort registerValue = BitConverter.ToUInt16(bytes, 0);
                 if (m_ServiceAvailable)
                 {
                     try
                     {
-                        List<string> tmpValues = new List<string>();
+                        List<string> strValues = new List<string>();
                         // The value is sent as a decimal string inside a list, unlike
                         // WriteParameter(IParameter, ushort), which sends four lowercase hex
                         // digits.
-                        tmpValues.Add(registerValue.ToString());
+                        strValues.Add(registerValue.ToString());
 
                         object[] objects = m_DeviceBrick.ProtocolsManager.ExecuteCommunicationService(SERVICE_WRITE_MULTIPLE_PARAMETERS, new object[4]
                                     {m_ConnectionId, 
                                      mbAddress,
-                                     tmpValues,
+                                     strValues,
                                      TIME_OUT
                                      });
                         result = (objects != null && objects.Length > 0 && objects[0].ToString() == m_ConnectionId);
@@ -327,26 +327,26 @@ namespace ZephyrModbusDeviceService
             {
                 try
                 {
-                    IList<string> tmpValues = new List<string>();
+                    IList<string> strValues = new List<string>();
                     // Every element of values is sent, from the parameter's address on. An empty
                     // list sends "1" instead. A null list throws and marks the service
                     // unavailable.
                     if (values.Count > 0)
                     {
                         foreach (ushort value in values)
-                            tmpValues.Add(value.ToString());
+                            strValues.Add(value.ToString());
 
                     }
                     else
                     {
-                        tmpValues.Add("1");
+                        strValues.Add("1");
                     }
 
                     object[] objects = m_DeviceBrick.ProtocolsManager.ExecuteCommunicationService(
                         SERVICE_WRITE_MULTIPLE_PARAMETERS, new object[4]
                                 {m_ConnectionId, 
                                  BitConverter.ToUInt16(param.GetAttribute(ATTRIBUTE_MB_ADDRESS).AsBytes(), 0),
-                                 tmpValues,
+                                 strValues,
                                  TIME_OUT
                                  });
 

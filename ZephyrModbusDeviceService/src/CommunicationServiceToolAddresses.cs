@@ -82,11 +82,11 @@ namespace ZephyrModbusDeviceService
             {
                 try
                 {
-                    IList<string> tmpValues = values.Take(nbvalue).Select(v => v.ToString()).ToList();
+                    IList<string> strValues = values.Take(nbvalue).Select(v => v.ToString()).ToList();
                     object[] objects = m_DeviceBrick.ProtocolsManager.ExecuteCommunicationService(SERVICE_WRITE_MULTIPLE_PARAMETERS, new object[4]
                                 {m_ConnectionId,
                                  add,
-                                 tmpValues,
+                                 strValues,
                                  TIME_OUT
                                  });
                     result = (objects != null && objects.Length > 0 && objects[0].ToString() == m_ConnectionId);
