@@ -29,7 +29,7 @@ namespace FirmwareVersion
         private bool isOnlineMode;
         private CommunicationService.ICommunicationService communicationService;
         private IAttribute connexionAttribute;
-        private IAttribute attributeUdP;
+        private IAttribute attributeFirmwareVersion;
 
         public DeviceVersion(SysDevArchitecture.IDeviceBrick serviceOwner) : base(SERVICE_ID, serviceOwner)
         {
@@ -70,7 +70,7 @@ namespace FirmwareVersion
         private void GetFirmwareVersionAttrib()
         {
             ParametersManagerBrick managerBrick = kernel.ElementsProvider.GetElement<ParametersManagerBrick>(MODEL_PATH);
-            attributeUdP = managerBrick.parameterManagerPort.GetAttribute(ATTRIBUTE_PATH_FIRMARE_VERSION);
+            attributeFirmwareVersion = managerBrick.parameterManagerPort.GetAttribute(ATTRIBUTE_PATH_FIRMARE_VERSION);
         }
 
         /// <summary>  
@@ -122,8 +122,7 @@ namespace FirmwareVersion
             string connexionStatus = connexionAttribute.AsString();
             // The comparison is ordinal and case-sensitive, and it throws if the attribute's
             // string is null.
-            bool isConnected = connexionStatus.Equals("ONLINE");
-            return isConnected;
+            return connexionStatus.Equals("ONLINE");
         }
 
         /// <summary>  
@@ -139,10 +138,10 @@ namespace FirmwareVersion
 
         /// <summary>  
         /// read iParameterUdP using the service communication, if the  
-        /// service is in Zephyr mode and read the attribute attributeUdP.  
+        /// service is in Zephyr mode and read the attribute attributeFirmwareVersion.  
         /// In fact the values is in the parameter but not the attribute  
         /// due to this mode Zephyr(reading from there bits).  
-        /// Get the parameter's value and update attribute attributeUdP  
+        /// Get the parameter's value and update attribute attributeFirmwareVersion  
         /// using the method ChangeFrom.  
         /// </summary>  
         private bool GetFirmwareOnline()
@@ -168,14 +167,14 @@ namespace FirmwareVersion
         }
 
         /// <summary>  
-        /// format the version value, update attributeUdP with  
+        /// format the version value, update attributeFirmwareVersion with  
         /// the formatted value.  
         /// </summary>  
         private void UpdateVersion(ushort value)
         {
             string versionString = value.ToString();
 
-            if (!string.IsNullOrEmpty(versionString) && versionString.Length >= 4 && attributeUdP != null)
+            if (!string.IsNullOrEmpty(versionString) && versionString.Length >= 4 && attributeFirmwareVersion != null)
             {
                 // Only the first four digits are used, so a value of 1234 becomes "V1.2IE34" and
                 // any further digits are dropped. A value below 1000 gives fewer than four digits
@@ -185,7 +184,7 @@ namespace FirmwareVersion
                     versionString.Substring(1, 1),
                     versionString.Substring(2, 2));
 
-                attributeUdP.ChangeFrom(this, versionString);
+                attributeFirmwareVersion.ChangeFrom(this, versionString);
             }
         }
 

@@ -96,8 +96,7 @@ namespace ZephyrFactorySettings
         protected override bool ExecuteFunction()
         {
             bool done = false;
-            var param = Properties.Resources.MESSAGE_WARNING_TEXT;
-            new DeferredCloseDialogBox.ModalParam(param);
+            new DeferredCloseDialogBox.ModalParam(Properties.Resources.MESSAGE_WARNING_TEXT);
 
             // The status-bar labels are looked up on every run. SetMessage clears them afterwards,
             // so they must not be null.
@@ -226,8 +225,7 @@ namespace ZephyrFactorySettings
             string connectionStatus = connexionAttribute.AsString();
             // The match is exact and case-sensitive, so any status other than "ONLINE" counts as
             // not connected.
-            bool isOnline = connectionStatus.Equals("ONLINE");
-            return isOnline;
+            return connectionStatus.Equals("ONLINE");
         }
 
         private bool GetConnectionLostStatus()
@@ -235,8 +233,7 @@ namespace ZephyrFactorySettings
             var device = (DeviceBrick)GetRootDevice();
             connexionAttribute = device.ExtraDataParametersManager.GetAttribute(Constants.PARAM_CONNECTION_STATUS);
             string connectionStatus = connexionAttribute.AsString();
-            bool isDisturbed = connectionStatus.Equals("DISTURBED");
-            return isDisturbed;
+            return connectionStatus.Equals("DISTURBED");
         }
 
         private IDeviceBrick GetRootDevice()
@@ -252,8 +249,7 @@ namespace ZephyrFactorySettings
         }
         private void BeforeFactorySettings ()
         {
-            var attributeCode = "MDL#Environment|CFG#States|CFG#AdditionnalStates|CFG#FCSStates|PRM#suspendDuringFCS|ATB#value";
-            parameterStopAttribute = (BooleanAttribute)rootDevice.extraDataParametersManager.GetAttribute(attributeCode);
+            parameterStopAttribute = (BooleanAttribute)rootDevice.extraDataParametersManager.GetAttribute(FCSState);
             if (parameterStopAttribute != null)
             {
                 parameterStopAttribute.ChangeFrom(this, true);
@@ -261,8 +257,7 @@ namespace ZephyrFactorySettings
         }
         private void AfterFactorySettings()
         {
-            var attributeCode = "MDL#Environment|CFG#States|CFG#AdditionnalStates|CFG#FCSStates|PRM#suspendDuringFCS|ATB#value";
-            parameterStopAttribute = (BooleanAttribute)rootDevice.extraDataParametersManager.GetAttribute(attributeCode);
+            parameterStopAttribute = (BooleanAttribute)rootDevice.extraDataParametersManager.GetAttribute(FCSState);
             if (parameterStopAttribute != null)
             {
                 parameterStopAttribute.ChangeFrom(this, false);
@@ -327,13 +322,13 @@ namespace ZephyrFactorySettings
                 messageImage = Properties.Resources.Warning;
             }
 
-            var modalParam1 =
+            var modalParam =
                 new object[]
                     {
                         message,
                         messageImage
                     };
-            ZephyrFactorySettingsResult.ShowModal(kernel, modalParam1);
+            ZephyrFactorySettingsResult.ShowModal(kernel, modalParam);
             // The labels set in ExecuteFunction are cleared only after the result dialog closes.
             currentOperationLabelAttribute.ChangeFromString(this, string.Empty);
             warningLabelAttribute.ChangeFromString(this, string.Empty);
@@ -342,8 +337,8 @@ namespace ZephyrFactorySettings
         private bool ReadParametersFromDevice()
         {
             bool success = false;
-            IGroup factorySettingsGroup = (IGroup)devicePm.GetElement("MDL#DeviceParameters|GRP#ModbusSL_UploadDevice");
-            IList<IParameter> parameters = factorySettingsGroup.GetParameters();
+            IGroup uploadDeviceGroup = (IGroup)devicePm.GetElement("MDL#DeviceParameters|GRP#ModbusSL_UploadDevice");
+            IList<IParameter> parameters = uploadDeviceGroup.GetParameters();
             if (parameters == null || parameters.Count < 1)
             {
                 return false;

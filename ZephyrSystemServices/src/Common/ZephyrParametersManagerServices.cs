@@ -54,7 +54,7 @@ namespace ZephyrSystemServices.Common
         const string PARMETER_DEPENDENCY_GROUP = "TopologyDependency";
         const string ATTRIBUTE_PATH_SPCU = "MDL#DeviceParameters|CFG#Adj|PRM#SPCU|ATB#Value";
  
-        const string CURRENTOPERATION_LABEL = "MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#DeviceConfigurationStatus|ATB#DataSetState.Value";
+        const string DATASETSTATE_PATH = "MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#DeviceConfigurationStatus|ATB#DataSetState.Value";
         const string VALID_MODIFIED = "VALID_MODIFIED";
 
         const string FAULT_GROUP = "FaultDataSources.TVFault.LastHistory";
@@ -103,7 +103,7 @@ namespace ZephyrSystemServices.Common
             systemDevice = (RENLAVO.SysDev.Architecture.SystemDeviceBrick)serviceOwner;
             // dataSetState is read once here and used in OnAttributeValueChanged to mark the data
             // set as modified.
-            dataSetState = ((UInt16EnumAttribute)systemDevice.ExtraDataParametersManager.GetAttribute(CURRENTOPERATION_LABEL));
+            dataSetState = ((UInt16EnumAttribute)systemDevice.ExtraDataParametersManager.GetAttribute(DATASETSTATE_PATH));
             SetFunctionState();
         }
 
@@ -117,13 +117,13 @@ namespace ZephyrSystemServices.Common
         void systemDevice_TopologyApplied()
         {
             SetFunctionState();
-            CheckForDriveIcLValueChange();
+            CheckForDriveInValueChange();
         }
 
         /// <summary>
         /// To check for In value change.
         /// </summary>
-        void CheckForDriveIcLValueChange()
+        void CheckForDriveInValueChange()
         {
             if (this.kernel != null)
             {
@@ -335,8 +335,7 @@ namespace ZephyrSystemServices.Common
                 var modelPm = this.kernel.ElementsProvider.GetElement<ParametersManagerBrick>(MODEL_PATH);
                 if (modelPm != null)
                 {
-                    var attributeValue = modelPm.parameterManagerPort.GetAttribute(ATTRIBUTE_PATH_REFERENCE);
-                    attributeReference = attributeValue;
+                    attributeReference = modelPm.parameterManagerPort.GetAttribute(ATTRIBUTE_PATH_REFERENCE);
                 }
             }
         }
@@ -371,7 +370,7 @@ namespace ZephyrSystemServices.Common
         protected override string GetDisplayModeValueOfAttribute(IAttribute relatedAttribute)
         {
             string dpValue = base.GetDisplayModeValueOfAttribute(relatedAttribute);
-            var moduleProviderElement = this.kernel.ElementsProvider.GetElement<ParametersManagerBrick>("ATS22#SystemDeviceModule#SystemDeviceModule.CD.ParameterModel");
+            var moduleProviderElement = this.kernel.ElementsProvider.GetElement<ParametersManagerBrick>(MODEL_PATH);
             IAttribute attributeIn = moduleProviderElement.parameterManagerPort.GetAttribute(ATTRIBUTE_PATH_IN);
             IAttribute attributeIcL = moduleProviderElement.parameterManagerPort.GetAttribute(ATTRIBUTE_PATH_ICL);
             IAttribute attributeUln = moduleProviderElement.parameterManagerPort.GetAttribute(ATTRIBUTE_PATH_ULN);
@@ -494,8 +493,7 @@ namespace ZephyrSystemServices.Common
                             // stays as the base class rendered it.
                             if (ulnValue == 400)
                             {
-                                var maxValue = ulnValue + 40;
-                                dpValue = maxValue.ToString();
+                                dpValue = (ulnValue + 40).ToString();
                             }
                             else if (ulnValue == 480)
                             {
@@ -593,8 +591,8 @@ namespace ZephyrSystemServices.Common
 
         private bool GetPersistAttributeAsBoolean()
         {
-            bool variable = true;
-            var envPm = this.kernel.ElementsProvider.GetElement<ParametersManagerBrick>("ATS22#SystemDeviceModule#SystemDeviceModule.CD.ExtraData.ParameterModel");
+            bool persist = true;
+            var envPm = this.kernel.ElementsProvider.GetElement<ParametersManagerBrick>(systemExtraDataPMFullId);
             if (envPm != null)
             {
                 persistAttribute = (envPm).parameterManagerPort.GetAttribute(ATTRIBUTE_ERRORSTATUS);
@@ -604,11 +602,11 @@ namespace ZephyrSystemServices.Common
                     // one subscription. When no attribute is found, the result defaults to true.
                     persistAttribute.ValueChanged -= new IAttributeValueChangedHandler(persistAttribute_ValueChanged);
                     persistAttribute.ValueChanged += new IAttributeValueChangedHandler(persistAttribute_ValueChanged);
-                    variable = persistAttribute.AsBoolean();
-                    return variable;
+                    persist = persistAttribute.AsBoolean();
+                    return persist;
                 }
             }
-            return variable;
+            return persist;
         }
 
         void persistAttribute_ValueChanged(object sender, IAttribute attribute)
