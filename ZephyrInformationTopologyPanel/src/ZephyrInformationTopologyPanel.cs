@@ -56,7 +56,7 @@ namespace ZephyrInformationTopologyPanel
 		/// </summary>
 		IAttribute currentReferenceVal = null;
 		IParameter iParameterUdP;
-		private IAttribute attributeUdP ;
+		private IAttribute attributeFirmwareVersion ;
 		private IAttribute attributeSoftware;
 		/// <summary>
 		/// Holds the last software version picked from the supported values. It keeps its old value
@@ -534,9 +534,9 @@ namespace ZephyrInformationTopologyPanel
             // for null.
             ParametersManagerBrick deviceModelPM = kernel.ElementsProvider.GetElement<ParametersManagerBrick>(ZephyrInformationTopologyPanel.modelPath);
 
-            attributeUdP = deviceModelPM.parameterManagerPort.GetAttribute(ZephyrInformationTopologyPanel.attributePathFirmareVersion);
+            attributeFirmwareVersion = deviceModelPM.parameterManagerPort.GetAttribute(ZephyrInformationTopologyPanel.attributePathFirmareVersion);
 
-            IElement parentDetails = attributeUdP.Parent;
+            IElement parentDetails = attributeFirmwareVersion.Parent;
             // The firmware attribute's parent is cast to IParameter, so it must be a parameter
             // element.
             IParameter parentIParam = (IParameter)parentDetails;
