@@ -194,7 +194,7 @@ namespace ATS48DriveV1Services.Common
 
             if (device.SynchronousServiceExists("ATS48ProtectionUnlock"))
             {
-                result = (object[])device.ExecuteSynchronousDeviceService("ATS48ProtectionUnlock", new object[] { currentAction });
+                result = device.ExecuteSynchronousDeviceService("ATS48ProtectionUnlock", new object[] { currentAction });
             }
 
             // Launching  services for sub-devices

@@ -228,7 +228,7 @@ namespace ATS48DriveV1Services.Connect
 
             if (device.SynchronousServiceExists("ATS48ProtectionUnlock"))
             {
-                unlockResult = (object[])device.ExecuteSynchronousDeviceService("ATS48ProtectionUnlock", new object[] { currentAction });
+                unlockResult = device.ExecuteSynchronousDeviceService("ATS48ProtectionUnlock", new object[] { currentAction });
             }
 
             foreach (IDeviceBrick subDev in device.SubDevices.Values)
