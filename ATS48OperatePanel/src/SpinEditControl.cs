@@ -58,7 +58,7 @@ namespace ATS48OperatePanel
         /// Unit-free baseline of the last accepted value, compared by ControlValidated. It starts
         /// empty, and TextChanged fills it from the first text it sees.
         /// </summary>
-        internal string previouslyValidatedValue;
+        internal string previouslyValidatedValue;   // Revol.19791
 
         /// <summary>
         /// Initializes a new instance of the <see cref="SpinEditControl"/> class.
