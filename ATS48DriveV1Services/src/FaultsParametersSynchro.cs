@@ -63,7 +63,7 @@ public class FaultsParametersSynchro : TransfertService
     {
         foreach (IParameter item in ListWriteEPDP)
         {
-            if (((IAttribute)item.GetAttribute(FaultsCte.GetMnemo())).AsString() == ((IAttribute)ParamDP.GetAttribute(FaultsCte.GetMnemo())).AsString())
+            if (item.GetAttribute(FaultsCte.GetMnemo()).AsString() == ParamDP.GetAttribute(FaultsCte.GetMnemo()).AsString())
             {
                 return item;
             }
@@ -159,7 +159,7 @@ public class FaultsParametersSynchro : TransfertService
     /// </summary>
     public bool Update()
     {
-        bool flag = true;
+        bool success = true;
         if (communicationService == null)
         {
             transfertTool.GetCommunicationServiceInstance();
@@ -182,50 +182,50 @@ public class FaultsParametersSynchro : TransfertService
                     listFault.Save();
                 }
             }
-            flag = ReadAllParameter();
+            success = ReadAllParameter();
             ushort iValue = 0;
             if (!ReadParameter(m_ParamLFt, ref iValue))
             {
-                flag = false;
+                success = false;
             }
-            if (flag)
+            if (success)
             {
-                foreach (IParameter item in m_ListEP)
+                foreach (IParameter epParameter in m_ListEP)
                 {
                     // Copies each EP value into the EP_W parameter with the same mnemonic. An EP
                     // without such a partner makes GetDisplayParameter return null, and the
                     // chained call then throws.
-                    string text = ((IAttribute)item.GetAttribute("Value")).AsString();
-                    ((IAttribute)GetDisplayParameter(item, m_ListWriteEP).GetAttribute(FaultsCte.GetValue())).ChangeFromString(this, text);
+                    string text = epParameter.GetAttribute("Value").AsString();
+                    GetDisplayParameter(epParameter, m_ListWriteEP).GetAttribute(FaultsCte.GetValue()).ChangeFromString(this, text);
                 }
-                if (flag)
+                if (success)
                 {
-                    // num keeps DP slot i aligned with EP_W slot i for UpdateHistoryRegister.
-                    int num = 0;
-                    foreach (IParameter item2 in m_ListDP)
+                    // dpIndex keeps DP slot i aligned with EP_W slot i for UpdateHistoryRegister.
+                    int dpIndex = 0;
+                    foreach (IParameter dpParameter in m_ListDP)
                     {
-                        string strCode = ((IAttribute)item2.GetAttribute("Value")).AsString();
-                        UpdateDisplayParameter(item2, strCode);
-                        UpdateHistoryRegister(item2, num);
-                        num++;
+                        string strCode = dpParameter.GetAttribute("Value").AsString();
+                        UpdateDisplayParameter(dpParameter, strCode);
+                        UpdateHistoryRegister(dpParameter, dpIndex);
+                        dpIndex++;
                     }
                 }
-                if (flag)
+                if (success)
                 {
-                    foreach (IParameter item3 in m_ListHD)
+                    foreach (IParameter hdParameter in m_ListHD)
                     {
-                        string strCode2 = ((IAttribute)item3.GetAttribute("Value")).AsString();
-                        UpdateDisplayParameter(item3, strCode2);
+                        string strCode = hdParameter.GetAttribute("Value").AsString();
+                        UpdateDisplayParameter(hdParameter, strCode);
                     }
                 }
-                if (flag)
+                if (success)
                 {
                     SaveModel();
                 }
             }
             transfertTool.Disconnect();
         }
-        return flag;
+        return success;
     }
 
     /// <summary>
@@ -236,18 +236,18 @@ public class FaultsParametersSynchro : TransfertService
     private void UpdateHistoryRegister(IParameter ParamDP, int iIndex)
     {
         IAttribute attribute = GetDisplayParameter(ParamDP, m_ListWriteDP).GetAttribute(FaultsCte.GetValue());
-        IParameter val = m_ListWriteEP[iIndex];
+        IParameter epWriteParameter = m_ListWriteEP[iIndex];
         if (attribute.AsString() != "NOF")
         {
-            ushort[] array = new ushort[8] { 4, 4096, 64, 2048, 512, 1024, 32, 0 };
+            ushort[] masks = new ushort[8] { 4, 4096, 64, 2048, 512, 1024, 32, 0 };
             try
             {
-                ushort num = ushort.Parse(((IAttribute)val.GetAttribute(FaultsCte.GetValue())).AsString());
+                ushort epValue = ushort.Parse(epWriteParameter.GetAttribute(FaultsCte.GetValue()).AsString());
                 for (int i = 0; i < 8; i++)
                 {
-                    // Each entry is tested as a full mask. For example, with num = 4100 (4096 +
+                    // Each entry is tested as a full mask. For example, with epValue = 4100 (4096 +
                     // 4), the entry 4 matches first and the method returns.
-                    if ((num & array[i]) == array[i])
+                    if ((epValue & masks[i]) == masks[i])
                     {
                         return;
                     }
@@ -259,7 +259,7 @@ public class FaultsParametersSynchro : TransfertService
         }
         else
         {
-            ((IAttribute)val.GetAttribute(FaultsCte.GetLongLabel())).ChangeFromString(this, "");
+            epWriteParameter.GetAttribute(FaultsCte.GetLongLabel()).ChangeFromString(this, "");
         }
     }
 
@@ -276,16 +276,16 @@ public class FaultsParametersSynchro : TransfertService
     {
         // Looks in DP_W first, then in HD_W, and returns null when the mnemonic is in neither
         // list. UpdateDisplayParameter needs a non-null result.
-        IParameter val = null;
-        val = GetDisplayParameter(ParamIn, m_ListWriteDP);
-        if (val != null)
+        IParameter displayParameter = null;
+        displayParameter = GetDisplayParameter(ParamIn, m_ListWriteDP);
+        if (displayParameter != null)
         {
-            return val.GetAttribute(FaultsCte.GetValue());
+            return displayParameter.GetAttribute(FaultsCte.GetValue());
         }
-        val = GetDisplayParameter(ParamIn, m_ListWriteHD);
-        if (val != null)
+        displayParameter = GetDisplayParameter(ParamIn, m_ListWriteHD);
+        if (displayParameter != null)
         {
-            return val.GetAttribute(FaultsCte.GetValue());
+            return displayParameter.GetAttribute(FaultsCte.GetValue());
         }
         return null;
     }
