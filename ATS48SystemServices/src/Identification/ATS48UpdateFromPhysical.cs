@@ -192,14 +192,14 @@ namespace ATS48SystemServices.Identification
             // + "5678" becomes "XX X0 12 345 678", which is 16 characters, the largest length
             // written.
             string str = "XX X0 ";
-            string str2 = "";
+            string registerDigits = "";
 
             foreach (ushort address in new ushort[] { 1526, 1527 })
             {
                 reply = this.ReadParameter(address);
                 if (reply != null && reply.Length == 2)
                 {
-                    str2 += reply[1];
+                    registerDigits += reply[1];
                 }
                 else
                 {
@@ -209,9 +209,9 @@ namespace ATS48SystemServices.Identification
             }
             // Any other length leaves the attribute unchanged. res reflects only whether both
             // reads answered.
-            if (str2.Length.Equals(8))
+            if (registerDigits.Length.Equals(8))
             {
-                str = str + str2[0] + str2[1] + " " + str2[2] + str2[3] + str2[4] + " " + str2[5] + str2[6] + str2[7];
+                str = str + registerDigits[0] + registerDigits[1] + " " + registerDigits[2] + registerDigits[3] + registerDigits[4] + " " + registerDigits[5] + registerDigits[6] + registerDigits[7];
 
                 if (str.Length <= 16)
                     this.UpdateInformationToProject("ATB#Drive_Internal Card 1 Info.Serial number", str);
@@ -224,7 +224,7 @@ namespace ATS48SystemServices.Identification
 
             string str = "XX X0 ";
             object[] reply;
-            string str2 = "";
+            string registerDigits = "";
 
 
             foreach (ushort address in new ushort[] { 1547, 1548 })
@@ -232,7 +232,7 @@ namespace ATS48SystemServices.Identification
                 reply = this.ReadParameter(address);
                 if (reply != null && reply.Length == 2)
                 {
-                    str2 += reply[1];
+                    registerDigits += reply[1];
                 }
                 else
                 {
@@ -240,9 +240,9 @@ namespace ATS48SystemServices.Identification
                     break;
                 }
             }
-            if (str2.Length.Equals(8))
+            if (registerDigits.Length.Equals(8))
             {
-                str = str + str2[0] + str2[1] + " " + str2[2] + str2[3] + str2[4] + " " + str2[5] + str2[6] + str2[7];
+                str = str + registerDigits[0] + registerDigits[1] + " " + registerDigits[2] + registerDigits[3] + registerDigits[4] + " " + registerDigits[5] + registerDigits[6] + registerDigits[7];
 
                 if (str.Length <= 16)
                     this.UpdateInformationToProject("ATB#Drive_Internal Card 2 Info.Serial number", str);
@@ -298,13 +298,13 @@ namespace ATS48SystemServices.Identification
             string str_vendorName = deviceVendorName[1];
             object[] reply;
             string str = "XX X0 ";
-            string str2 = "";
+            string registerDigits = "";
             foreach (ushort address in new ushort[] { 1555, 1556 })
             {
                 reply = this.ReadParameter(address);
                 if (reply != null && reply.Length == 2)
                 {
-                    str2 += reply[1];
+                    registerDigits += reply[1];
                 }
                 else
                 {
@@ -312,9 +312,9 @@ namespace ATS48SystemServices.Identification
                     break;
                 }
             }
-            if (str2.Length.Equals(8))
+            if (registerDigits.Length.Equals(8))
             {
-                str = str + str2[0] + str2[1] + " " + str2[2] + str2[3] + str2[4] + " " + str2[5] + str2[6] + str2[7];
+                str = str + registerDigits[0] + registerDigits[1] + " " + registerDigits[2] + registerDigits[3] + registerDigits[4] + " " + registerDigits[5] + registerDigits[6] + registerDigits[7];
                 if (wr != null)
                     wr.WriteLine("  Serial number : " + str);
 
