@@ -78,7 +78,7 @@ public class FaultsParametersSynchro : TransfertService
     private void InitFaultList()
     {
         IList<IModel> models = device.ParametersManager.GetModels();
-        IConfiguration actualData = default(IConfiguration);
+        IConfiguration actualData = null;
         foreach (IModel model in models)
         {
             actualData = model.GetConfiguration(FaultsCte.GetConfRam());
@@ -86,8 +86,8 @@ public class FaultsParametersSynchro : TransfertService
             {
                 IList<IParameter> parameters = actualData.GetParameters();
                 Fault fault = null;
-                IAttribute registerMnemo = default(IAttribute);
-                IParameter registerParameter = default(IParameter);
+                IAttribute registerMnemo = null;
+                IParameter registerParameter = null;
                 foreach (IParameter parameter in parameters)
                 {
                     fault = new Fault();
