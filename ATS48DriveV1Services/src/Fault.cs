@@ -110,7 +110,7 @@ public class Fault
         string result = String.Empty;
         if (m_ParamFault != null)
         {
-            result = ((IAttribute)m_ParamFault.GetAttribute(FaultsCte.GetCode())).AsString();
+            result = m_ParamFault.GetAttribute(FaultsCte.GetCode()).AsString();
         }
         return result;
     }
@@ -122,7 +122,7 @@ public class Fault
         int result = (-1);
         if (m_ParamFault != null)
         {
-            int.TryParse(((IAttribute)m_ParamFault.GetAttribute(FaultsCte.GetCodeValue())).AsString(), out result);
+            int.TryParse(m_ParamFault.GetAttribute(FaultsCte.GetCodeValue()).AsString(), out result);
         }
         return result;
     }
@@ -132,7 +132,7 @@ public class Fault
         string result = String.Empty;
         if (m_ParamFault != null)
         {
-            result = ((IAttribute)m_ParamFault.GetAttribute(FaultsCte.GetLongLabel())).AsString();
+            result = m_ParamFault.GetAttribute(FaultsCte.GetLongLabel()).AsString();
         }
         return result;
     }
@@ -147,7 +147,7 @@ public class Fault
         IAttribute registerBit = m_ParamFault.GetAttribute(FaultsCte.GetRegisterBit());
         m_ParamFault.GetAttribute(FaultsCte.GetCode());
         byte iBitShift = registerBit.AsBytes()[0];
-        ushort iValue = BitConverter.ToUInt16(((IAttribute)m_ParentFault.GetAttribute(FaultsCte.GetValue())).AsBytes(), 0);
+        ushort iValue = BitConverter.ToUInt16(m_ParentFault.GetAttribute(FaultsCte.GetValue()).AsBytes(), 0);
         return FaultStateToEnum(BitField.IsTrue(iValue, iBitShift));
     }
 
